@@ -1,0 +1,24 @@
+using System;
+
+using Solmetix.Common.Data;
+using Solmetix.Common.Data.SvgPaths;
+
+namespace Solmetix.Data.Model
+{
+	/// <summary>
+	/// Project metadata; Paperstock and ProjectLayout hold ids of other assets rather than the
+	/// objects.
+	/// </summary>
+	public interface IAssetProject
+	{
+		long	ProjectVersion				{ get; set; }
+		long	LastUsed					{ get; set; }
+		string	ProjectLocation				{ get; set; }
+		Guid	ProjectClassification		{ get; set; }
+		Guid    Paperstock			        { get; set; }
+		bool	IsPortraitOrientation		{ get; set; }
+		int		FacetCount					{ get; set; }
+		Guid	ProjectLayout				{ get; set; }
+		string	ProjectLayoutName			{ get; set; }
+	}
+}

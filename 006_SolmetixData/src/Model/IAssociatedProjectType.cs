@@ -1,0 +1,17 @@
+using System;
+using System.Xml.Serialization;
+
+using Solmetix.Common.Data.SvgPaths;
+
+using Solmetix.Data.Model.Factory;
+
+namespace Solmetix.Data.Model
+{
+    public interface IAssociatedProjectType
+    {
+        /// <summary>
+        /// Id of the project type this asset belongs to.
+        /// </summary>
+        Guid AssociatedProjectType { get; set; }
+    }
+}

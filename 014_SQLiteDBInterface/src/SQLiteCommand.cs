@@ -1,0 +1,189 @@
+#define DEBUG
+
+using System;
+using System.Data;
+
+using System.Diagnostics;
+
+namespace SQLiteDBInterface
+{
+    public partial class SQLiteCommand : IDbCommand 
+    {
+        IDbConnection m_connection;
+        IDbTransaction m_trans;
+        string m_cmdText;
+        IDbDataParameter m_param;
+        int m_timeout;
+        CommandType m_type;
+        SQLiteDataParameterCollection m_parameters;
+        UpdateRowSource m_rowSource;
+        IDataReader m_reader;
+        CommandBehavior m_cmdBehavior;
+
+        /// <summary>
+        /// Matches the parameterless constructor: timeout 1000 and Default behavior. CommandType
+        /// stays at its default value. Connection must be assigned before executing.
+        /// </summary>
+        public SQLiteCommand(string sSQL)
+        {
+            m_cmdText = sSQL;
+            m_timeout = 1000;
+            m_cmdBehavior = CommandBehavior.Default;
+            m_parameters = new  SQLiteDataParameterCollection();
+        }
+
+        public SQLiteCommand ()
+        {
+            m_cmdText = "";
+            m_timeout = 1000;
+            m_cmdBehavior = CommandBehavior.Default;
+
+            m_parameters = new SQLiteDataParameterCollection();
+        }
+
+        virtual public IDbConnection Connection
+        {
+            get
+            {
+                return m_connection;
+            }
+
+            set
+            {
+                m_connection = value;
+            }
+        }
+
+        virtual public IDbTransaction Transaction
+        {
+            get
+            {
+                return m_trans;
+            }
+            set
+            {
+                m_trans = value;
+            }
+        }
+
+        virtual public string CommandText
+        {
+            get
+            {
+                return m_cmdText;
+            }
+
+            set
+            {
+                m_cmdText = value;
+            }
+        }
+
+        virtual public int CommandTimeout
+        {
+            get
+            {
+                return m_timeout;
+            }
+
+            set
+            {
+                // Only stored. Nothing shown here reads it while executing.
+                m_timeout = value;
+            }
+        }
+
+        virtual public CommandType CommandType
+        {
+            get
+            {
+                return m_type;
+            }
+            set
+            {
+                m_type = value;
+            }
+        }
+
+        public virtual IDataParameterCollection Parameters
+        {
+            get
+            {
+                return m_parameters;
+            }
+
+            set
+            {
+                // The file defines DEBUG, so Debug.Assert calls are compiled into every build
+                // configuration, not only debug builds.
+                Debug.Assert(false, "not implemented");
+            }
+        }
+
+        virtual public void Prepare()
+        {
+            Debug.Assert(false, "not implemented");
+        }
+
+        virtual public void Cancel()
+        {
+            Debug.Assert(false, "not implemented");
+        }
+
+        virtual public IDbDataParameter CreateParameter()
+        {
+            Debug.Assert(false, "not implemented");
+            return m_param;
+        }
+
+        virtual public int ExecuteNonQuery()
+        {
+            // Commands without parameters run their text directly. One or more parameters sends
+            // execution down the prepared path.
+            if (0 == m_parameters.Count)
+            {
+                return _ExecuteNonQuery();
+            }
+            return _PreparedExecuteNonQuery();
+        }
+
+        virtual public UpdateRowSource UpdatedRowSource
+        {
+            get
+            {
+                return m_rowSource;
+            }
+
+            set
+            {
+                m_rowSource = value;
+            }
+        }
+
+        protected virtual void Dispose(bool b)
+        {
+        }
+
+        public void Dispose()
+        {
+            this.Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        virtual public IDataReader ExecuteReader(CommandBehavior behavior)
+        {
+            Debug.Assert(false, "not implemented");
+            return m_reader;
+        }
+
+        virtual public IDataReader ExecuteReader()
+        {
+            // Only the connection and command text reach the reader, so parameters are not applied
+            // here. The reader is kept in m_reader, which ExecuteReader(behavior) returns.
+            SQLiteDataReader reader = new SQLiteDataReader(m_connection, m_cmdText);
+            m_reader = reader;
+            return reader;
+        }
+
+    }
+}
