@@ -185,5 +185,57 @@ namespace SQLiteDBInterface
             return reader;
         }
 
+        /// <summary>
+        /// Runs the whole text, which may hold several statements, and returns the rows changed by
+        /// the last one.
+        /// </summary>
+        unsafe int _ExecuteNonQuery()
+        {
+            SQLiteDB* db = ((SQLiteConnection)m_connection).m_db;
+            SQLiteDB.Check(db, SQLiteDB.sqlite3_exec(db, SQLiteDB.Utf8(m_cmdText), IntPtr.Zero, IntPtr.Zero, IntPtr.Zero));
+            return SQLiteDB.sqlite3_changes(db);
+        }
+
+        unsafe int _PreparedExecuteNonQuery()
+        {
+            SQLiteDataReader reader = _PreparedReader();
+            try
+            {
+                reader.Read();
+                return SQLiteDB.sqlite3_changes(reader.m_connection.m_db);
+            }
+            finally
+            {
+                reader.Close();
+            }
+        }
+
+        virtual public object ExecuteScalar()
+        {
+            SQLiteDataReader reader = _PreparedReader();
+            try
+            {
+                return reader.Read() ? reader.GetValue(0) : null;
+            }
+            finally
+            {
+                reader.Close();
+            }
+        }
+
+        /// <summary>
+        /// Prepares the first statement and binds the parameters, in order, to its '?'s; their
+        /// names are not used.
+        /// </summary>
+        unsafe SQLiteDataReader _PreparedReader()
+        {
+            SQLiteDataReader reader = new SQLiteDataReader(m_connection, m_cmdText);
+            for (int i = 0; i < m_parameters.Count; ++i)
+            {
+                int rc = SQLiteDB.Bind(reader.m_stmt, i + 1, ((IDataParameter)m_parameters[i]).Value);
+                SQLiteDB.Check(reader.m_connection.m_db, rc);
+            }
+            return reader;
+        }
     }
 }

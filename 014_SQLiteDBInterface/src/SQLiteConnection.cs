@@ -2,6 +2,7 @@
 
 using System;
 using System.Data;
+using System.Data.Common;
 using System.Diagnostics;
 
 
@@ -22,6 +23,18 @@ namespace SQLiteDBInterface
         /// compiling with unsafe code enabled.
         /// </summary>
         public unsafe SQLiteDB * m_db;
+
+        /// <summary>
+        /// Opens (or creates) the file named by the "Data Source" key; Open then only records the
+        /// state.
+        /// </summary>
+        unsafe public SQLiteConnection(string connect)
+        {
+            m_connect = connect;
+            m_database = (string)new DbConnectionStringBuilder { ConnectionString = connect }["Data Source"];
+            int rc = SQLiteDB.sqlite3_open_v2(SQLiteDB.Utf8(m_database), out m_db, SQLiteDB.SQLITE_OPEN_READWRITE | SQLiteDB.SQLITE_OPEN_CREATE, IntPtr.Zero);
+            SQLiteDB.Check(m_db, rc);
+        }
 
         virtual public ConnectionState State
         {
@@ -93,6 +106,21 @@ namespace SQLiteDBInterface
         {
             // Only records the Open state. Neither m_db nor the connection string is used here.
             m_state = ConnectionState.Open;
+        }
+
+        /// <summary>
+        /// Statements not yet finalized keep the native connection until they are.
+        /// </summary>
+        unsafe virtual public void Close()
+        {
+            SQLiteDB.sqlite3_close_v2(m_db);
+            m_db = null;
+            m_state = ConnectionState.Closed;
+        }
+
+        protected virtual void Dispose(bool b)
+        {
+            Close();
         }
 
         public void Dispose()
