@@ -8,7 +8,7 @@ using Solmetix.Common.Data;
 using Solmetix.Common.Data.Extensions;
 using Solmetix.Common.Data.Project.RasterImageFrame;
 using Solmetix.Common.Utilities;
-using Solmetix.PrintShop.SKUs.Constants;
+using static Solmetix.PrintShop.SKUs.Constants;
 using System.Xml.Linq;
 
 

@@ -1,6 +1,5 @@
 using Solmetix.Common.Utilities;
-using Solmetix.Common.Utilities.Data;
-using Solmetix.PrintShop.SKUs.Constants;
+using static Solmetix.PrintShop.SKUs.Constants;
 using System;
 using System.Collections.Generic;
 using System.Linq;

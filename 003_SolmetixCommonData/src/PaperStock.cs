@@ -401,9 +401,9 @@ namespace Solmetix.Common.Data
                 paperStock = new PaperStock();
                 paperStock.CreateNewId();
                 paperStock.IsUserDefined = true;
-                // The new stock uses the Pixel unit, and each value is divided by 96 before
-                // storing, so Width and the other converted values come back from UnitConversion.
-                paperStock.UnitName = UnitConversion.StringFromUnit(UnitConversion.Unit.Pixel);
+                // The new stock is in inches: each pixel value is divided by 96 before storing,
+                // so Width and the other converted values come back from UnitConversion.
+                paperStock.UnitName = UnitConversion.StringFromUnit(UnitConversion.Unit.inch);
                 paperStock.WidthPreConversion = widthPixels / 96;
                 paperStock.HeightPreConversion = heightPixels / 96;
                 paperStock.LeftIndentPreConversion = marginLeft / 96;

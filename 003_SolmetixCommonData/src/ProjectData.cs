@@ -4,7 +4,6 @@ using Solmetix.Common.Utilities;
 using Solmetix.PrintShop.SKUs;
 using System.Xml.Serialization;
 using System.Windows;
-using Solmetix.Common.Data.FloweredText;
 
 namespace Solmetix.Common.Data
 {

@@ -7,7 +7,6 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 
 using Solmetix.Common.Utilities;
-using ImageManagement;
 
 using System.Xml.Linq;
 using Solmetix.Common.Data.Project.Warps.Line;

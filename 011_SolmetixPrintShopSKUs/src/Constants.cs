@@ -121,7 +121,11 @@ namespace Solmetix.PrintShop.SKUs {
     /// <summary>
     /// Unidentified is 0, so a default FileTypes value means unknown.
     /// </summary>
-    public enum FileTypes { Unidentified = 0, PSdb, PSproj, XML, XPS, JPG, GIF, PNG, BMP, PDF, HTML };
+    public enum FileTypes { Unidentified = 0, PSdb, PSproj, XML, XPS, JPG, GIF, PNG, BMP, PDF, HTML,
+      // Types only the save dialog names.
+      IMAGE, TIFF_IMAGE,
+      // Other names that callers use for the types above.
+      Unknown = Unidentified, NONE = Unidentified, Jpeg = JPG, JPG_IMAGE = JPG, Gif = GIF, GIF_IMAGE = GIF, Png = PNG, Bitmap = BMP };
 
     /// <summary>
     /// Classifies by the text after the last period, ignoring case. Anything unlisted, including
@@ -221,6 +225,10 @@ namespace Solmetix.PrintShop.SKUs {
       XmlTypes,
       Tps23AddressBookTypes,
       Tps23ProjectTypes,
+      // Other names that callers use for the filters above.
+      CSV_Files = FlatFileTypes,
+      XML_Files = XmlTypes,
+      TPS_Files = Tps23AddressBookTypes,
     };
     /// <summary>
     /// Builds a file-dialog Filter string of "name|pattern" pairs joined by '|', always ending with
@@ -482,7 +490,7 @@ namespace Solmetix.PrintShop.SKUs {
     /// </summary>
     public enum ResizeDirection { NW = 0, N, NE, E, SE, S, SW, W };
 
-    public enum PageOrientation { Portrait = 0, Landscape };
+    public enum PageOrientation { Portrait = 0, Landscape, LANDSCAPE = Landscape };
 
     public enum UserProfileTags {
       FirstName = 0,

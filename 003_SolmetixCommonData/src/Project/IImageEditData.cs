@@ -1,7 +1,7 @@
 #region
 using System.Windows;
 using Solmetix.Common.Data.Project.RasterImageFrame;
-using Solmetix.PrintShop.SKUs.Constants;
+using static Solmetix.PrintShop.SKUs.Constants;
 #endregion
 
 namespace Solmetix.Common.Data.Project
