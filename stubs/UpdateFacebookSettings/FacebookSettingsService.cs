@@ -12,7 +12,7 @@ using Solmetix.Common.FacebookInteraction.UpdateFacebookSettings;
 
 namespace UpdateFacebookSettings
 {
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single)]
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, UseSynchronizationContext = false)]
     public class FacebookSettingsService : UpdateFacebookSettingsSoap
     {
         private readonly string _settingsFile;

@@ -11,10 +11,16 @@ using Xunit;
 
 namespace PrintShop.Tests.FacebookInteraction
 {
+    [CollectionDefinition("FacebookModelLoader", DisableParallelization = true)]
+    public class FacebookModelLoaderCollection
+    {
+    }
+
     /// <summary>
     /// The Facebook library got from the Facebook-settings service's stand-in, run at the address
     /// that app.config gives the WCF client, and loaded as FacebookShareViewModel loads it.
     /// </summary>
+    [Collection("FacebookModelLoader")]
     public class FacebookModelLoaderTests : IDisposable
     {
         private const string ServiceAddress = "http://127.0.0.1:48741/UpdateFacebookSettings.asmx";
