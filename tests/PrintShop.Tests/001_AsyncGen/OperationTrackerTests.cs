@@ -101,9 +101,10 @@ namespace PrintShop.Tests.AsyncGen
         {
             var client = new SquareClient(new SquareServer());
             var done = new ManualResetEvent(false);
+            var progressSeen = new ManualResetEvent(false);
             int progress = -1;
             AsyncCompletedEventArgs<int> completed = null;
-            client.SquareProgressChanged += (s, e) => progress = e.Results;
+            client.SquareProgressChanged += (s, e) => { progress = e.Results; progressSeen.Set(); };
             client.SquareCompleted += (s, e) => { completed = e; done.Set(); };
 
             var task = new object();
@@ -114,7 +115,7 @@ namespace PrintShop.Tests.AsyncGen
             Assert.False(completed.Cancelled);
             Assert.Same(task, completed.UserState);
             Assert.Equal(49, completed.Output);
-            Thread.Sleep(100);
+            Assert.True(progressSeen.WaitOne(5000));
             Assert.Equal(50, progress);
         }
 
