@@ -32,7 +32,11 @@ namespace Solmetix.Common.Data
         /// <summary>
         /// Sticker is fixed at 5, so value 4 is not used.
         /// </summary>
-        Sticker = 5
+        Sticker = 5,
+        // the types the data layer gives imported images and the default image brush
+        Raster,
+        Vector,
+        Brush
     }
     public enum EnumImageFormat
     {

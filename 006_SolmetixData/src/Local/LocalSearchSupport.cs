@@ -296,7 +296,7 @@ namespace Solmetix.Data.Local
                             collectionsString.Append(" AND iaType != " + (int)EnumImageType.Sticker);
                             break;
                         case SearchRequest.EnumFilterCriteria.ClipArt:
-                            collectionsString.Append(" AND iaType = " + (int)EnumImageType.Clipart);
+                            collectionsString.Append(" AND iaType = " + (int)EnumImageType.ClipArt);
                             break;
                         case SearchRequest.EnumFilterCriteria.ClippedPhoto:
                             collectionsString.Append(" AND iaType = " + (int)EnumImageType.ClippedPhoto);

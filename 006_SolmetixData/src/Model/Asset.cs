@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Solmetix.PrintShop.Resources;
-using Solmetix.Libraries.PrintShop.Utilities;
 
 namespace Solmetix.Data.Model
 {

@@ -98,7 +98,7 @@ namespace Solmetix.Data.Model
                 ria.LastUsed = 0;
                 ria.ImageWidth = 256;
                 ria.ImageHeight = 256;
-                ria.ImageFormat = EnumImageFormat.PNG;
+                ria.ImageFormat = EnumImageFormat.Png;
                 ria.ImageType = EnumImageType.Brush;
                 ria.ImageUnit = EnumMeasurementUnit.Pixels;
                 ria.Size = bits.Length;

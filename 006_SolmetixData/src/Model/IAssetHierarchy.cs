@@ -1,4 +1,3 @@
-using Solmetix.Data.Model.Factory;
 
 namespace Solmetix.Data.Model
 {

@@ -2,7 +2,6 @@ using System;
 
 using Solmetix.Common.Data;
 
-using Solmetix.Data.Model.Factory;
 
 namespace Solmetix.Data.Model
 {

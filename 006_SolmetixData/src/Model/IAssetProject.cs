@@ -1,7 +1,6 @@
 using System;
 
 using Solmetix.Common.Data;
-using Solmetix.Common.Data.SvgPaths;
 
 namespace Solmetix.Data.Model
 {

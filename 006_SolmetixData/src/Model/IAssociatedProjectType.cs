@@ -1,9 +1,7 @@
 using System;
 using System.Xml.Serialization;
 
-using Solmetix.Common.Data.SvgPaths;
 
-using Solmetix.Data.Model.Factory;
 
 namespace Solmetix.Data.Model
 {

@@ -43,7 +43,7 @@ namespace Solmetix.Data.Model
                         iAsset.Blob = imgBytes;
                         iAsset.ImageWidth = width;
                         iAsset.ImageHeight = height;
-                        iAsset.ImageUnit = EnumMeasurementUnit.Pixel;
+                        iAsset.ImageUnit = EnumMeasurementUnit.Pixels;
                         iAsset.OriginalFilename = filePath;
                         iAsset.FriendlyName = System.IO.Path.GetFileNameWithoutExtension(filePath);
                         iAsset.ImageFormat = ImageAsset.GetVectorImageFormatFromString(filePath);
@@ -78,7 +78,7 @@ namespace Solmetix.Data.Model
                     iAsset.Blob = imgBytes;
                     iAsset.ImageWidth = width;
                     iAsset.ImageHeight = height;
-                    iAsset.ImageUnit = EnumMeasurementUnit.Pixel;
+                    iAsset.ImageUnit = EnumMeasurementUnit.Pixels;
                     iAsset.OriginalFilename = filePath;
                     iAsset.FriendlyName = System.IO.Path.GetFileNameWithoutExtension(filePath);
                     iAsset.ImageFormat = ImageAsset.GetRasterImageFormatFromString(filePath);
@@ -139,7 +139,7 @@ namespace Solmetix.Data.Model
             if (sExtension.CompareTo(Constants.Extension_Svg) == 0)
                 return EnumImageFormat.Svg;
             else
-                return EnumImageFormat.XamlPrintShop;
+                return EnumImageFormat.Xaml;
         }
 
         public static ImageAsset Create(string filePath)

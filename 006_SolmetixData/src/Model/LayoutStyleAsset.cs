@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data.SQLiteDBInterface;
 using AsyncGen;
 
 namespace Solmetix.Data.Model

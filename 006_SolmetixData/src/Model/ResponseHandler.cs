@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using AsyncGen;
 using Solmetix.PrintShop.SKUs;
-using Solmetix.Web.Business;
+using Solmetix.PrintShop.Resources;
 using Solmetix.Data.Model.EventArguments;
 
 namespace Solmetix.Data.Model

@@ -137,6 +137,13 @@ namespace Solmetix.Data.Model
         ImageSku,
         ProjectSku,
         GuideList,
+
+        LatestArtCollections, LatestProjectCollections,
+        TemplatePack,
+
+        // names the models use
+        ProjectAsset = Project, ShapeAsset = Shape, GuideAsset = Guide,
+        PrintAlignmentAsset = PrintAlignment, GuideLists = GuideList,
     }
 
     public enum EnumAssetAttr : int
@@ -235,7 +242,83 @@ namespace Solmetix.Data.Model
         FacetLayoutFoldRowSpan, FacetLayoutSide,
         PrintAlignmentConstructedFromDefaults, PrintAlignmentOrientation, PrintAlignmentPaperstockGuid,
         PrintAlignmentSelectedUnits, PrintAlignmentUserLineABottomToPageBottom, PrintAlignmentUserLineBRightToPageRight,
-        PrintAlignmentUserPageLeftToLineA, PrintAlignmentUserPageLeftToLineB, PrintAlignmentUserPageTopToLineA, PrintAlignmentUserPageTopToLineB
+        PrintAlignmentUserPageLeftToLineA, PrintAlignmentUserPageLeftToLineB, PrintAlignmentUserPageTopToLineA, PrintAlignmentUserPageTopToLineB,
+
+        // other spellings of the keys above, as the readers name them
+        PaperstockRows = PaperStockRows, PaperstockCols = PaperStockColumns,
+        PaperstockTopIndent = PaperStockTopIndent, PaperstockLeftIndent = PaperStockLeftIndent,
+        PaperstockRowGutter = PaperStockRowGutter, PaperstockColumnGutter = PaperStockColumnGutter,
+        PaperstockWidth = PaperStockWidth, PaperstockHeight = PaperStockHeight, PaperstockMeasurementUnit = PaperStockUnits,
+        PaperstockIsCircular = PaperStockIsCircular, PaperstockUniqueLayoutGuid = PaperStockUniqueLayoutGuid,
+        PaperstockAssociatedProjectTypeGuid = PaperStockAssocProjectTypeGuid, ProductIsDisabled = PaperStockIsDisabled,
+        ProfileAssocFirstName = UserProfileFirstName, ProfileAssocLastName = UserProfileLastName,
+        ProfileAssocTitle = UserProfileTitle, ProfileAssocCompany = UserProfileCompany,
+        ProfileAssocAddress1 = UserProfileAddress1, ProfileAssocAddress2 = UserProfileAddress2,
+        ProfileAssocCity = UserProfileCity, ProfileAssocState = UserProfileState,
+        ProfileAssocZip = UserProfileZip, ProfileAssocCountry = UserProfileCountry,
+        ProfileAssocPhone1 = UserProfilePhone1, ProfileAssocPhone2 = UserProfilePhone2, ProfileAssocFax = UserProfileFax,
+        ProfileAssocEmail = UserProfileEmail, ProfileAssocUrl = UserProfileWebsite,
+        ProfileImageCollectionAssetGuid = UserProfileCollectionId, ProfileImageImageAssetGuid = UserProfileAssetId,
+        ProfileImageFriendlyName = UserProfileImageName,
+        ShapeEditable = UserEditable,
+        // the image a tray item refers to (GetUserTrayItemAssetIdFromImageReference)
+        UserTrayItemParent = UserTrayItemAssetId
+    }
+
+    /// <summary>
+    /// The attribute keys the catalogue readers use; each is the EnumAssetAttr key it is written under.
+    /// </summary>
+    public enum EnumAssetAttributeType : int
+    {
+        Description = EnumAssetAttr.Description,
+        SupportsBlankCreation = EnumAssetAttr.ProjClassSupportsBlankCreation,
+        SupportsTemplateCreation = EnumAssetAttr.ProjClassSupportsTemplateCreation,
+        MatchesProjectType = EnumAssetAttr.ProjClassMatchesProjectType,
+        FacetRotation = EnumAssetAttr.FacetLayoutRotation,
+        FoldColumn = EnumAssetAttr.FacetLayoutFoldColumn,
+        FoldColumnSpan = EnumAssetAttr.FacetLayoutFoldColumnSpan,
+        FoldRow = EnumAssetAttr.FacetLayoutFoldRow,
+        FoldRowSpan = EnumAssetAttr.FacetLayoutFoldRowSpan,
+        Side = EnumAssetAttr.FacetLayoutSide,
+        FoldsPerSheet = EnumAssetAttr.LayoutStyleOrientation,
+        VerticalFoldCount = EnumAssetAttr.LayoutStyleVerticalFoldCount,
+        HorizontalFoldCount = EnumAssetAttr.LayoutStyleHorizontalFoldCount,
+        DefaultLayoutAssetId = EnumAssetAttr.ProjTypeDefaultLayout,
+        DefaultPaperstockAssetId = EnumAssetAttr.ProjTypeDefaultPaperstock,
+        SupportsNUp = EnumAssetAttr.ProjTypeNUp,
+        SupportsAddingSheets = EnumAssetAttr.ProjTypeSheetsCanBeAdded
+    }
+
+    /// <summary>
+    /// Metadata keys the local search reads: ExtendedAttrs keys, and enumRefUUID an AssetTextAttrs key.
+    /// </summary>
+    public enum EnumMetadataKeys : int
+    {
+        enumFavorite = EnumExtendedAttributes.Favorites,
+        enumRotation = EnumExtendedAttributes.RasterImageRotationAngle,
+        enumCrop = EnumExtendedAttributes.RasterImageCropMaskData,
+        enumRefUUID = EnumAssetAttr.ReferenceProjectGuid
+    }
+
+    /// <summary>
+    /// grType codes of the graphs LinkAsset creates under headline and palette collections.
+    /// </summary>
+    public enum GraphRootType : int
+    {
+        HeadlineInHeadlineContainer = EnumGraphType.HeadlinesCollection,
+        ColorPalette = EnumGraphType.SolidColorPaletteCollection
+    }
+
+    /// <summary>
+    /// The GraphRoot table.
+    /// </summary>
+    public static class GraphRoot
+    {
+        public enum EnumGraphType : int
+        {
+            ProjectClassification = Model.EnumGraphType.ProjectClassification,
+            StandardUseByClassification = 16
+        }
     }
 
     public enum EnumLocation : int
@@ -273,6 +356,10 @@ namespace Solmetix.Data.Model
         RasterImageBrightnessValue,
         RasterImageContrastValue,
         RasterImageCropMaskData,
+
+        Favorite = Favorites,
+        // the upper-cased project file name a project reference is found by
+        AssetReferenceProjectGuid = Project, FileName = Project,
     }
 
     public enum EnumSearchResultStatus : int

@@ -402,7 +402,11 @@ namespace Solmetix.Data.Model
             /// <summary>
             /// Search for Everything but stickers
             /// </summary>
-            AllButSticker
+            AllButSticker,
+            /// <summary>
+            /// No image type condition; local searches count results without ImageAttributes
+            /// </summary>
+            NoFilter
         }
 
         public enum EnumSearchType
@@ -437,7 +441,11 @@ namespace Solmetix.Data.Model
         {
             Invalid = 0,
             PrintShop, // Aka, the PrintShop catalog (i.e., "How do I do this" ...).
-            User
+            User,
+
+            None = Invalid,
+            // names the models use: the user's own database, and the read-only shipped catalogue
+            Local = User, Content = PrintShop, ReadOnly = PrintShop
         }
         #endregion Nested Types
     }

@@ -8,11 +8,9 @@ using Solmetix.Common.Data;
 using Solmetix.Common.Utilities;
 using Solmetix.PrintShop.Resources;
 using Solmetix.PrintShop.SKUs;
-using Solmetix.PrintShop.SKUs.Constants;
+using static Solmetix.PrintShop.SKUs.Constants;
 using SearchResponseItem = Solmetix.Data.Model.ImageSearchResponseItem;
 using Solmetix.Data.Online;
-using Solmetix.Common.Data.Infrastructure;
-using Solmetix.Common.Utilities.Tracing;
 
 namespace Solmetix.Data.Model
 {
@@ -367,7 +365,7 @@ namespace Solmetix.Data.Model
         }
 
         // Deals with EnumAssetType.RasterImage or EnumAssetType.VectorImage
-        internal static List<Asset> GetSingleImage(SearchResponseItem item)
+        internal static List<Asset> GetSingleImage(ImageSearchResponseItem item)
         {
             // This builds the image from an online search result. It fetches the blob from the
             // server on every call, with no cache lookup here.

@@ -10,7 +10,6 @@ using System.Windows.Threading;
 using AsyncGen;
 
 using Solmetix.Data.Model.EventArguments;
-using Solmetix.Data.Model.Interfaces;
 
 namespace Solmetix.Data.Model
 {

@@ -3,7 +3,6 @@ using System.IO;
 using Solmetix.PrintShop.Resources;
 using Solmetix.Common.Utilities;
 using Solmetix.PrintShop.SKUs;
-using Solmetix.Web.Business;
 
 namespace Solmetix.Data.Model
 {

@@ -14,7 +14,6 @@ using System.Windows.Threading;
 using Solmetix.Common.Utilities;
 using Solmetix.Common.Data;
 using Solmetix.Data.Model;
-using PrintShopResources;
 #endregion //Using
 
 namespace Solmetix.Data.Online
