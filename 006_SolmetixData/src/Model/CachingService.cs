@@ -243,13 +243,10 @@ namespace Solmetix.Data.Model
                     break;
                 }
 
-                // On the first pass the header is dropped and the following line is read and also
-                // discarded without parsing. The first data row after the header is therefore
-                // never added.
+                // The first line is the header.
                 if (firstLine)
                 {
                     firstLine = false;
-                    line = stream.ReadLine();
                 }
                 else
                 {

@@ -1,0 +1,308 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Threading;
+using Solmetix.Data;
+using Solmetix.Data.Local;
+using Solmetix.Data.Model;
+using Solmetix.Data.Model.EventArguments;
+using Solmetix.PrintShop.Resources;
+using Xunit;
+
+namespace PrintShop.Tests.SolmetixData
+{
+    /// <summary>
+    /// The data layer over temporary databases made the way the program makes them: master and the
+    /// thumbnail cache from the embedded Schema.txt, the user database from Schema.txt and
+    /// UserData.txt. Under Mono the edition paths (SKU) and the catalogue's brush and guide-line
+    /// assets can't load, so the databases are handed to the factories directly, the catalogue
+    /// cache is built only from its WPF-free tables, and assets are placed with SQL where the
+    /// writer would need the guide-line class.
+    /// </summary>
+    [Collection("SolmetixData")]
+    public class DataLayerTests : IDisposable
+    {
+        private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "data" + Guid.NewGuid().ToString("N"));
+        private readonly Database master;
+        private readonly Database user;
+        private readonly Database cache;
+        private readonly Guid artSubcategory = DataProvider.SynchronousGetDefaultUserArtSubcategory();
+
+        public DataLayerTests()
+        {
+            Directory.CreateDirectory(dir);
+            master = Build("master.psDb", false);
+            user = Build("userData.psDb", true);
+            cache = Build("thumbCache.psDb", false);
+            ReadDatabase.masterDb = master;
+            ReadDatabase.Initialized = true;
+            WriteDatabase._userDb = user;
+            WriteDatabase._thumbnailCacheDb = cache;
+            DataProvider._cs = (CachingService)FormatterServices.GetUninitializedObject(typeof(CachingService));
+            Assert.Equal(ErrorCode.Success, DataProvider.Init());
+        }
+
+        public void Dispose()
+        {
+            foreach (Database db in new[] { master, user, cache, ReadDatabase.projectTemplateStdDb })
+            {
+                if (null != db) db.flushConnections();
+            }
+            DataProvider._ws = null;
+            DataProvider._cs = null;
+            DataProvider._dataLayerInitialized = false;
+            ReadDatabase.masterDb = null;
+            ReadDatabase.projectTemplateStdDb = null;
+            ReadDatabase.Initialized = false;
+            WriteDatabase._userDb = null;
+            WriteDatabase._thumbnailCacheDb = null;
+            // Each test starts as a fresh process, with no open database registered.
+            typeof(DbFactory).GetField("_dbHandles", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            Directory.Delete(dir, true);
+        }
+
+        private Database Build(string name, bool userData)
+        {
+            Database db;
+            Assert.Equal(ErrorCode.Success, WriteDatabase.BuildWriteDatabase(Path.Combine(dir, name), userData, out db));
+            return db;
+        }
+
+        private static void Execute(Database db, string sql, params object[] values)
+        {
+            object[] parameters = values.Select(v => (object)db.CreateDataParameter("p", v)).ToArray();
+            Assert.True(db.executeParameterizedNonQuery(sql, parameters));
+        }
+
+        /// <summary>
+        /// A raster image with its blob, thumbnail and attributes, as the writer stores one.
+        /// </summary>
+        private static Guid InsertImage(Database db, long aId, string name)
+        {
+            Guid id = Guid.NewGuid();
+            Execute(db, "INSERT INTO Blobs VALUES (?, ?, ?);", aId, Guid.NewGuid(), new byte[] { 1, 2, 3 });
+            Execute(db, "INSERT INTO RenderedBlobs VALUES (?, ?, ?);", aId, Guid.NewGuid(), new byte[] { 9, (byte)aId });
+            Execute(db, "INSERT INTO Assets VALUES (?, ?, ?, ?, ?, ?, ?);", aId, id, (int)EnumAssetType.RasterImage, name, false, aId, aId);
+            Execute(db, "INSERT INTO ImageAttributes VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?, ?);", aId, aId, name + ".png", 640.0, 480.0,
+                (int)Solmetix.Common.Data.EnumMeasurementUnit.Pixels, (int)Solmetix.Common.Data.EnumImageFormat.Png,
+                (int)Solmetix.Common.Data.EnumImageType.Photo, 3L, 0L);
+            return id;
+        }
+
+        private static List<List<object>> Rows(Database db, string sql)
+        {
+            List<List<object>> rows;
+            Assert.True(db.FetchList(sql, out rows));
+            return rows;
+        }
+
+        private List<List<object>> Arcs()
+        {
+            return Rows(user, "SELECT gaGraph, gaFrom, gaSeq, gaTo FROM GraphArc WHERE gaId > 4 ORDER BY gaId;");
+        }
+
+        [Fact]
+        public void InitOpensMasterUserAndCacheDatabases()
+        {
+            Assert.NotNull(WritingService.Writer);
+            Assert.True(DbFactory.ContainsDatabase(DbFactory.computeDatabaseHandle(master.DataSource)));
+            Assert.Same(user, DbFactory.UserData);
+            Assert.Same(cache, DbFactory.ThumbnailCache);
+            // UserData.txt gives the user's own art and project trees their default subcategories.
+            Assert.Equal(EnumAssetType.ArtSubCategory, SearchService.getAssetType(user, artSubcategory));
+            Assert.Equal(EnumAssetType.ProjectSubCategory, SearchService.getAssetType(user, DataProvider.SynchronousGetDefaultUserProjectSubcategory()));
+
+            // An existing user database is checked and kept, not scripted again.
+            int assets = user.getIntValue("SELECT COUNT(*) FROM Assets;");
+            Database again;
+            Assert.Equal(ErrorCode.Success, WriteDatabase.BuildWriteDatabase(Path.Combine(dir, "userData.psDb"), true, out again));
+            Assert.Equal(assets, again.getIntValue("SELECT COUNT(*) FROM Assets;"));
+            again.flushConnections();
+        }
+
+        [Fact]
+        public void DatabasesOfAnotherProductAreRefused()
+        {
+            Database other = Build("other.psDb", false);
+            Execute(other, "UPDATE Assets SET aAsset = ? WHERE aType = ?;", Guid.NewGuid(), (int)EnumAssetType.GlobalProductSettings);
+            ReadDatabase.masterDb = other;
+            Assert.Equal(ErrorCode.DataLayer_InitDataLayerFailed, DataProvider.Init());
+            Database reopened;
+            Assert.Equal(ErrorCode.FileInvalid, WriteDatabase.BuildWriteDatabase(Path.Combine(dir, "other.psDb"), false, out reopened));
+            reopened.flushConnections();
+            other.flushConnections();
+        }
+
+        [Fact]
+        public void LinksFileImagesUnderTheDefaultUserSubcategory()
+        {
+            Guid first = InsertImage(user, 100, "Sun");
+            Guid second = InsertImage(user, 101, "Sea");
+            Assert.Equal(ErrorCode.Success, DataProvider.SynchronousLinkAsset(artSubcategory, first, EnumAssetType.RasterImage));
+            Assert.Equal(ErrorCode.Success, DataProvider.SynchronousLinkAsset(artSubcategory, second, EnumAssetType.RasterImage));
+            Assert.Equal(ErrorCode.Success, DataProvider.SynchronousLinkAsset(artSubcategory, first, EnumAssetType.RasterImage));
+            // Both join the user art collection's graph (1) under the subcategory (4), in order.
+            Assert.Equal(new[] { new object[] { 1L, 4L, 1L, 100L }, new object[] { 1L, 4L, 2L, 101L } },
+                Arcs().Select(r => r.ToArray()).ToArray());
+
+            // A collection holds categories, not images.
+            Guid collection = user.getGuidValue("SELECT aAsset FROM Assets WHERE aId = 2;");
+            Assert.Equal(ErrorCode.DataLayer_CouldNotLinkAssets, DataProvider.SynchronousLinkAsset(collection, first, EnumAssetType.RasterImage));
+
+            Assert.Equal(ErrorCode.Success, DataProvider.SynchronousUnlinkAsset(artSubcategory, first, EnumAssetType.RasterImage));
+            Assert.Equal(101L, Assert.Single(Arcs())[3]);
+        }
+
+        [Fact]
+        public void TagsFavouritesAndFriendlyNamesOfUserAssets()
+        {
+            Guid sun = InsertImage(user, 100, "Sun");
+            Guid sea = InsertImage(user, 101, "Sea");
+            WritingService writer = WritingService.Writer;
+            Assert.Equal(ErrorCode.Success, writer.WriteMetadata(user, sun, new Metadata { Tags = new List<string> { "Beach", "summer's" }, Favorite = true }, true));
+            Assert.Equal(ErrorCode.Success, writer.WriteMetadata(user, sea, new Metadata { Tags = new List<string> { "beach" } }, true));
+
+            // The user search matches tags case-blind, and every keyword must match.
+            Func<string[], List<Guid>> search = words => user.getGuidValues(
+                "SELECT aAsset FROM Assets WHERE " + LocalSearchSupport.GetKeywordSql(words.ToList()) + " ORDER BY aId;");
+            Assert.Equal(new[] { sun, sea }, search(new[] { "BEACH" }));
+            Assert.Equal(new[] { sun }, search(new[] { "beach", "Summer's" }));
+            Assert.Equal(user.getIntValue("SELECT COUNT(*) FROM Assets;"), search(new[] { "!all" }).Count);
+
+            // Writing the tags again replaces them.
+            Assert.Equal(ErrorCode.Success, writer.WriteMetadata(user, sun, new Metadata { Tags = new List<string> { "Dune" }, Favorite = true }, true));
+            Assert.Equal(new[] { sea }, search(new[] { "beach" }));
+
+            Assert.Equal(new[] { sun }, LocalSearchSupport.GetUserMetadataFavorites());
+            Assert.Equal(ErrorCode.Success, DataProvider.SynchronousSetFavorite(sea, true));
+            Assert.Equal(ErrorCode.Success, DataProvider.SynchronousSetFavorite(sun, false));
+            Assert.Equal(new[] { sea }, LocalSearchSupport.GetUserMetadataFavorites());
+
+            Assert.Equal("Sea", DataProvider.SynchronousGetFriendlyName(SearchRequest.EnumTargetRepository.User, EnumAssetType.RasterImage, sea));
+            Assert.Equal("My Art", DataProvider.SynchronousGetFriendlyName(SearchRequest.EnumTargetRepository.User, EnumAssetType.ArtSubCategory, artSubcategory));
+        }
+
+        [Fact]
+        public void DeleteRemovesTheAssetWithItsDataLinksAndTags()
+        {
+            Guid sun = InsertImage(user, 100, "Sun");
+            Guid sea = InsertImage(user, 101, "Sea");
+            DataProvider.SynchronousLinkAsset(artSubcategory, sun, EnumAssetType.RasterImage);
+            DataProvider.SynchronousLinkAsset(artSubcategory, sea, EnumAssetType.RasterImage);
+            WritingService.Writer.WriteMetadata(user, sun, new Metadata { Tags = new List<string> { "beach" }, Favorite = true }, true);
+
+            Assert.Equal(ErrorCode.Success, DataProvider.SynchronousDeleteAsset(sun));
+
+            Assert.Equal(new[] { "Sea" }, user.getStringValues("SELECT aFriendly FROM Assets WHERE aId >= 100;"));
+            foreach (string table in new[] { "Blobs", "RenderedBlobs", "ImageAttributes" })
+            {
+                Assert.Equal(1, user.getIntValue("SELECT COUNT(*) FROM " + table + ";"));
+            }
+            Assert.Equal(101L, Assert.Single(Arcs())[3]);
+            Assert.Equal(0, user.getIntValue("SELECT COUNT(*) FROM AssetTags;"));
+            Assert.Empty(LocalSearchSupport.GetUserMetadataFavorites());
+            Assert.Equal(ErrorCode.ActionNotSupportedForType, DataProvider.SynchronousDeleteAsset(sun));
+        }
+
+        [Fact]
+        public void ThumbnailsFlushToTheCacheAndLoadFromRenderedBlobs()
+        {
+            Guid mine = InsertImage(user, 100, "Sun");
+            Assert.Equal(new byte[] { 9, 100 }, LocalSearchSupport.GetBlobByAssetId(EnumAssetType.RasterImage,
+                SearchResponseItem.EnumSourceRepository.User, Guid.Empty, mine));
+
+            // Downloaded thumbnails wait in the writer's queue until a load pass flushes them.
+            Guid online = Guid.NewGuid();
+            WritingService writer = WritingService.Writer;
+            writer.addItemToThumbCache(new RasterImageAsset(online) { RenderBlob = new byte[] { 7, 7 } });
+            writer.addItemToThumbCache(new ProjectAsset(Guid.NewGuid()) { RenderBlob = new byte[] { 8 } });
+            Assert.Equal(ErrorCode.Success, writer.WriteThumbnails(DbFactory.ThumbnailCache));
+            Assert.Empty(writer.thumbnailCache);
+            Assert.Equal(new byte[] { 7, 7 }, cache.getBlobValue("SELECT LENGTH(rbBlob), rbBlob FROM RenderedBlobs WHERE rbId IN " +
+                "(SELECT aRenders FROM Assets WHERE aAsset = " + cache.sqlGuid(online) + ");"));
+            Assert.Equal(EnumAssetType.RasterImage, SearchService.getAssetType(cache, online));
+
+            // A second flush of the same asset replaces its thumbnail in place.
+            writer.addItemToThumbCache(new RasterImageAsset(online) { RenderBlob = new byte[] { 6 } });
+            Assert.Equal(ErrorCode.Success, writer.WriteThumbnails(cache));
+            Assert.Equal(2, cache.getIntValue("SELECT COUNT(*) FROM RenderedBlobs;"));
+        }
+
+        [Fact]
+        public void CategoryTreeAndShapesComeFromTheEmbeddedTables()
+        {
+            // Master has neither, so the cache falls back to NewCatNewSubcat.txt and shapes.txt.
+            CachingService cs = DataProvider._cs;
+            typeof(CachingService).GetField("sourceDb", Private).SetValue(cs, master);
+            typeof(CachingService).GetMethod("SetupArtCategoryTree", Private).Invoke(cs, null);
+            typeof(CachingService).GetMethod("SetupShapes", Private).Invoke(cs, null);
+
+            IAssetHierarchy root = (IAssetHierarchy)Assert.Single(DataProvider.GetArtCategoryTree());
+            Assert.Equal(new[] { "Animals", "Holidays", "Nature" }, root.Children.Select(c => c.FriendlyName));
+            Assert.Equal(new[] { "Birds", "Pets" }, ((IAssetHierarchy)root.Children[0]).Children.Select(c => c.FriendlyName));
+            Assert.All(((IAssetHierarchy)root.Children[0]).Children, c => Assert.Equal(EnumAssetType.ArtSubCategory, c.AssetType));
+            // Callers get a copy of the tree.
+            root.Children.Clear();
+            Assert.Equal(3, ((IAssetHierarchy)DataProvider.GetArtCategoryTree()[0]).Children.Count);
+
+            // Shapes reach the models through an asset request, as the ready-made shapes ask.
+            ResponseHandler request = new ResponseHandler { AssetTypes = new List<EnumAssetType> { EnumAssetType.ShapeAsset } };
+            AssetRequestResponse response = null;
+            using (ManualResetEvent done = new ManualResetEvent(false))
+            {
+                request.AssetRequestCompleted += (s, e) => { response = e.response; done.Set(); };
+                Assert.Equal(ErrorCode.Success, DataProvider.GetAssetsOfType(request));
+                Assert.True(done.WaitOne(10000));
+            }
+            List<ShapeAsset> shapes = response.Assets.Cast<ShapeAsset>().ToList();
+            Assert.Equal(new[] { 1.0, 1.0, 1.0, 2.0 }, shapes.Select(s => s.AspectRatio));
+            Assert.Equal(new[] { true, true, true, false }, shapes.Select(s => s.Editable));
+            Assert.Equal("M50,0 L100,100 L0,100 Z", shapes[2].Data);
+        }
+
+        [Fact]
+        public void ProjectFilesOpenByHandleServeTheirImagesAndClose()
+        {
+            string path = Path.Combine(dir, "card.psProj");
+            Guid handle;
+            ProjectAsset project;
+            Assert.Equal(ErrorCode.DbSelection, DataProvider.SynchronousOpenProject(path, out handle, out project));
+            Assert.Null(project);
+            Assert.Equal(DbFactory.computeDatabaseHandle("Data Source=" + path.ToUpper()), handle);
+
+            Database file = DbFactory.GetDatabaseFromHandle(handle);
+            Guid image = InsertImage(file, 10, "Photo");
+            ImageAsset img;
+            Assert.Equal(ErrorCode.Success, DataProvider.SynchronousFetchImage(handle, image, out img));
+            Assert.Equal(new object[] { "Photo", "Photo.png", 640.0, 480.0, 3L }, new object[] { img.FriendlyName, img.OriginalFilename, img.ImageWidth, img.ImageHeight, img.Size });
+            Assert.Equal(new byte[] { 1, 2, 3 }, ((IAssetBlob)img).Blob);
+            Assert.Equal(new byte[] { 9, 10 }, img.RenderBlob);
+
+            // Saving over a file that is still open elsewhere is the caller's race.
+            Guid saved;
+            Assert.Equal(ErrorCode.DataLayer_CallerResponsibleRace, DataProvider.SynchronousSaveProject(Guid.NewGuid(), path, new ProjectAsset(Guid.NewGuid()), null, out saved));
+
+            Assert.Equal(ErrorCode.Success, DataProvider.SynchronousCloseProject(handle));
+            Assert.Equal(ErrorCode.DbNotFound, DataProvider.SynchronousFetchImage(handle, image, out img));
+
+            // Reopened, the file passes the product check and serves the same image.
+            DataProvider.SynchronousOpenProject(path, out handle, out project);
+            Assert.Equal(ErrorCode.Success, DataProvider.SynchronousFetchImage(handle, image, out img));
+            DataProvider.SynchronousCloseProject(handle);
+        }
+
+        [Fact]
+        public void ImportsNeedTheTemplatesDatabaseAndTheFolder()
+        {
+            string folder = Path.Combine(dir, "Party");
+            Assert.Equal(ErrorCode.DataLayer_DatabaseRequired, DataProvider.SynchronousAddProjectSet(Guid.Empty, folder));
+            ReadDatabase.projectTemplateStdDb = Build("projectTemplatesStd.psDb", false);
+            Assert.Equal(ErrorCode.DataLayer_DirectoryDoesNotExist, DataProvider.SynchronousAddTemplateGroup(Guid.Empty, folder));
+        }
+    }
+}
