@@ -234,7 +234,7 @@ namespace PrintShop.Tests.SolmetixData
         }
 
         [Fact]
-        public void CategoryTreeAndShapesComeFromTheEmbeddedTables()
+        public void CategoryTreeShapesAndDefaultBrushComeFromTheAssembly()
         {
             // Master has neither, so the cache falls back to NewCatNewSubcat.txt and shapes.txt.
             CachingService cs = DataProvider._cs;
@@ -263,6 +263,11 @@ namespace PrintShop.Tests.SolmetixData
             Assert.Equal(new[] { 1.0, 1.0, 1.0, 2.0 }, shapes.Select(s => s.AspectRatio));
             Assert.Equal(new[] { true, true, true, false }, shapes.Select(s => s.Editable));
             Assert.Equal("M50,0 L100,100 L0,100 Z", shapes[2].Data);
+
+            RasterImageAsset brush;
+            Assert.Equal(ErrorCode.Success, DataProvider.SynchronousGetDefaultImageBrush(out brush));
+            Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, ((IAssetBlob)brush).Blob.Take(4));
+            Assert.Equal(((IAssetBlob)brush).Blob.Length, brush.Size);
         }
 
         [Fact]
