@@ -98,7 +98,7 @@ namespace Solmetix.Data.Model
                 ria.LastUsed = 0;
                 ria.ImageWidth = 256;
                 ria.ImageHeight = 256;
-                ria.ImageFormat = EnumImageFormat.PNG;
+                ria.ImageFormat = EnumImageFormat.Png;
                 ria.ImageType = EnumImageType.Brush;
                 ria.ImageUnit = EnumMeasurementUnit.Pixels;
                 ria.Size = bits.Length;
@@ -243,13 +243,10 @@ namespace Solmetix.Data.Model
                     break;
                 }
 
-                // On the first pass the header is dropped and the following line is read and also
-                // discarded without parsing. The first data row after the header is therefore
-                // never added.
+                // The first line is the header.
                 if (firstLine)
                 {
                     firstLine = false;
-                    line = stream.ReadLine();
                 }
                 else
                 {
