@@ -156,7 +156,7 @@ namespace Solmetix.Controls
             var layer = new LayerData();
             layer.Id = Guid.NewGuid();
             layer.FriendlyName = (string)Application.Current.FindResource("DefaultPageMarkupFriendlyName");
-            layer.LayerType = LayerTypes.PageMarkupLayer;
+            layer.LayerType = LayerTypes.PageMarkup;
 
             return layer;
         }

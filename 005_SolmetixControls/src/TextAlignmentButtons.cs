@@ -6,7 +6,7 @@ using System.Windows.Media.Imaging;
 using Solmetix.Controls.EventArguments;
 using Solmetix.Controls.Properties;
 
-using Microsoft.Windows.Controls.Ribbon;
+using System.Windows.Controls.Ribbon;
 using Solmetix.PrintShop.SKUs;
 
 
@@ -77,10 +77,10 @@ namespace Solmetix.Controls
 
             // The slot order matters: ClearSelection and the click handler loop over every slot,
             // and slot 3 must stay Justify for SetFullJustificationVisibility.
-            btnAlignment[0] = CreateMenuItem(TextAlignment.Left, "Align Left", Resources.Align_Left);
-            btnAlignment[1] = CreateMenuItem(TextAlignment.Center, "Align Center", Resources.Align_Center);
-            btnAlignment[2] = CreateMenuItem(TextAlignment.Right, "Align Right", Resources.Align_Right);
-            btnAlignment[3] = CreateMenuItem(TextAlignment.Justify, "Justify", Resources.Align_Justify);
+            btnAlignment[0] = CreateMenuItem(TextAlignment.Left, "Align Left", Properties.Resources.Align_Left);
+            btnAlignment[1] = CreateMenuItem(TextAlignment.Center, "Align Center", Properties.Resources.Align_Center);
+            btnAlignment[2] = CreateMenuItem(TextAlignment.Right, "Align Right", Properties.Resources.Align_Right);
+            btnAlignment[3] = CreateMenuItem(TextAlignment.Justify, "Justify", Properties.Resources.Align_Justify);
 
             btnAlignment[0].IsChecked = true;
             Items.Add(btnAlignment[0]);
@@ -93,9 +93,9 @@ namespace Solmetix.Controls
             // handler must skip nulls.
             if (SKU.AllowVerticalAlignment)
             {
-                verticalAlignmentButtons[0] = CreateMenuItem(TextVerticalAlignment.Top, "Align Top", Resources.Align_Top);
-                verticalAlignmentButtons[1] = CreateMenuItem(TextVerticalAlignment.Center, "Align Middle", Resources.Align_Middle);
-                verticalAlignmentButtons[2] = CreateMenuItem(TextVerticalAlignment.Bottom, "Align Bottom", Resources.Align_Bottom);
+                verticalAlignmentButtons[0] = CreateMenuItem(TextVerticalAlignment.Top, "Align Top", Properties.Resources.Align_Top);
+                verticalAlignmentButtons[1] = CreateMenuItem(TextVerticalAlignment.Center, "Align Middle", Properties.Resources.Align_Middle);
+                verticalAlignmentButtons[2] = CreateMenuItem(TextVerticalAlignment.Bottom, "Align Bottom", Properties.Resources.Align_Bottom);
 
                 // Middle matches the property default TextVerticalAlignment.Center.
                 verticalAlignmentButtons[1].IsChecked = true;

@@ -113,12 +113,12 @@ namespace Solmetix.Controls.Headline {
             ApplyLineWarp(text3dParameters.ShapeWarp, textLinesGeometry);
 
             textLinesGeometry.ForEach(l => geomList.AddRange(l.PathGeometryList));
-            geomList.ForEach(l => combinedGeom.AddGeometry(l));
             if (text3dParameters.PathFigure != null) {
                 PutTextOnPath(geomList, text3dParameters, 0);
             }
 
             RandomlyDisplaceEachCharacter(text3dParameters, geomList);
+            geomList.ForEach(l => combinedGeom.AddGeometry(l));
             return new List<PathGeometry>() { combinedGeom };
         }
 

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
 using Solmetix.Common.Data.Project;
-using Solmetix.Common.Data.Project.Properties;
 using Solmetix.Common.Data.Project.Warps.Character;
 using Solmetix.Common.Data.Project.Warps.Line;
 using Camera = System.Windows.Media.Media3D.Camera;

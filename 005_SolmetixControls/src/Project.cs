@@ -1,0 +1,30 @@
+using System;
+using Solmetix.Common.Data;
+
+namespace Solmetix.Controls
+{
+    /// <summary>
+    /// A project document together with the asset it was opened from and where it came from. A
+    /// blank project has no asset yet, so its id is Guid.Empty.
+    /// </summary>
+    public class Project
+    {
+        public enum Location
+        {
+            Blank
+        }
+
+        public Project(Guid assetId, ProjectData data, Location source)
+        {
+            AssetId = assetId;
+            Data = data;
+            Source = source;
+        }
+
+        public Guid AssetId { get; private set; }
+
+        public ProjectData Data { get; private set; }
+
+        public Location Source { get; private set; }
+    }
+}
