@@ -28,6 +28,14 @@ namespace Solmetix.Controls
         /// instead of a fixed colour.
         /// </summary>
         private Dictionary<RibbonRadioButton, Brush> _enabledBorders = new Dictionary<RibbonRadioButton, Brush>();
+        /// <summary>
+        /// Makes the style keyed on AlignmentControl in Themes/Generic.xaml supply the nine parts.
+        /// </summary>
+        static AlignmentControl()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(AlignmentControl), new FrameworkPropertyMetadata(typeof(AlignmentControl)));
+        }
+
         public AlignmentControl()
         {
 

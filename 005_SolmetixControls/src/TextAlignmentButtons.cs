@@ -82,7 +82,8 @@ namespace Solmetix.Controls
             btnAlignment[2] = CreateMenuItem(TextAlignment.Right, "Align Right", Properties.Resources.Align_Right);
             btnAlignment[3] = CreateMenuItem(TextAlignment.Justify, "Justify", Properties.Resources.Align_Justify);
 
-            btnAlignment[0].IsChecked = true;
+            // Center matches the property default TextAlignment.Center.
+            btnAlignment[1].IsChecked = true;
             Items.Add(btnAlignment[0]);
             Items.Add(btnAlignment[1]);
             Items.Add(btnAlignment[2]);

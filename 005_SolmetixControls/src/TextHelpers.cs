@@ -142,6 +142,7 @@ namespace Solmetix.Controls
                 }
 
                 var context = pointer.GetPointerContext(LogicalDirection.Forward);
+                int length = 0;
                 if (context == TextPointerContext.ElementEnd && pointer.Parent is Paragraph)
                 {
                     count++;
@@ -152,13 +153,14 @@ namespace Solmetix.Controls
                 }
                 else if (context == TextPointerContext.Text)
                 {
-                    int length = pointer.GetTextRunLength(LogicalDirection.Forward);
+                    length = pointer.GetTextRunLength(LogicalDirection.Forward);
                     count += length;
                 }
 
                 if (count >= index)
                 {
-                    return pointer.GetPositionAtOffset(Math.Max(index - count, 0), LogicalDirection.Forward);
+                    // Inside a text run the offset is counted from the run's start.
+                    return pointer.GetPositionAtOffset(Math.Max(index - count + length, 0), LogicalDirection.Forward);
                 }
             }
 

@@ -38,6 +38,15 @@ namespace Solmetix.Controls
 
         public event ZoomAndFitControl_ZoomChanged ZoomChangedEvent;
 
+        /// <summary>
+        /// Makes the style keyed on ZoomAndFitControl in Themes/Generic.xaml supply the parts, for
+        /// subclasses too.
+        /// </summary>
+        static ZoomAndFitControl()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(ZoomAndFitControl), new FrameworkPropertyMetadata(typeof(ZoomAndFitControl)));
+        }
+
         protected double ZoomValue
         {
             get { return _zoomValue; }
