@@ -10,7 +10,8 @@ namespace Svg2Xaml
         }
 
         /// <summary>
-        /// Filters, masks and other effects are left out of the drawing.
+        /// Filters and masks, which the reader does not draw, are left out quietly; otherwise art
+        /// that uses them is refused with NotSupportedException.
         /// </summary>
         public bool IgnoreEffects { get; private set; }
     }
