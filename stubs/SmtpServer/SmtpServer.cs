@@ -47,27 +47,27 @@ namespace Smtp.Stub
         {
             while (true)
             {
+                TcpClient client;
                 try
                 {
-                    using (var client = _listener.AcceptTcpClient())
+                    client = _listener.AcceptTcpClient();
+                }
+                catch (Exception)
+                {
+                    // Stopped.
+                    return;
+                }
+
+                using (client)
+                {
+                    try
                     {
                         Converse(client.GetStream());
                     }
-                }
-                catch (ObjectDisposedException)
-                {
-                    return;
-                }
-                catch (SocketException)
-                {
-                    if (!_listener.Server.IsBound)
+                    catch (Exception)
                     {
-                        return;
+                        // The client went away or broke the protocol; wait for the next one.
                     }
-                }
-                catch (IOException)
-                {
-                    // The client went away; wait for the next one.
                 }
             }
         }

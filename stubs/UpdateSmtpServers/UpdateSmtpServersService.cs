@@ -19,20 +19,17 @@ namespace UpdateSmtpServers.Stub
         private static readonly XNamespace SoapNamespace = "http://schemas.xmlsoap.org/soap/envelope/";
 
         private readonly HttpListener _listener = new HttpListener();
-        private readonly Thread _thread;
+        private readonly Dictionary<string, string> _servers;
 
         /// <param name="address">The service address, e.g. http://127.0.0.1:8080/UpdateSmtpServers.asmx</param>
         /// <param name="servers">"host:port|ssl" by server name: AOL, Gmail, Live, Yahoo, YahooPlus.</param>
         public UpdateSmtpServersService(Uri address, IDictionary<string, string> servers)
         {
-            Servers = new Dictionary<string, string>(servers);
+            _servers = new Dictionary<string, string>(servers);
             _listener.Prefixes.Add(new Uri(address, "/").ToString());
             _listener.Start();
-            _thread = new Thread(Serve) { IsBackground = true };
-            _thread.Start();
+            new Thread(Serve) { IsBackground = true }.Start();
         }
-
-        public IDictionary<string, string> Servers { get; private set; }
 
         public void Dispose()
         {
@@ -53,30 +50,35 @@ namespace UpdateSmtpServers.Stub
                     return;
                 }
 
-                using (var response = context.Response)
+                try
                 {
-                    string operation = null;
-                    try
-                    {
-                        using (var reader = new StreamReader(context.Request.InputStream))
-                        {
-                            var envelope = XDocument.Parse(reader.ReadToEnd());
-                            operation = envelope.Root.Element(SoapNamespace + "Body").Elements().First().Name.LocalName;
-                        }
+                    Answer(context);
+                }
+                catch (Exception)
+                {
+                    // The client went away; wait for the next one.
+                }
+            }
+        }
 
-                        string server;
-                        if (operation.StartsWith("Update", StringComparison.Ordinal) && Servers.TryGetValue(operation.Substring("Update".Length), out server))
-                        {
-                            Write(response, 200, string.Format("<{0}Response xmlns=\"{1}\"><{0}Result>{2}</{0}Result></{0}Response>", operation, ServiceNamespace, SecurityElement.Escape(server)));
-                            continue;
-                        }
-                    }
-                    catch (Exception)
-                    {
-                        // Answered with a fault below.
-                    }
+        private void Answer(HttpListenerContext context)
+        {
+            using (var response = context.Response)
+            {
+                string operation;
+                using (var reader = new StreamReader(context.Request.InputStream))
+                {
+                    operation = XDocument.Parse(reader.ReadToEnd()).Root.Element(SoapNamespace + "Body").Elements().First().Name.LocalName;
+                }
 
-                    Write(response, 500, string.Format("<soap:Fault><faultcode>soap:Client</faultcode><faultstring>Unknown operation: {0}</faultstring></soap:Fault>", SecurityElement.Escape(operation ?? string.Empty)));
+                string server;
+                if (operation.StartsWith("Update", StringComparison.Ordinal) && _servers.TryGetValue(operation.Substring("Update".Length), out server))
+                {
+                    Write(response, 200, string.Format("<{0}Response xmlns=\"{1}\"><{0}Result>{2}</{0}Result></{0}Response>", operation, ServiceNamespace, SecurityElement.Escape(server)));
+                }
+                else
+                {
+                    Write(response, 500, string.Format("<soap:Fault><faultcode>soap:Client</faultcode><faultstring>Unknown operation: {0}</faultstring></soap:Fault>", SecurityElement.Escape(operation)));
                 }
             }
         }
