@@ -26,6 +26,7 @@ namespace PrintShop.Tests.CommonUtilities
         public SmtpClientTests()
         {
             Directory.CreateDirectory(_folder);
+            MonoWcf.PassAssembliesItCannotScan(() => new UpdateSmtpServersSoapClient());
         }
 
         public void Dispose()

@@ -26,7 +26,8 @@ namespace PrintShop.Tests.FacebookInteraction
         private const string ServiceAddress = "http://127.0.0.1:48741/UpdateFacebookSettings.asmx";
 
         // Where the loader keeps the library, and the stand-in library that the service serves.
-        private static readonly string KeptLibrary = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Solmetix", "Facebook", "Facebook.dll");
+        // Read each time: other tests point the application-data folder elsewhere.
+        private static string KeptLibrary => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Solmetix", "Facebook", "Facebook.dll");
         private static readonly string ServedLibrary = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Facebook.dll");
 
         private readonly string _folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
@@ -34,6 +35,7 @@ namespace PrintShop.Tests.FacebookInteraction
         public FacebookModelLoaderTests()
         {
             Directory.CreateDirectory(_folder);
+            MonoWcf.PassAssembliesItCannotScan(() => new UpdateFacebookSettingsSoapClient());
         }
 
         public void Dispose()
