@@ -1,7 +1,5 @@
 using System.ComponentModel.Composition;
 using System.Windows;
-using Solmetix.Common.Data.Design;
-using Solmetix.Common.Data.Project.DesignDesk;
 using Solmetix.Common.Utilities;
 using Solmetix.Data.Model;
 using Solmetix.PrintShop.Interfaces;

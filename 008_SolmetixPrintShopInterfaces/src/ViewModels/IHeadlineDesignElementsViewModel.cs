@@ -1,9 +1,7 @@
 using System.Collections.ObjectModel;
 using System.Windows.Media;
 using Solmetix.Common.Data;
-using Solmetix.PrintShop.Interfaces.Messages;
 using Solmetix.PrintShop.Interfaces.ProjectModel.DesignElements;
-using Solmetix.PrintShop.Interfaces.Utilities;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;

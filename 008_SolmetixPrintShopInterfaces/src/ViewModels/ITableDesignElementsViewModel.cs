@@ -1,5 +1,4 @@
 using System.Collections.ObjectModel;
-using Solmetix.PrintShop.Interfaces.Messages;
 using Solmetix.PrintShop.Interfaces.ProjectModel.DesignElements;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
