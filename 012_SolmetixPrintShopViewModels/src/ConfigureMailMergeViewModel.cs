@@ -40,7 +40,6 @@ namespace Solmetix.PrintShop.ViewModels
         {
         }
 
-        [ImportingConstructor]
         public ConfigureMailMergeViewModel(ContactSources contactSourceType, bool loadDialogBeforeCredentials = false)
         {
             // The Outlook check runs once here, so Outlook only shows up as a source if it was

@@ -924,7 +924,7 @@ namespace Solmetix.PrintShop.ViewModels
                 catch (IOException ex)
                 {
                     Logger.SLogException(this, Logger.Level.DEBUG, "GetColumnDefinitions failed", ex);
-                    ShowError.ShowErrorDialog(AppErrors.Error_Common_FileOpenErrorFormat, ex);
+                    ShowError.ShowErrorDialog(AppErrors.Error_Common_FileOpenErrorFormat, ex, null);
                     FlatFileName = string.Empty;
                     return columnDefinitions;
                 }

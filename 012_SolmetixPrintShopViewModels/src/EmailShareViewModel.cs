@@ -5,6 +5,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Solmetix.Common.Data;
 using Solmetix.Common.Utilities;
+using AppMessages = Solmetix.Common.Utilities.AppMessages;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using Solmetix.PrintShop.ProjectModel;

@@ -10,10 +10,9 @@ using GalaSoft.MvvmLight.Messaging;
 namespace Solmetix.PrintShop.ViewModels
 {
     /// <summary>
-    /// Exported under the ContactDetailsViewModel contract rather than its own type, so imports of
-    /// this class by its own type find no export.
+    /// Edits or inserts one address-book event.
     /// </summary>
-    [Export( typeof( ContactDetailsViewModel ) )]
+    [Export( typeof( EventDetailsViewModel ) )]
     public class EventDetailsViewModel : PrintShopViewModelBase, IDataErrorInfo
     {
         private const string GENERIC_ERROR_MB_HEADER = "Event Information Is Invalid";

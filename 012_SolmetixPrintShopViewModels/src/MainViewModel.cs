@@ -1,8 +1,6 @@
 using System.ComponentModel.Composition;
 using Solmetix.PrintShop.Interfaces;
 using Solmetix.PrintShop.Interfaces.ProjectModel;
-using Solmetix.PrintShop.ViewModels.Support;
-using Solmetix.PrintShop.ViewModels.Windows;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using System.Windows;

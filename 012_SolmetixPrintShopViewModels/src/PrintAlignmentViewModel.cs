@@ -9,7 +9,7 @@ using System.Windows.Markup;
 using Solmetix.Common.Data;
 using Solmetix.Common.Utilities;
 using Solmetix.PrintShop.Models;
-using Solmetix.PrintShop.SKUs.Constants;
+using System.Printing;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using Unit = Solmetix.Common.Utilities.UnitConversion.Unit;

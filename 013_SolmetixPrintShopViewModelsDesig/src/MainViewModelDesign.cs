@@ -1,13 +1,7 @@
 using System.Windows;
 using System.Windows.Input;
-using Solmetix.Common.ProductCatalog;
-using Solmetix.PrintShop.Interfaces.Managers;
-using Solmetix.PrintShop.Interfaces.Managers.Invoke;
-using Solmetix.PrintShop.Interfaces.Managers.UI;
 using Solmetix.PrintShop.Interfaces.ProjectModel;
-using Solmetix.PrintShop.Interfaces.Services.XPressService;
 using Solmetix.PrintShop.Interfaces.ViewModels;
-using Solmetix.PrintShop.Interfaces.Views;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Threading;
 using GalaSoft.MvvmLight.Messaging;

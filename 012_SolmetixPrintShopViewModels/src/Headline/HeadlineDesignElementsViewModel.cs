@@ -985,7 +985,7 @@ namespace Solmetix.PrintShop.ViewModels.Headline
 
         private void UpdateOuterOutlineBrushToReflectCurrentItemsList()
         {
-            var newVal = Brushes.Black;
+            Brush newVal = Brushes.Black;
             if (_headlineTextElements.Any())
             {
                 newVal = _headlineTextElements.First().OuterOutlineBrush;
