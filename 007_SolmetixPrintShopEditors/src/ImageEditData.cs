@@ -1,7 +1,7 @@
 using System;
 using Solmetix.Common.Data;
 using Solmetix.Common.Data.Project;
-using Solmetix.PrintShop.SKUs.Constants;
+using static Solmetix.PrintShop.SKUs.Constants;
 using Size = System.Windows.Size;
 
 namespace Solmetix.PrintShop.Editors

@@ -11,6 +11,7 @@ using Solmetix.Common.Data;
 using Solmetix.Common.Data.Project;
 using Solmetix.Common.Utilities;
 using Solmetix.Controls;
+using Solmetix.Controls.StateController;
 using Solmetix.UI.Editors.EventArguments;
 using Leadtools;
 using Leadtools.ImageProcessing;
