@@ -155,6 +155,8 @@ namespace Solmetix.PrintShop.ViewModels
             _contact.PrimaryCountry = _originalContact.PrimaryCountry;
             _contact.PrimaryState = _originalContact.PrimaryState;
             _contact.PrimaryZip = _originalContact.PrimaryZip;
+            _contact.SecondaryAddressLine1 = _originalContact.SecondaryAddressLine1;
+            _contact.SecondaryAddressLine2 = _originalContact.SecondaryAddressLine2;
             _contact.SecondaryCity = _originalContact.SecondaryCity;
             _contact.SecondaryCountry = _originalContact.SecondaryCountry;
             _contact.SecondaryPhone = _originalContact.SecondaryPhone;
