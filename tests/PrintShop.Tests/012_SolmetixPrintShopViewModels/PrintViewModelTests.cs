@@ -59,12 +59,19 @@ namespace PrintShop.Tests.ViewModels
             Assert.Equal(5, wizard.SelectedIndex);
             Assert.True(wizard.FinishIsVisible && !wizard.NextIsVisible && wizard.PreviousIsVisible);
             Assert.False(wizard.NextCommand.CanExecute(null));
-            wizard.FinishCommand.Execute(null);
+            try
+            {
+                wizard.FinishCommand.Execute(null);
 
-            var saved = new DoubleSidedPrintingModel();
-            Assert.True(saved.IsPrintOutputOrdered);
-            Assert.True(saved.IsPrintOutputFlippedHorizontally);
-            Assert.False(saved.IsPrintOutputFlippedVertically);
+                var saved = new DoubleSidedPrintingModel();
+                Assert.True(saved.IsPrintOutputOrdered);
+                Assert.True(saved.IsPrintOutputFlippedHorizontally);
+                Assert.False(saved.IsPrintOutputFlippedVertically);
+            }
+            finally
+            {
+                Solmetix.PrintShop.Models.Properties.Settings.Default.Reset();
+            }
 
             wizard.PreviousCommand.Execute(null);
             Assert.Equal(4, wizard.SelectedIndex);
