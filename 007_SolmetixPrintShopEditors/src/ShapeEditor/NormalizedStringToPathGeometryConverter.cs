@@ -12,7 +12,8 @@ namespace Solmetix.PrintShop.Editors.ShapeEditor
     public class NormalizedStringToPathGeometryConverter
     {
         /// <summary>
-        /// Quadratic curves become the equal cubic ones, and arcs become short lines.
+        /// Quadratic curves become the equal cubic ones, arcs become short lines, and a closed
+        /// figure gets a last line back to its start if it has none.
         /// </summary>
         public object Convert(string normalizedData, double width, double height)
         {
@@ -39,6 +40,11 @@ namespace Solmetix.PrintShop.Editors.ShapeEditor
                             last = bezier.Point3;
                         }
                     }
+                }
+                // A closed figure must end on its start point, as the editor's handles expect.
+                if (figure.IsClosed && last != figure.StartPoint)
+                {
+                    editable.Segments.Add(new LineSegment(editable.StartPoint, true) { IsSmoothJoin = true });
                 }
                 geometry.Figures.Add(editable);
             }
