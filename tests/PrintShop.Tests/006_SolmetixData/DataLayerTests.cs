@@ -262,7 +262,7 @@ namespace PrintShop.Tests.SolmetixData
             List<ShapeAsset> shapes = response.Assets.Cast<ShapeAsset>().ToList();
             Assert.Equal(new[] { 1.0, 1.0, 1.0, 2.0 }, shapes.Select(s => s.AspectRatio));
             Assert.Equal(new[] { true, true, true, false }, shapes.Select(s => s.Editable));
-            Assert.Equal("M50,0 L100,100 L0,100 Z", shapes[2].Data);
+            Assert.Equal("M0.5,0 L1,1 L0,1 Z", shapes[2].Data);
 
             RasterImageAsset brush;
             Assert.Equal(ErrorCode.Success, DataProvider.SynchronousGetDefaultImageBrush(out brush));
