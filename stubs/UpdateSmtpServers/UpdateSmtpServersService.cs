@@ -31,6 +31,19 @@ namespace UpdateSmtpServers.Stub
             new Thread(Serve) { IsBackground = true }.Start();
         }
 
+        /// <summary>
+        /// Runs the stand-in: UpdateSmtpServers.Stub.exe ADDRESS [NAME=host:port|ssl ...], until Enter.
+        /// </summary>
+        public static void Main(string[] args)
+        {
+            var servers = args.Skip(1).Select(arg => arg.Split(new[] { '=' }, 2)).ToDictionary(pair => pair[0], pair => pair[1]);
+            using (new UpdateSmtpServersService(new Uri(args[0]), servers))
+            {
+                Console.WriteLine("Serving on " + args[0] + "; press Enter to stop.");
+                Console.ReadLine();
+            }
+        }
+
         public void Dispose()
         {
             _listener.Close();

@@ -38,20 +38,38 @@ namespace YahooContactsService
         private readonly Dictionary<string, string> _accessTokens = new Dictionary<string, string>();
 
         public YahooContactsServer(string consumerKey, string consumerSecret)
+            : this(consumerKey, consumerSecret, 0)
+        {
+        }
+
+        /// <param name="port">The port on 127.0.0.1; 0 takes a free one.</param>
+        public YahooContactsServer(string consumerKey, string consumerSecret, int port)
         {
             _consumerKey = consumerKey;
             _consumerSecret = consumerSecret;
             UserGuid = NewToken();
 
-            var probe = new TcpListener(IPAddress.Loopback, 0);
+            var probe = new TcpListener(IPAddress.Loopback, port);
             probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
 
             BaseAddress = "http://127.0.0.1:" + port;
             _listener.Prefixes.Add(BaseAddress + "/");
             _listener.Start();
             new Thread(Serve) { IsBackground = true }.Start();
+        }
+
+        /// <summary>
+        /// Runs the stand-in: YahooContactsService.exe PORT CONSUMER_KEY CONSUMER_SECRET, until Enter.
+        /// </summary>
+        public static void Main(string[] args)
+        {
+            using (var server = new YahooContactsServer(args[1], args[2], int.Parse(args[0])))
+            {
+                Console.WriteLine("Serving at " + server.BaseAddress + "; press Enter to stop.");
+                Console.ReadLine();
+            }
         }
 
         public string BaseAddress { get; private set; }
