@@ -4,6 +4,7 @@ using System.Windows;
 using GalaSoft.MvvmLight.Messaging;
 using Solmetix.Common.Utilities;
 using Solmetix.Common.Utilities.Analytics;
+using Solmetix.Controls;
 using Solmetix.Data.Model;
 using Solmetix.PrintShop.Interfaces;
 using Solmetix.PrintShop.Resources;
@@ -20,6 +21,7 @@ namespace PrintShop
     {
         private readonly IAnalyticsMonitor _analyticsMonitor = new DummyAnalyticsMonitor();
         private AppMessageHandlers _messageHandlers;
+        private readonly RunOnce _runOnce = new RunOnce();
 
         protected override void OnStartup(StartupEventArgs e)
         {
@@ -27,6 +29,20 @@ namespace PrintShop
 
             // Without a valid edition config the load fails and the program runs as the base edition.
             SKU.Load(Constants.SKUConfigFile);
+
+            // One instance at a time: a second one hands its command line to the first and exits.
+            RunOnce.Result running = _runOnce.Start(SKU.SProductTitle_FS);
+            if (running != RunOnce.Result.AppNotRunning)
+            {
+                _runOnce.PassArgsToFirstInstance(new List<string>(e.Args));
+                Messages.SShowError(running);
+                Shutdown();
+                return;
+            }
+
+            // The edition's splash image, a resource of this assembly, until the main window shows.
+            new SplashScreen(SKU.SplashResourceName).Show(true);
+
             Logger.SCreate(Constants.UserDataPath, (int)Logger.Level.Info, Logger.Constants.FileCount_Default);
 
             ErrorCode dataLayer = DataProvider.Init();
@@ -68,6 +84,7 @@ namespace PrintShop
 
             _analyticsMonitor.Stop();
             Logger.SStop();
+            _runOnce.Stop();
             base.OnExit(e);
         }
     }

@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using System.Windows;
+using Solmetix.Controls;
 using Solmetix.PrintShop.Interfaces;
 using Solmetix.PrintShop.ViewModels;
 
@@ -24,6 +25,43 @@ namespace PrintShop
         private void OpenAddressBook(object sender, RoutedEventArgs e)
         {
             WindowService.ShowDialog(target => new ManageAddressBookViewModel(target));
+        }
+
+        /// <summary>
+        /// The button's Tag names the source to import from.
+        /// </summary>
+        private void OpenContactImport(object sender, RoutedEventArgs e)
+        {
+            WindowService.ShowDialog(target => new ContactsViewModel(target, (ContactImportMethod)((FrameworkElement)sender).Tag));
+        }
+
+        /// <summary>
+        /// Made anew each time: the container's instance is shared and would keep a cancelled
+        /// dialog's selection.
+        /// </summary>
+        private void OpenMailMerge(object sender, RoutedEventArgs e)
+        {
+            WindowService.ShowDialog(target => new ConfigureMailMergeViewModel());
+        }
+
+        private void OpenUpcomingEvents(object sender, RoutedEventArgs e)
+        {
+            WindowService.ShowDialog(target => IoC.GetInstance<UpcomingEventsViewModel>());
+        }
+
+        private void OpenProductStore(object sender, RoutedEventArgs e)
+        {
+            WindowService.ShowDialog(target =>
+            {
+                var store = new ProductStoreViewModel(target);
+                store.SetProductStoreHtml();
+                return store;
+            });
+        }
+
+        private void OpenLog(object sender, RoutedEventArgs e)
+        {
+            LoggerWindow.SCreate(false);
         }
     }
 }

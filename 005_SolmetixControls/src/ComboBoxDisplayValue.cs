@@ -22,5 +22,20 @@ namespace Solmetix.Controls
         {
             return Display;
         }
+
+        /// <summary>
+        /// Entries with the same text and value are equal, so a combo box finds the entry that a
+        /// caller sets anew (ContactsViewModel's default delimiters) among its items.
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            var other = obj as ComboBoxDisplayValue;
+            return other != null && other.Display == Display && other.Value == Value;
+        }
+
+        public override int GetHashCode()
+        {
+            return (Display ?? string.Empty).GetHashCode() ^ (Value ?? string.Empty).GetHashCode();
+        }
     }
 }

@@ -197,6 +197,10 @@ namespace Solmetix.PrintShop.ViewModels
             // The copy is built from _contact as it stands now, so WithContact has to run before
             // any edits for cancel to restore the values the user started with.
             _originalContact = new ContactEntry(_contact);
+            // The copy starts with an empty Source and a new LastModifiedDate; cancel restores the
+            // contact's own.
+            _originalContact.Source = _contact.Source;
+            _originalContact.LastModifiedDate = _contact.LastModifiedDate;
         }
 
         #endregion // Helper methods

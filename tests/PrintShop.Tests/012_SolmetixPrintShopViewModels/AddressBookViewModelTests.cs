@@ -87,7 +87,7 @@ namespace PrintShop.Tests.ViewModels
         [Fact]
         public void EditContactCancelRestoresEveryFieldAndAKeptEditIsSaved()
         {
-            var contact = new ContactEntry { Prefix = "Dr", FirstName = "Rosa", LastName = "Marsh", SecondaryAddressLine1 = "1 Elm Rd", SecondaryAddressLine2 = "Flat 2" };
+            var contact = new ContactEntry { Prefix = "Dr", FirstName = "Rosa", LastName = "Marsh", SecondaryAddressLine1 = "1 Elm Rd", SecondaryAddressLine2 = "Flat 2", Source = "Google" };
             AddressBook.Instance.AddContact(contact);
             var details = new ContactDetailsViewModel();
 
@@ -98,7 +98,7 @@ namespace PrintShop.Tests.ViewModels
             contact.SecondaryAddressLine2 = string.Empty;
             Assert.False(details.SaveContactCommand.CanExecute(null));
             details.CancelCommand.Execute(null);
-            Assert.Equal(new[] { "Dr", "Rosa", "1 Elm Rd", "Flat 2" }, new[] { contact.Prefix, contact.FirstName, contact.SecondaryAddressLine1, contact.SecondaryAddressLine2 });
+            Assert.Equal(new[] { "Dr", "Rosa", "1 Elm Rd", "Flat 2", "Google" }, new[] { contact.Prefix, contact.FirstName, contact.SecondaryAddressLine1, contact.SecondaryAddressLine2, contact.Source });
 
             details.WithContact(contact, false);
             contact.FirstName = "Rose";

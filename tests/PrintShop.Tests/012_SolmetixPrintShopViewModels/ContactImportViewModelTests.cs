@@ -42,6 +42,8 @@ namespace PrintShop.Tests.ViewModels
             using (var dialogs = new Dialogs())
             {
                 var import = new ContactsViewModel(this, ContactImportMethod.FlatFile);
+                // The delimiter pickers find the default delimiters among their entries.
+                Assert.Equal(new[] { 0, 0 }, new[] { import.RowDelimiters.IndexOf(import.RowDelimiter), import.ColumnDelimiters.IndexOf(import.ColumnDelimiter) });
                 import.FlatFileName = string.Empty;
                 Assert.False(import.IsValid);
                 Assert.False(import.ImportFlatFileContactsCommand.CanExecute(null));
