@@ -25,5 +25,16 @@ namespace PrintShop
         {
             WindowService.ShowDialog(target => new ManageAddressBookViewModel(target));
         }
+
+        /// <summary>
+        /// A blank project, once made, opens in the open project's window.
+        /// </summary>
+        private void OpenBlankProject(object sender, RoutedEventArgs e)
+        {
+            if (WindowService.ShowDialog(target => new BlankProjectViewModel()) == true)
+            {
+                WindowService.ShowDialog(target => new OpenProjectViewModel(target));
+            }
+        }
     }
 }

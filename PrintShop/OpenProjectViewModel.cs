@@ -1,0 +1,146 @@
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using GalaSoft.MvvmLight;
+using PrintShop.ProjectModel;
+using Solmetix.Common.Data;
+using Solmetix.Common.Utilities;
+using Solmetix.PrintShop.ViewModels;
+using Solmetix.PrintShop.ViewModels.Headline;
+using Solmetix.PrintShop.ViewModels.RasterImage;
+using Solmetix.PrintShop.ViewModels.Table;
+
+namespace PrintShop
+{
+    /// <summary>
+    /// The open project's window (the design desk, which isn't in the tree, in its plainest form):
+    /// the project's pages, the elements of the selected page, the headline and table panels on
+    /// the selected element through the open project's change managers, and the desk's overlays.
+    /// </summary>
+    public class OpenProjectViewModel : ViewModelBase
+    {
+        private FacetData _selectedPage;
+        private List<DesignElement> _elements;
+        private DesignElement _selectedElement;
+
+        public OpenProjectViewModel(object messageTarget)
+        {
+            HeadlinePanel = new HeadlineDesignElementsViewModel(messageTarget, OpenProject.HeadlineChangeManager);
+            TablePanel = new TableDesignElementsViewModel(messageTarget, OpenProject.TableChangeManager);
+            OpenProject.HeadlineChangeManager.Selection = HeadlinePanel.DesignElements;
+            OpenProject.TableChangeManager.Selection = TablePanel.DesignElements;
+
+            HeadlineShapes = new HeadlineShapeOverlayViewModel();
+            HeadlinePositions = new HeadlinePositionsOverlayViewModel();
+            HeadlineProportions = new HeadlineProportionsOverlayViewModel();
+            Shapes = new ShapeOverlayViewModel((shapes, ex) =>
+            {
+                if (ex != null)
+                {
+                    Logger.SLogException(this, Logger.Level.Error, "The ready-made shapes were not found", ex);
+                }
+            });
+            RasterImageFrames = new RasterImageFramesOverlayViewModel();
+            Guides = new InsertGuideOverlayViewModel(RegionInfo.CurrentRegion.IsMetric, OpenProject.Data.ProjectType.Id);
+
+            SelectedPage = Pages.FirstOrDefault();
+        }
+
+        public HeadlineDesignElementsViewModel HeadlinePanel { get; private set; }
+        public TableDesignElementsViewModel TablePanel { get; private set; }
+
+        public HeadlineShapeOverlayViewModel HeadlineShapes { get; private set; }
+        public HeadlinePositionsOverlayViewModel HeadlinePositions { get; private set; }
+        public HeadlineProportionsOverlayViewModel HeadlineProportions { get; private set; }
+        public ShapeOverlayViewModel Shapes { get; private set; }
+        public RasterImageFramesOverlayViewModel RasterImageFrames { get; private set; }
+        public InsertGuideOverlayViewModel Guides { get; private set; }
+
+        public FacetDataList Pages
+        {
+            get { return OpenProject.Data.Children; }
+        }
+
+        /// <summary>
+        /// Selecting a page lists its elements, those inside groups included.
+        /// </summary>
+        public FacetData SelectedPage
+        {
+            get { return _selectedPage; }
+            set
+            {
+                _selectedPage = value;
+                _elements = new List<DesignElement>();
+                if (value != null)
+                {
+                    foreach (LayerData layer in value.Children)
+                    {
+                        AddElements(layer.Children);
+                    }
+                }
+                RaisePropertyChanged("SelectedPage");
+                RaisePropertyChanged("Elements");
+                SelectedElement = null;
+            }
+        }
+
+        public List<DesignElement> Elements
+        {
+            get { return _elements; }
+        }
+
+        /// <summary>
+        /// The headline panel works on the selected element when it is a headline, the table panel
+        /// when it is a table.
+        /// </summary>
+        public DesignElement SelectedElement
+        {
+            get { return _selectedElement; }
+            set
+            {
+                _selectedElement = value;
+                HeadlinePanel.DesignElements.Clear();
+                TablePanel.DesignElements.Clear();
+                if (value is HeadlineTextElement)
+                {
+                    HeadlinePanel.DesignElements.Add(value);
+                }
+                if (value is TableElement)
+                {
+                    TablePanel.DesignElements.Add(value);
+                }
+                RaisePropertyChanged("SelectedElement");
+                RaisePropertyChanged("SelectedTable");
+            }
+        }
+
+        public TableElement SelectedTable
+        {
+            get { return _selectedElement as TableElement; }
+        }
+
+        private void AddElements(IEnumerable<DesignElementData> elements)
+        {
+            foreach (DesignElementData data in elements)
+            {
+                if (data is HeadlineTextData)
+                {
+                    _elements.Add(new HeadlineTextElement((HeadlineTextData)data));
+                }
+                else if (data is TableData)
+                {
+                    _elements.Add(new TableElement((TableData)data));
+                }
+                else
+                {
+                    _elements.Add(new DesignElement(data));
+                }
+
+                if (data is ContainerData)
+                {
+                    AddElements(((ContainerData)data).Children);
+                }
+            }
+        }
+    }
+}

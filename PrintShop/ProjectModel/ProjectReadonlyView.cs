@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using GalaSoft.MvvmLight.Messaging;
+using Solmetix.Common.Data;
+using Solmetix.Common.Utilities;
+using Solmetix.Common.Utilities.AppMessages;
+using Solmetix.Controls.CommonDialogs;
+using Solmetix.Data.Model;
+using Solmetix.PrintShop.Interfaces.EventArguments;
+using Solmetix.PrintShop.ProjectModel;
+using Solmetix.PrintShop.Resources;
+using Solmetix.PrintShop.SKUs;
+
+namespace PrintShop.ProjectModel
+{
+    /// <summary>
+    /// The open project as the share screens see it: saved as a project file through the data
+    /// layer, or as a picture of its page (drawn by the PageRenderer stand-in). Each save ends with
+    /// SaveProjectCompleted, which gives the files written, or reports that nothing was written.
+    /// </summary>
+    public class ProjectReadonlyView : IProjectReadonlyViewWrapper
+    {
+        private const string REPLACE_FILE_PROMPT = "{0} already exists.\r\n\r\nDo you want to replace it?";
+        private const string REPLACE_FILE_HEADER = "Replace File";
+
+        private readonly ProjectData _project;
+
+        public ProjectReadonlyView(ProjectData project)
+        {
+            _project = project;
+        }
+
+        public event EventHandler<SaveProjectCompletedEventArgs> SaveProjectCompleted;
+
+        /// <summary>
+        /// The project file that the project was last saved to; null until it is saved.
+        /// </summary>
+        public string FileName { get; private set; }
+
+        /// <summary>
+        /// Asks for a project file and saves the project to it.
+        /// </summary>
+        public AppErrors SaveAs()
+        {
+            var dialog = new SaveFileDlg();
+            string folder = FileName == null ? Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) : Path.GetDirectoryName(FileName);
+            if (!dialog.ShowDialog(Constants.Filters.PSProjectType, folder, _project.FriendlyName))
+            {
+                OnSaveProjectCompleted(false, null);
+                return AppErrors.None;
+            }
+            return Save(dialog.FileName);
+        }
+
+        /// <summary>
+        /// Writes the project, serialized, as the one project asset of the file.
+        /// </summary>
+        public AppErrors Save(string fileName)
+        {
+            var asset = new ProjectAsset(_project.Id)
+            {
+                FriendlyName = _project.FriendlyName,
+                Blob = XmlData.SerializeObject(_project),
+                Paperstock = _project.PaperStock.Id,
+                ProjectLayout = _project.PaperLayout.Id,
+                FacetCount = _project.Children.Count,
+                ImageIds = _project.ImageIds,
+                ProjectVersion = _project.ContentVersion,
+                LastUsed = DateTime.Now.Ticks
+            };
+
+            Guid handle;
+            ErrorCode result = DataProvider.SynchronousSaveAndCloseProject(Guid.Empty, fileName, asset, null, out handle);
+            if (result != ErrorCode.Success)
+            {
+                Logger.SLogLine(this, Logger.Level.Error, "The project was not saved: " + result);
+                OnSaveProjectCompleted(false, null);
+                return AppErrors.File_IO_Critical;
+            }
+
+            FileName = fileName;
+            OnSaveProjectCompleted(true, new List<string> { fileName });
+            return AppErrors.ProjectSaved;
+        }
+
+        public AppErrors SaveToJpg(string fileName)
+        {
+            return SaveToJpg(fileName, true, false);
+        }
+
+        /// <summary>
+        /// Writes the picture of the project's page. A blank page is drawn at once, so no progress
+        /// is shown.
+        /// </summary>
+        public AppErrors SaveToJpg(string fileName, bool showProgress, bool alwaysOverwriteFiles)
+        {
+            if (!alwaysOverwriteFiles && File.Exists(fileName))
+            {
+                var prompt = new UserPromptMessage(this,
+                                                   string.Format(REPLACE_FILE_PROMPT, fileName),
+                                                   REPLACE_FILE_HEADER,
+                                                   UserPromptMessageAllowedOptions.YesNo,
+                                                   UserPromptMessageType.Question);
+                Messenger.Default.Send(prompt);
+                if (prompt.PromptMessageResult != UserPromptMessageResult.Yes)
+                {
+                    OnSaveProjectCompleted(false, null);
+                    return AppErrors.None;
+                }
+            }
+
+            try
+            {
+                PageRenderer.SaveToJpg(_project, fileName);
+            }
+            catch (Exception ex)
+            {
+                Logger.SLogException(this, Logger.Level.Error, "The picture of the project was not saved", ex);
+                OnSaveProjectCompleted(false, null);
+                return AppErrors.File_IO_Critical;
+            }
+
+            OnSaveProjectCompleted(true, new List<string> { fileName });
+            return AppErrors.None;
+        }
+
+        private void OnSaveProjectCompleted(bool successful, List<string> fileNames)
+        {
+            if (SaveProjectCompleted != null)
+            {
+                SaveProjectCompleted(this, new SaveProjectCompletedEventArgs(successful, fileNames));
+            }
+        }
+    }
+}
