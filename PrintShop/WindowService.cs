@@ -92,7 +92,7 @@ namespace PrintShop
             }
         }
 
-        private static void RaiseCanExecuteChanged(object viewModel)
+        internal static void RaiseCanExecuteChanged(object viewModel)
         {
             foreach (PropertyInfo property in viewModel.GetType().GetProperties())
             {

@@ -1,7 +1,8 @@
+using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using PrintShop.ProjectModel;
+using System.Windows.Input;
 using Solmetix.Common.Utilities;
 using Solmetix.Controls;
 using Solmetix.PrintShop.Interfaces.ProjectModel.DesignElements.TableSupport;
@@ -17,9 +18,24 @@ namespace PrintShop.Views
     /// </summary>
     public partial class OpenProjectView : Window
     {
+        private readonly EventHandler _requery;
+
         public OpenProjectView()
         {
             InitializeComponent();
+
+            // The panels' commands are asked again on each requery, as WindowService asks the
+            // window's own. CommandManager holds the handler weakly, so the window keeps it.
+            _requery = (sender, e) =>
+            {
+                if (ViewModel != null)
+                {
+                    WindowService.RaiseCanExecuteChanged(ViewModel.HeadlinePanel);
+                    WindowService.RaiseCanExecuteChanged(ViewModel.TablePanel);
+                }
+            };
+            CommandManager.RequerySuggested += _requery;
+            Closed += (sender, e) => CommandManager.RequerySuggested -= _requery;
         }
 
         private OpenProjectViewModel ViewModel
