@@ -63,5 +63,16 @@ namespace PrintShop
         {
             LoggerWindow.SCreate(false);
         }
+
+        /// <summary>
+        /// A blank project, once made, opens in the open project's window.
+        /// </summary>
+        private void OpenBlankProject(object sender, RoutedEventArgs e)
+        {
+            if (WindowService.ShowDialog(target => new BlankProjectViewModel()) == true)
+            {
+                WindowService.ShowDialog(target => new OpenProjectViewModel(target));
+            }
+        }
     }
 }
