@@ -23,12 +23,12 @@ namespace Solmetix.PrintShop.ViewModels
         public static void InitializeWithMef()
         {
             // Composes parts from this assembly and from the assembly that holds PrintShopModel.
-            // Each assembly is cataloged once, so that no export is found twice.
-            _compositionContainer = new CompositionContainer(new AggregateCatalog(new List<Assembly>
+            // CompositionHost.Initialize may only be called once per application domain.
+            _compositionContainer = CompositionHost.Initialize(new List<AssemblyCatalog>
                                                     {
-                                                        Assembly.GetExecutingAssembly(),
-                                                        typeof(PrintShopModel).Assembly
-                                                    }.Distinct().Select(a => new AssemblyCatalog(a))));
+                                                        new AssemblyCatalog(Assembly.GetExecutingAssembly()),
+                                                        new AssemblyCatalog(typeof(PrintShopModel).Assembly)
+                                                    }.ToArray());
         }
 
         /// <summary>
@@ -37,11 +37,11 @@ namespace Solmetix.PrintShop.ViewModels
         /// </summary>
         public static void InitializeWithMef(Assembly modelAssembly)
         {
-            _compositionContainer = new CompositionContainer(new AggregateCatalog(new List<Assembly>
+            _compositionContainer = CompositionHost.Initialize(new List<AssemblyCatalog>
                                                     {
-                                                        Assembly.GetExecutingAssembly(),
-                                                        modelAssembly
-                                                    }.Distinct().Select(a => new AssemblyCatalog(a))));
+                                                        new AssemblyCatalog(Assembly.GetExecutingAssembly()),
+                                                        new AssemblyCatalog(modelAssembly)
+                                                    }.ToArray());
         }
 
         public static T GetInstance<T>()
