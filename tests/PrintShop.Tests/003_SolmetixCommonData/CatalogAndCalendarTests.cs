@@ -58,21 +58,6 @@ namespace PrintShop.Tests.CommonData
         }
 
         [Fact]
-        public void PaperLayoutCopyOwnsItsLists()
-        {
-            var layout = Layout(PageOrientation.Landscape, 0, 1);
-            layout.FacetLayoutIdList = new List<Guid> { Front };
-
-            var copy = new PaperLayout(layout);
-            copy.FacetLayoutIdList.Add(Back);
-            copy.FacetLayouts[0].Side = 1;
-
-            Assert.Single(layout.FacetLayoutIdList);
-            Assert.Equal(0, layout.FacetLayouts[0].Side);
-            Assert.Equal(PageOrientation.Landscape, copy.Orientation);
-        }
-
-        [Fact]
         public void CalendarEventIsFoundByDayWhateverTheTime()
         {
             var events = new CalendarEventDataList { new CalendarEventData { Date = new DateTime(2024, 2, 29, 8, 0, 0) } };

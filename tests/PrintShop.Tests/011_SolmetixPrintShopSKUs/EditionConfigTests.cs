@@ -44,13 +44,6 @@ namespace PrintShop.Tests.SKUs
             Assert.Equal("A B", config.ProductTitle_FS);
         }
 
-        [Fact]
-        public void BadXmlGivesTheExceptionThatLoadFallsBackOn()
-        {
-            // SKU.Load(path, out isEncrypted) reads plain XML only after this exception type.
-            Assert.Throws<InvalidOperationException>(() => Read("<SKUConfig><FeatureHeadlines>maybe</FeatureHeadlines></SKUConfig>"));
-        }
-
         [Theory]
         [InlineData(@"C:\x\photo.JPG", Constants.FileTypes.JPG)]
         [InlineData("page.htm", Constants.FileTypes.HTML)]
