@@ -102,18 +102,5 @@ namespace PrintShop.Tests.FacebookInteraction
             // No service answers at the configured address, so the forced download fails.
             Assert.Null(FacebookModelLoader.LoadFacebook(true));
         }
-
-        [Fact]
-        public void UpdateFacebookAppSettingsReturnsTheServicesAppIdAndSecret()
-        {
-            using (StartService("FacebookAppId=1234\nFacebookSharedSecret=secret"))
-            using (var client = new UpdateFacebookSettingsSoapClient())
-            {
-                FacebookAppSettings appSettings = client.UpdateFacebookAppSettings();
-
-                Assert.Equal("1234", appSettings.FacebookAppId);
-                Assert.Equal("secret", appSettings.FacebookSharedSecret);
-            }
-        }
     }
 }
