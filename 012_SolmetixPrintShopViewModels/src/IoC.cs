@@ -23,12 +23,12 @@ namespace Solmetix.PrintShop.ViewModels
         public static void InitializeWithMef()
         {
             // Composes parts from this assembly and from the assembly that holds PrintShopModel.
-            // CompositionHost.Initialize may only be called once per application domain.
-            _compositionContainer = CompositionHost.Initialize(new List<AssemblyCatalog>
+            // Each assembly is cataloged once, so that no export is found twice.
+            _compositionContainer = new CompositionContainer(new AggregateCatalog(new List<Assembly>
                                                     {
-                                                        new AssemblyCatalog(Assembly.GetExecutingAssembly()),
-                                                        new AssemblyCatalog(typeof(PrintShopModel).Assembly)
-                                                    }.ToArray());
+                                                        Assembly.GetExecutingAssembly(),
+                                                        typeof(PrintShopModel).Assembly
+                                                    }.Distinct().Select(a => new AssemblyCatalog(a))));
         }
 
         /// <summary>
@@ -37,11 +37,11 @@ namespace Solmetix.PrintShop.ViewModels
         /// </summary>
         public static void InitializeWithMef(Assembly modelAssembly)
         {
-            _compositionContainer = CompositionHost.Initialize(new List<AssemblyCatalog>
+            _compositionContainer = new CompositionContainer(new AggregateCatalog(new List<Assembly>
                                                     {
-                                                        new AssemblyCatalog(Assembly.GetExecutingAssembly()),
-                                                        new AssemblyCatalog(modelAssembly)
-                                                    }.ToArray());
+                                                        Assembly.GetExecutingAssembly(),
+                                                        modelAssembly
+                                                    }.Distinct().Select(a => new AssemblyCatalog(a))));
         }
 
         public static T GetInstance<T>()
