@@ -1,7 +1,11 @@
+using System;
 using System.ComponentModel;
 using System.Windows;
+using Solmetix.Common.Utilities;
 using Solmetix.Controls;
+using Solmetix.Controls.CommonDialogs;
 using Solmetix.PrintShop.Interfaces;
+using Solmetix.PrintShop.SKUs;
 using Solmetix.PrintShop.ViewModels;
 
 namespace PrintShop
@@ -72,6 +76,25 @@ namespace PrintShop
             if (WindowService.ShowDialog(target => new BlankProjectViewModel()) == true)
             {
                 WindowService.ShowDialog(target => new OpenProjectViewModel(target));
+            }
+        }
+
+        /// <summary>
+        /// A saved project file, once opened, opens in the open project's window.
+        /// </summary>
+        private void OpenProjectFile(object sender, RoutedEventArgs e)
+        {
+            var dialog = new OpenFileDlg();
+            if (dialog.ShowDialog(Constants.Filters.PSProjectType, Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), false))
+            {
+                if (OpenProject.OpenFile(dialog.FileName))
+                {
+                    WindowService.ShowDialog(target => new OpenProjectViewModel(target));
+                }
+                else
+                {
+                    ShowError.ShowErrorDialog(AppErrors.Error_Common_FileOpenErrorFormat, string.Empty, this);
+                }
             }
         }
     }

@@ -1,6 +1,11 @@
+using System;
+using System.Collections.Generic;
 using PrintShop.ProjectModel;
 using Solmetix.Common.Data;
+using Solmetix.Common.Utilities;
 using Solmetix.Controls;
+using Solmetix.Data.Model;
+using Solmetix.PrintShop.Resources;
 
 namespace PrintShop
 {
@@ -35,6 +40,75 @@ namespace PrintShop
             View = new ProjectReadonlyView(project.Data);
             HeadlineChangeManager = new HeadlineChangeManager();
             TableChangeManager = new TableChangeManager();
+        }
+
+        /// <summary>
+        /// Opens a project file as ProjectReadonlyView saves it: the file's project asset holds the
+        /// project's XML, and its images the bytes of the photos and clip art that name them. The
+        /// file is closed again, so that it can be saved over. False when it can't be read.
+        /// </summary>
+        public static bool OpenFile(string fileName)
+        {
+            Guid handle;
+            ProjectAsset asset;
+            ErrorCode result = DataProvider.SynchronousOpenProject(fileName, out handle, out asset);
+            try
+            {
+                if (result != ErrorCode.Success || asset == null || asset.Blob == null)
+                {
+                    Logger.SLogLine(null, Logger.Level.Error, "The project file was not opened: " + result);
+                    return false;
+                }
+
+                var data = (ProjectData)XmlData.DeserializeObjectFromBytes(typeof(ProjectData), asset.Blob);
+                foreach (FacetData page in data.Children)
+                {
+                    foreach (LayerData layer in page.Children)
+                    {
+                        FetchImages(handle, layer.Children);
+                    }
+                }
+                Open(new Project(asset.Id, data, Project.Location.File));
+                View.FileName = fileName;
+                return true;
+            }
+            catch (InvalidOperationException ex)
+            {
+                Logger.SLogException(null, Logger.Level.Error, "The project file holds no project", ex);
+                return false;
+            }
+            finally
+            {
+                if (handle != Guid.Empty)
+                {
+                    DataProvider.SynchronousCloseProject(handle);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The saved data names its images by asset id; their bytes are not in the XML.
+        /// </summary>
+        private static void FetchImages(Guid handle, IEnumerable<DesignElementData> elements)
+        {
+            foreach (DesignElementData element in elements)
+            {
+                var photo = element as RasterImageData;
+                var clipArt = element as VectorImageData;
+                ImageAsset image;
+                if (photo != null && DataProvider.SynchronousFetchImage(handle, photo.RasterAssetId, out image) == ErrorCode.Success)
+                {
+                    photo.Bytes = image.Blob;
+                }
+                if (clipArt != null && DataProvider.SynchronousFetchImage(handle, clipArt.VectorAssetId, out image) == ErrorCode.Success)
+                {
+                    clipArt.Bytes = image.Blob;
+                }
+                if (element is ContainerData)
+                {
+                    FetchImages(handle, ((ContainerData)element).Children);
+                }
+            }
         }
     }
 }

@@ -5,13 +5,18 @@ namespace Solmetix.Controls
 {
     /// <summary>
     /// A project document together with the asset it was opened from and where it came from. A
-    /// blank project has no asset yet, so its id is Guid.Empty.
+    /// blank project has no asset yet, so its id is Guid.Empty; one opened from a project file has
+    /// the id of the file's project asset.
     /// </summary>
     public class Project
     {
         public enum Location
         {
-            Blank
+            Blank,
+            /// <summary>
+            /// Opened from a project file.
+            /// </summary>
+            File
         }
 
         public Project(Guid assetId, ProjectData data, Location source)

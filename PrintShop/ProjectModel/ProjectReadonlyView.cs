@@ -34,9 +34,9 @@ namespace PrintShop.ProjectModel
         public event EventHandler<SaveProjectCompletedEventArgs> SaveProjectCompleted;
 
         /// <summary>
-        /// The project file that the project was last saved to; null until it is saved.
+        /// The project file that the project was last saved to or opened from; null until then.
         /// </summary>
-        public string FileName { get; private set; }
+        public string FileName { get; internal set; }
 
         /// <summary>
         /// Asks for a project file and saves the project to it.

@@ -1,23 +1,37 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Media;
+using GalaSoft.MvvmLight.Messaging;
+using Solmetix.Common.Data;
 using Solmetix.Common.Utilities;
+using Solmetix.Common.Utilities.AppMessages;
 using Solmetix.Controls;
+using Solmetix.Controls.ColorPicker;
+using Solmetix.Controls.GradientPicker;
+using Solmetix.PrintShop.Editors;
+using Solmetix.PrintShop.Editors.XamlEditor;
 using Solmetix.PrintShop.Interfaces.ProjectModel.DesignElements.TableSupport;
 using Solmetix.PrintShop.Models;
 using Solmetix.PrintShop.ViewModels;
+using Unit = Solmetix.Common.Utilities.UnitConversion.Unit;
 
 namespace PrintShop.Views
 {
     /// <summary>
     /// The open project's window on OpenProjectViewModel. The screens around the project open from
     /// its buttons, each handed the open project's classes (OpenProject); the chosen headline
-    /// overlay goes to the headline change manager, the chosen cells to the selected table.
+    /// overlay goes to the headline change manager, the chosen cells to the selected table. The
+    /// editors and pickers work on the selected element's data and change it on OK.
     /// </summary>
     public partial class OpenProjectView : Window
     {
+        private const string NO_PRINTER = "No printer available.";
+        private const string SELECT_ELEMENT = "Select {0} first.";
+
         private readonly EventHandler _requery;
 
         public OpenProjectView()
@@ -99,6 +113,157 @@ namespace PrintShop.Views
             if (ViewModel.SelectedTable != null)
             {
                 ViewModel.SelectedTable.Select(TableCells.SelectedItems.Cast<ITableCell>());
+            }
+        }
+
+        /// <summary>
+        /// With no printer the print screen says so and closes before it shows.
+        /// </summary>
+        private void OpenPrint(object sender, RoutedEventArgs e)
+        {
+            WindowService.ShowDialog(target => new PrintViewModel(OpenProject.Data, () =>
+            {
+                Messages.SShowError(NO_PRINTER);
+                Messenger.Default.Send(new CloseWindowMessage(target, false));
+            }));
+        }
+
+        private void OpenPrintAlignment(object sender, RoutedEventArgs e)
+        {
+            WindowService.ShowDialog(target => new PrintAlignmentViewModel(RegionInfo.CurrentRegion.IsMetric ? Unit.Centimeters : Unit.Inches));
+        }
+
+        private void OpenDoubleSidedPrinting(object sender, RoutedEventArgs e)
+        {
+            WindowService.ShowDialog(target => new DoubleSidedPrintingViewModel(() => Messages.SShowError(NO_PRINTER)));
+        }
+
+        /// <summary>
+        /// Edits the project's paper; saved, the new paper is the project's.
+        /// </summary>
+        private void OpenCustomPaperStock(object sender, RoutedEventArgs e)
+        {
+            CustomPaperStockViewModel paper = null;
+            if (WindowService.ShowDialog(target => paper = new CustomPaperStockViewModel(OpenProject.Data.ProjectType, OpenProject.Data.PaperStock)) == true)
+            {
+                OpenProject.Data.PaperStock = paper.PaperStock;
+            }
+        }
+
+        /// <summary>
+        /// The selected element's data when it is a T, else null after saying what to select.
+        /// </summary>
+        private T SelectedData<T>(string what) where T : DesignElementData
+        {
+            T data = ViewModel.SelectedElement == null ? null : ViewModel.SelectedElement.Data as T;
+            if (data == null)
+            {
+                Messages.SShowInformation(string.Format(SELECT_ELEMENT, what));
+            }
+            return data;
+        }
+
+        /// <summary>
+        /// The image editor on the selected photo; OK writes the edited image into it, as PNG.
+        /// </summary>
+        private void EditImage(object sender, RoutedEventArgs e)
+        {
+            var photo = SelectedData<RasterImageData>("a photo");
+            if (photo == null)
+            {
+                return;
+            }
+
+            ImageEditorView editor;
+            try
+            {
+                editor = new ImageEditorView(new ImageEditData(photo)) { Owner = this };
+            }
+            catch (InvalidOperationException ex)
+            {
+                Messages.SShowError(ex.Message);
+                return;
+            }
+            if (editor.ShowDialog() == true)
+            {
+                editor.Result.CopyTo(photo);
+                photo.Format = EnumImageFormat.Png;
+            }
+        }
+
+        private void EditShape(object sender, RoutedEventArgs e)
+        {
+            var shape = SelectedData<ShapeData>("a shape");
+            ShapeEditData edited = shape == null ? null : ShapeEdit.ShowDialog(shape.PathData, shape.AspectRatio);
+            if (edited != null)
+            {
+                shape.PathData = edited.StringData;
+            }
+        }
+
+        /// <summary>
+        /// The XAML colour editor on the selected clip art; OK writes its recoloured XAML and name.
+        /// </summary>
+        private void EditXamlColors(object sender, RoutedEventArgs e)
+        {
+            var clipArt = SelectedData<VectorImageData>("a clip art image");
+            if (clipArt == null)
+            {
+                return;
+            }
+            if (clipArt.Bytes == null)
+            {
+                ShowError.ShowErrorDialog(AppErrors.Error_Common_FileOpenErrorFormat, string.Empty, this);
+                return;
+            }
+
+            var editor = new XamlColorEditorWindow(this, new ImageEditData(clipArt.PixelWidth, clipArt.PixelHeight, clipArt.Bytes) { FriendlyName = clipArt.FriendlyName });
+            if (editor.ShowDialog() == true)
+            {
+                ImageEditData edited = editor.XamlImageEditData;
+                clipArt.Bytes = edited.DataBytes;
+                clipArt.FriendlyName = edited.FriendlyName;
+            }
+        }
+
+        private void PickFillColor(object sender, RoutedEventArgs e)
+        {
+            var shape = SelectedData<ShapeData>("a shape");
+            if (shape == null)
+            {
+                return;
+            }
+
+            var fill = shape.Fill as SolidColorBrushData;
+            var picker = new ColorPickerWindow(this, fill == null ? Colors.White : Color.FromArgb(fill.A, fill.R, fill.G, fill.B));
+            if (picker.ShowDialog() == true)
+            {
+                shape.Fill = new SolidColorBrushData(picker.SelectedColor);
+            }
+        }
+
+        /// <summary>
+        /// The gradient picker starts from the shape's gradient fill, or from its plain colour.
+        /// </summary>
+        private void PickFillGradient(object sender, RoutedEventArgs e)
+        {
+            var shape = SelectedData<ShapeData>("a shape");
+            if (shape == null)
+            {
+                return;
+            }
+
+            Brush fill = shape.Fill == null ? Brushes.White : shape.Fill.CreateBrush(false);
+            var gradient = fill as GradientBrush;
+            if (gradient == null)
+            {
+                Color color = fill is SolidColorBrush ? ((SolidColorBrush)fill).Color : Colors.White;
+                gradient = new LinearGradientBrush(color, color, 0);
+            }
+            var picker = new GradientPickerWindow(this, gradient);
+            if (picker.ShowDialog() == true)
+            {
+                shape.Fill = BrushData.From(picker.brush);
             }
         }
     }

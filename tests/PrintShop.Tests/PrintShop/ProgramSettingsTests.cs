@@ -2,6 +2,9 @@ using System;
 using System.Collections.Specialized;
 using System.Configuration;
 using System.IO;
+using System.IO.Packaging;
+using System.Linq;
+using System.Xml.Linq;
 using GalaSoft.MvvmLight.Messaging;
 using Solmetix.Common.Utilities;
 using Solmetix.PrintShop.ViewModels;
@@ -46,6 +49,42 @@ namespace PrintShop.Tests.Start
             {
                 Environment.CurrentDirectory = currentDirectory;
             }
+        }
+
+        /// <summary>
+        /// The double-sided wizard's test prints: XPS packages whose fixed document sequence leads
+        /// through its document to two fixed pages.
+        /// </summary>
+        [Fact]
+        public void DoubleSidedTestPrintsAreXpsDocumentsOfTwoPages()
+        {
+            XNamespace xps = "http://schemas.microsoft.com/xps/2005/06";
+            foreach (string name in new[] { "DoubleSidedPrintingTest1.xps", "DoubleSidedPrintingTest2.xps" })
+            {
+                using (Package package = Package.Open(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "XPSDocuments", name), FileMode.Open, FileAccess.Read))
+                {
+                    Uri sequence = package.GetRelationshipsByType("http://schemas.microsoft.com/xps/2005/06/fixedrepresentation").Single().TargetUri;
+                    Uri document = PartReferences(package, sequence, xps + "DocumentReference").Single();
+                    Uri[] pages = PartReferences(package, document, xps + "PageContent").ToArray();
+                    Assert.Equal(2, pages.Length);
+                    Assert.All(pages, page => Assert.Equal(xps + "FixedPage", Load(package, page).Root.Name));
+                }
+            }
+        }
+
+        private static XDocument Load(Package package, Uri part)
+        {
+            using (Stream stream = package.GetPart(part).GetStream())
+            {
+                return XDocument.Load(stream);
+            }
+        }
+
+        private static Uri[] PartReferences(Package package, Uri part, XName reference)
+        {
+            return Load(package, part).Root.Elements(reference)
+                                      .Select(element => PackUriHelper.ResolvePartUri(part, new Uri(element.Attribute("Source").Value, UriKind.Relative)))
+                                      .ToArray();
         }
     }
 }
