@@ -276,12 +276,12 @@ namespace PrintShop.Views
 
         private void RedEye(object sender, RoutedEventArgs e)
         {
-            Start(new RedEyeCommand(_context, sender));
+            Start(new CircleCommand(_context, sender, circle => _manager.ApplyRedEyeCorrection(Colors.Black, circle)));
         }
 
         private void PetEye(object sender, RoutedEventArgs e)
         {
-            Start(new PetEyeCommand(_context, sender));
+            Start(new CircleCommand(_context, sender, circle => _manager.ApplyPetEyeCorrection(circle)));
         }
 
         private void BlemishRemover(object sender, RoutedEventArgs e)
@@ -336,34 +336,21 @@ namespace PrintShop.Views
         }
 
         /// <summary>
-        /// The manager's red-eye correction on the circle dragged over the image.
+        /// One of the manager's corrections on each circle dragged over the image.
         /// </summary>
-        private class RedEyeCommand : RoundSelectCommand
+        private class CircleCommand : RoundSelectCommand
         {
-            public RedEyeCommand(ImageEditorContext context, object source)
+            private readonly Action<EllipseGeometry> _correct;
+
+            public CircleCommand(ImageEditorContext context, object source, Action<EllipseGeometry> correct)
                 : base(context, source)
             {
+                _correct = correct;
             }
 
             protected override void ApplyCommand()
             {
-                Context.CommandManager.ApplyRedEyeCorrection(Colors.Black, _adorner.SelectedGeometry);
-            }
-        }
-
-        /// <summary>
-        /// The manager's pet-eye correction on the circle dragged over the image.
-        /// </summary>
-        private class PetEyeCommand : RoundSelectCommand
-        {
-            public PetEyeCommand(ImageEditorContext context, object source)
-                : base(context, source)
-            {
-            }
-
-            protected override void ApplyCommand()
-            {
-                Context.CommandManager.ApplyPetEyeCorrection(_adorner.SelectedGeometry);
+                _correct(_adorner.SelectedGeometry);
             }
         }
     }

@@ -202,7 +202,8 @@ namespace PrintShop.Views
         }
 
         /// <summary>
-        /// The XAML colour editor on the selected clip art; OK writes its recoloured XAML and name.
+        /// The XAML colour editor on the selected clip art in XAML; OK writes its recoloured XAML and
+        /// name.
         /// </summary>
         private void EditXamlColors(object sender, RoutedEventArgs e)
         {
@@ -211,7 +212,7 @@ namespace PrintShop.Views
             {
                 return;
             }
-            if (clipArt.Bytes == null)
+            if (clipArt.Bytes == null || clipArt.Format != EnumImageFormat.Xaml)
             {
                 ShowError.ShowErrorDialog(AppErrors.Error_Common_FileOpenErrorFormat, string.Empty, this);
                 return;
