@@ -7,6 +7,7 @@ using Solmetix.Common.Utilities;
 using Solmetix.Common.Utilities.AppMessages;
 using Solmetix.Controls.CommonDialogs;
 using Solmetix.Data.Model;
+using Solmetix.PrintShop.Editors;
 using Solmetix.PrintShop.Interfaces.EventArguments;
 using Solmetix.PrintShop.ProjectModel;
 using Solmetix.PrintShop.Resources;
@@ -54,10 +55,19 @@ namespace PrintShop.ProjectModel
         }
 
         /// <summary>
-        /// Writes the project, serialized, as the one project asset of the file.
+        /// Writes the project, serialized, as the one project asset of the file, and the bytes of
+        /// its photos and clip art as image assets under the ids that the elements name.
         /// </summary>
         public AppErrors Save(string fileName)
         {
+            var images = new List<ImageAsset>();
+            foreach (FacetData page in _project.Children)
+            {
+                foreach (LayerData layer in page.Children)
+                {
+                    AddImages(layer.Children, images);
+                }
+            }
             var asset = new ProjectAsset(_project.Id)
             {
                 FriendlyName = _project.FriendlyName,
@@ -65,13 +75,13 @@ namespace PrintShop.ProjectModel
                 Paperstock = _project.PaperStock.Id,
                 ProjectLayout = _project.PaperLayout.Id,
                 FacetCount = _project.Children.Count,
-                ImageIds = _project.ImageIds,
+                ImageIds = images.ConvertAll(image => image.Id),
                 ProjectVersion = _project.ContentVersion,
                 LastUsed = DateTime.Now.Ticks
             };
 
             Guid handle;
-            ErrorCode result = DataProvider.SynchronousSaveAndCloseProject(Guid.Empty, fileName, asset, null, out handle);
+            ErrorCode result = DataProvider.SynchronousSaveAndCloseProject(Guid.Empty, fileName, asset, images, out handle);
             if (result != ErrorCode.Success)
             {
                 Logger.SLogLine(this, Logger.Level.Error, "The project was not saved: " + result);
@@ -82,6 +92,54 @@ namespace PrintShop.ProjectModel
             FileName = fileName;
             OnSaveProjectCompleted(true, new List<string> { fileName });
             return AppErrors.ProjectSaved;
+        }
+
+        /// <summary>
+        /// The data layer writes an image asset's bytes, its ImageAttributes (name, size, unit,
+        /// format, type) and, for a photo, its edit data.
+        /// </summary>
+        private static void AddImages(IEnumerable<DesignElementData> elements, List<ImageAsset> images)
+        {
+            foreach (DesignElementData element in elements)
+            {
+                var photo = element as RasterImageData;
+                var clipArt = element as VectorImageData;
+                if (photo != null && photo.Bytes != null)
+                {
+                    var image = new RasterImageAsset(photo.RasterAssetId)
+                    {
+                        FriendlyName = photo.FriendlyName,
+                        OriginalFilename = photo.OriginalFileName,
+                        ImageUnit = photo.MeasurementUnit,
+                        ImageFormat = photo.Format,
+                        ImageType = photo.ImageType,
+                        Size = photo.Bytes.Length,
+                        LastUsed = DateTime.Now.Ticks
+                    };
+                    new ImageEditData(photo).CopyTo(image);
+                    images.Add(image);
+                }
+                if (clipArt != null && clipArt.Bytes != null)
+                {
+                    images.Add(new VectorImageAsset(clipArt.VectorAssetId)
+                    {
+                        FriendlyName = clipArt.FriendlyName,
+                        OriginalFilename = clipArt.OriginalFileName,
+                        Blob = clipArt.Bytes,
+                        ImageWidth = clipArt.PixelWidth,
+                        ImageHeight = clipArt.PixelHeight,
+                        ImageUnit = clipArt.MeasurementUnit,
+                        ImageFormat = clipArt.Format,
+                        ImageType = clipArt.ImageType,
+                        Size = clipArt.Bytes.Length,
+                        LastUsed = DateTime.Now.Ticks
+                    });
+                }
+                if (element is ContainerData)
+                {
+                    AddImages(((ContainerData)element).Children, images);
+                }
+            }
         }
 
         public AppErrors SaveToJpg(string fileName)
