@@ -30,11 +30,10 @@ namespace PrintShop
             // Without a valid edition config the load fails and the program runs as the base edition.
             SKU.Load(Constants.SKUConfigFile);
 
-            // One instance at a time: a second one hands its command line to the first and exits.
+            // One instance at a time: a second one says that the program already runs and exits.
             RunOnce.Result running = _runOnce.Start(SKU.SProductTitle_FS);
             if (running != RunOnce.Result.AppNotRunning)
             {
-                _runOnce.PassArgsToFirstInstance(new List<string>(e.Args));
                 Messages.SShowError(running);
                 Shutdown();
                 return;
