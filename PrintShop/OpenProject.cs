@@ -10,9 +10,9 @@ using Solmetix.PrintShop.Resources;
 namespace PrintShop
 {
     /// <summary>
-    /// The open project: its data, the file it was saved to, and the project-side classes that the
-    /// screens around it are handed (the read-only view for sharing, the headline and table change
-    /// managers for the design panels). Open replaces them all.
+    /// The open project: its data and the project-side classes that the screens around it are
+    /// handed (the read-only view for saving and sharing, which keeps the file the project was saved
+    /// to; the headline and table change managers for the design panels). Open replaces them all.
     /// </summary>
     public static class OpenProject
     {
@@ -21,11 +21,6 @@ namespace PrintShop
         public static ProjectData Data
         {
             get { return Project == null ? null : Project.Data; }
-        }
-
-        public static string FileName
-        {
-            get { return View == null ? null : View.FileName; }
         }
 
         public static ProjectReadonlyView View { get; private set; }
