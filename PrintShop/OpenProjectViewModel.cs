@@ -119,6 +119,25 @@ namespace PrintShop
             get { return _selectedElement as TableElement; }
         }
 
+        /// <summary>
+        /// Places an element on the selected page, on top of its first normal layer, and selects
+        /// it. False when no page is selected.
+        /// </summary>
+        public bool Place(DesignElementData data)
+        {
+            LayerData layer = _selectedPage == null ? null : _selectedPage.Children.FirstOrDefault(l => l.LayerType == LayerTypes.Normal);
+            if (layer == null)
+            {
+                return false;
+            }
+
+            data.ZOrder = layer.Children.Count;
+            layer.Children.Add(data);
+            SelectedPage = _selectedPage;
+            SelectedElement = _elements.First(element => element.Data == data);
+            return true;
+        }
+
         private void AddElements(IEnumerable<DesignElementData> elements)
         {
             foreach (DesignElementData data in elements)
