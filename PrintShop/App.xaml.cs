@@ -62,6 +62,14 @@ namespace PrintShop
             MainWindow.Show();
         }
 
+        /// <summary>
+        /// Lets a new instance start while this one ends (a restart); OnExit finds it released.
+        /// </summary>
+        internal void StopRunOnce()
+        {
+            _runOnce.Stop();
+        }
+
         protected override void OnExit(ExitEventArgs e)
         {
             // The parts list their temp files under "TempFileNames" so that they can be deleted.

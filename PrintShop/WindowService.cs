@@ -77,6 +77,8 @@ namespace PrintShop
 
             if (message.RestartApplication)
             {
+                // The new start must not find this instance's single-instance guard.
+                ((App)Application.Current).StopRunOnce();
                 Process.Start(Assembly.GetEntryAssembly().Location);
                 Application.Current.Shutdown();
             }

@@ -124,6 +124,7 @@ namespace Solmetix.PrintShop.ViewModels
                     // The layout list is replaced before the type change is announced, so
                     // listeners see matching type and layout.
                     RefreshPaperLayoutList();
+                    RefreshPaperStockList();
 
                     RaisePropertyChanged(SELECTED_PROJECT_TYPE, oldValue, value, true);
                 }
@@ -421,6 +422,8 @@ namespace Solmetix.PrintShop.ViewModels
             // empty project type list throws here.
             _paperLayoutList = _selectedProjectType.SupportedPaperLayoutList;
             _selectedPaperLayout = _selectedProjectType.DefaultPaperLayout;
+            _paperStockList = controller.GetPaperStocks(_selectedProjectType);
+            _selectedPaperStock = _selectedProjectType.DefaultPaperStock;
 
             // Connect commands
             RemovePaperStockCommand = new RelayCommand(() => RemovePaperStock(), () => CanRemovePaperStock);
@@ -450,7 +453,8 @@ namespace Solmetix.PrintShop.ViewModels
 
         private void RemovePaperStock()
         {
-
+            ProjectDataController.Create().RemoveUserPaperStock(SelectedPaperStock);
+            RefreshPaperStockList();
         }
 
         public void UpdateControlVisibility()
@@ -488,6 +492,15 @@ namespace Solmetix.PrintShop.ViewModels
             {
                 RefreshingPaperLayoutList = false;
             }
+        }
+
+        /// <summary>
+        /// The selected type's papers with those the user defined for it, its default paper selected.
+        /// </summary>
+        private void RefreshPaperStockList()
+        {
+            PaperStockList = ProjectDataController.Create().GetPaperStocks(SelectedProjectType);
+            SelectedPaperStock = SelectedProjectType.DefaultPaperStock;
         }
 
         #endregion Operations (private)

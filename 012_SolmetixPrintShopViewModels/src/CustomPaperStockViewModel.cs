@@ -696,8 +696,12 @@ namespace Solmetix.PrintShop.ViewModels
 		#endregion
 
 
+		/// <summary>
+		/// Keeps the paper for the selected project type, where the blank project screen lists it.
+		/// </summary>
 		private void Save()
 		{
+			ProjectDataController.Create().AddUserPaperStock(PaperStock);
 		}
 
 		#region Variables + Constants

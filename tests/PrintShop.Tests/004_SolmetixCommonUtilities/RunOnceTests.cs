@@ -26,6 +26,12 @@ namespace PrintShop.Tests.CommonUtilities
             second.PassArgsToFirstInstance(new List<string> { "card.psproj" });
             second.Stop();
             first.Stop();
+
+            // Stopped, the first no longer holds the guard: a start that follows (the restart
+            // after an update) finds the application not running.
+            var restart = new RunOnce();
+            Assert.Equal(RunOnce.Result.AppNotRunning, restart.Start(name));
+            restart.Stop();
         }
     }
 }
