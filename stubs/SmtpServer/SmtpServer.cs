@@ -1,6 +1,6 @@
 // Stand-in for an SMTP server (the mail servers that e-mail is sent through): plain SMTP on
 // 127.0.0.1 with AUTH PLAIN and LOGIN, accepting any sender, recipient and login, and keeping each
-// message it receives.
+// message it receives, in memory and, when it is given a folder, as a .eml file there.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,13 +13,31 @@ namespace Smtp.Stub
 {
     public class SmtpServer : IDisposable
     {
-        private readonly TcpListener _listener = new TcpListener(IPAddress.Loopback, 0);
+        private readonly TcpListener _listener;
         private readonly List<ReceivedMail> _messages = new List<ReceivedMail>();
+        private readonly string _folder;
 
-        public SmtpServer()
+        /// <param name="port">The port on 127.0.0.1; 0 takes a free one.</param>
+        /// <param name="folder">Where each message is also written, as TIME-N.eml; null keeps them in memory only.</param>
+        public SmtpServer(int port = 0, string folder = null)
         {
+            _folder = folder;
+            _listener = new TcpListener(IPAddress.Loopback, port);
             _listener.Start();
             new Thread(Serve) { IsBackground = true }.Start();
+        }
+
+        /// <summary>
+        /// Runs the stand-in: SmtpServer.Stub.exe PORT FOLDER, until Enter.
+        /// </summary>
+        public static void Main(string[] args)
+        {
+            Directory.CreateDirectory(args[1]);
+            using (var server = new SmtpServer(int.Parse(args[0]), args[1]))
+            {
+                Console.WriteLine("Serving SMTP on 127.0.0.1:" + server.Port + ", keeping messages in " + args[1] + "; press Enter to stop.");
+                Console.ReadLine();
+            }
         }
 
         public int Port
@@ -135,6 +153,10 @@ namespace Smtp.Stub
                         lock (_messages)
                         {
                             _messages.Add(mail);
+                            if (_folder != null)
+                            {
+                                File.WriteAllText(Path.Combine(_folder, DateTime.Now.ToString("yyyyMMdd-HHmmss-") + _messages.Count + ".eml"), mail.Data);
+                            }
                         }
 
                         mail = new ReceivedMail { UserName = mail.UserName };

@@ -1,9 +1,10 @@
 // Stand-in for the Yahoo OAuth 1.0 sign-in and contacts web service, which can't be reached from
 // here. It listens on 127.0.0.1, checks the HMAC-SHA1 signature of each request against the
 // consumer key and secret it is started with, hands out request tokens, verifiers and access
-// tokens, and answers the contact list from its own contact data in the service's XML form.
+// tokens, and answers the contact list from the contacts file it is given in the service's XML form.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -23,12 +24,7 @@ namespace YahooContactsService
         /// given name, family name, e-mail and its kind, phone and its kind, city and its kind,
         /// birthday (yyyy-MM-dd), company.
         /// </summary>
-        private static readonly string[][] contacts =
-        {
-            new[] { "Ada", "Lovelace", "ada@mail.example", "", "555-0101", "MOBILE", "London", "", "1815-12-10", "Analytical Engines" },
-            new[] { "Alan", "Turing", "alan@work.example", "WORK", "555-0102", "WORK", "Manchester", "WORK", "", "" },
-            new[] { "", "", "", "", "555-0103", "", "", "", "", "" },
-        };
+        private readonly string[][] contacts;
 
         private readonly HttpListener _listener = new HttpListener();
         private readonly string _consumerKey;
@@ -37,14 +33,18 @@ namespace YahooContactsService
         private readonly Dictionary<string, string> _verifiers = new Dictionary<string, string>();
         private readonly Dictionary<string, string> _accessTokens = new Dictionary<string, string>();
 
-        public YahooContactsServer(string consumerKey, string consumerSecret)
-            : this(consumerKey, consumerSecret, 0)
+        public YahooContactsServer(string consumerKey, string consumerSecret, string contactsFile)
+            : this(consumerKey, consumerSecret, contactsFile, 0)
         {
         }
 
+        /// <param name="contactsFile">Tab-separated, a header line first, then one contact a line in
+        /// the columns of <see cref="contacts"/>; kinds are words such as work, mobile or home.</param>
         /// <param name="port">The port on 127.0.0.1; 0 takes a free one.</param>
-        public YahooContactsServer(string consumerKey, string consumerSecret, int port)
+        public YahooContactsServer(string consumerKey, string consumerSecret, string contactsFile, int port)
         {
+            contacts = File.ReadLines(contactsFile).Skip(1).Where(line => line.Trim().Length > 0)
+                .Select(line => line.Split('\t').Concat(Enumerable.Repeat(string.Empty, 10)).Take(10).ToArray()).ToArray();
             _consumerKey = consumerKey;
             _consumerSecret = consumerSecret;
             UserGuid = NewToken();
@@ -61,11 +61,11 @@ namespace YahooContactsService
         }
 
         /// <summary>
-        /// Runs the stand-in: YahooContactsService.exe PORT CONSUMER_KEY CONSUMER_SECRET, until Enter.
+        /// Runs the stand-in: YahooContactsService.exe PORT CONSUMER_KEY CONSUMER_SECRET CONTACTS_FILE, until Enter.
         /// </summary>
         public static void Main(string[] args)
         {
-            using (var server = new YahooContactsServer(args[1], args[2], int.Parse(args[0])))
+            using (var server = new YahooContactsServer(args[1], args[2], args[3], int.Parse(args[0])))
             {
                 Console.WriteLine("Serving at " + server.BaseAddress + "; press Enter to stop.");
                 Console.ReadLine();
@@ -223,15 +223,15 @@ namespace YahooContactsService
                 }
                 if (c[2] != string.Empty)
                 {
-                    contact.Add(Field("email", c[3], c[2]));
+                    contact.Add(Field("email", c[3].ToUpperInvariant(), c[2]));
                 }
                 if (c[4] != string.Empty)
                 {
-                    contact.Add(Field("phone", c[5], c[4]));
+                    contact.Add(Field("phone", c[5].ToUpperInvariant(), c[4]));
                 }
                 if (c[6] != string.Empty)
                 {
-                    contact.Add(Field("address", c[7], new XElement(ns + "street"), new XElement(ns + "city", c[6])));
+                    contact.Add(Field("address", c[7].ToUpperInvariant(), new XElement(ns + "street"), new XElement(ns + "city", c[6])));
                 }
                 if (c[8] != string.Empty)
                 {

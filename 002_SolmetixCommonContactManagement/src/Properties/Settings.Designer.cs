@@ -66,5 +66,23 @@ namespace Solmetix.Common.ContactManagement.Properties {
                 return ((string)(this["YahooConsumerSecret"]));
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://www.google.com/accounts/ClientLogin")]
+        public string GoogleClientLoginUrl {
+            get {
+                return ((string)(this["GoogleClientLoginUrl"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://www.google.com/m8/feeds/contacts/{0}/full")]
+        public string GoogleContactsUrl {
+            get {
+                return ((string)(this["GoogleContactsUrl"]));
+            }
+        }
     }
 }

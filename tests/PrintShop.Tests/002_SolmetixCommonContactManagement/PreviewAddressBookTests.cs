@@ -36,7 +36,8 @@ namespace PrintShop.Tests.ContactManagement
                     "Name      Surname   E-mail              \r\n" +
                     "Dana      Fox       dana@mail.example   \r\n" +
                     "                                        \r\n" +
-                    "Eli       Gray      eli@work.example    \r\n"),
+                    // Cut short: the last column takes what is left.
+                    "Eli       Gray      eli@work.example\r\n"),
                 FlatFileColumns = new[] { new FlatFileColumn("FirstName", 10), new FlatFileColumn("LastName", 10), new FlatFileColumn("WorkEmail", 20) },
                 RowDelimiter = "\r\n",
                 HeaderRowsToSkip = 1

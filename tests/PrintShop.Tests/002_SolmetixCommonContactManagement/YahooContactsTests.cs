@@ -18,7 +18,7 @@ namespace PrintShop.Tests.ContactManagement
         [Fact]
         public void AuthorisesThroughOAuthAndImportsTheContactList()
         {
-            using (var server = new YahooContactsServer("test-key", "test-secret"))
+            using (var server = new YahooContactsServer("test-key", "test-secret", AddressBookTests.DataFile("Contacts.txt")))
             {
                 Settings.Default["YahooRequestTokenUrl"] = server.BaseAddress + "/oauth/v2/get_request_token";
                 Settings.Default["YahooRequestAuthUrl"] = server.BaseAddress + "/oauth/v2/request_auth";

@@ -62,6 +62,8 @@ namespace PrintShop.Tests.CommonUtilities
 
             var text = File.ReadAllText(Path.Combine(_folder.TrimEnd('\\'), "logs", "_log.txt"));
             Assert.StartsWith("--- START LOGGING", text);
+            Assert.Contains("\tInfo    \tTest", text);
+            Assert.Contains("\tError   \tTest", text);
             Assert.Contains("Opened card.psproj", text);
             Assert.DoesNotContain("too detailed", text);
             Assert.Contains("Save failed", text);

@@ -21,6 +21,7 @@ namespace PrintShop.Tests.CommonUtilities
         [InlineData(Unit.inch, Unit.inch)]
         [InlineData(Unit.mm, Unit.mm)]
         [InlineData(Unit._96thInch, Unit._96thInch)]
+        [InlineData(Unit.cm, Unit.cm)]
         [InlineData(Unit.unknown, Unit.inch)]
         public void EveryUnitNameReadsBack(Unit unit, Unit readBack)
         {
@@ -32,7 +33,7 @@ namespace PrintShop.Tests.CommonUtilities
         public void UnitNamesIgnoreCaseAndSpaces()
         {
             Assert.Equal(Unit.mm, UnitConversion.UnitFromString(" Millimeters "));
-            Assert.Equal(Unit.unknown, UnitConversion.UnitFromString("cm"));
+            Assert.Equal(Unit.unknown, UnitConversion.UnitFromString("ft"));
         }
     }
 }

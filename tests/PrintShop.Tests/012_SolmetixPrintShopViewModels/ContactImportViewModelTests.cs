@@ -66,7 +66,7 @@ namespace PrintShop.Tests.ViewModels
         [Fact]
         public void YahooImportAuthorisesInTheBrowserThenImportsWithTheVerifier()
         {
-            using (var server = new YahooContactsServer("test-key", "test-secret"))
+            using (var server = new YahooContactsServer("test-key", "test-secret", AddressBookTests.DataFile("Contacts.txt")))
             using (var dialogs = new Dialogs())
             {
                 Settings.Default["YahooRequestTokenUrl"] = server.BaseAddress + "/oauth/v2/get_request_token";

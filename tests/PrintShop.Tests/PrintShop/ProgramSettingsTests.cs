@@ -51,6 +51,13 @@ namespace PrintShop.Tests.Start
             }
         }
 
+        [Fact]
+        public void EmailShareBackgroundShipsWhereTheShareLooksForIt()
+        {
+            var share = new EmailShareViewModel(this, null, new ProgramConfig(), Messenger.Default, null);
+            Assert.True(File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, share.BackgroundImageUrl)));
+        }
+
         /// <summary>
         /// The double-sided wizard's test prints: XPS packages whose fixed document sequence leads
         /// through its document to two fixed pages.
