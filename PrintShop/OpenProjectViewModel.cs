@@ -1,10 +1,17 @@
+using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+using System.Windows.Shapes;
 using GalaSoft.MvvmLight;
 using PrintShop.ProjectModel;
 using Solmetix.Common.Data;
 using Solmetix.Common.Utilities;
+using Solmetix.Controls;
+using Solmetix.PrintShop.Models;
 using Solmetix.PrintShop.ViewModels;
 using Solmetix.PrintShop.ViewModels.Headline;
 using Solmetix.PrintShop.ViewModels.RasterImage;
@@ -16,6 +23,7 @@ namespace PrintShop
     /// The open project's window (the design desk, which isn't in the tree, in its plainest form):
     /// the project's pages, the elements of the selected page, the headline and table panels on
     /// the selected element through the open project's change managers, and the desk's overlays.
+    /// Elements and guide lines are placed on the selected page; its guide lines save as a guide.
     /// </summary>
     public class OpenProjectViewModel : ViewModelBase
     {
@@ -136,6 +144,54 @@ namespace PrintShop
             SelectedPage = _selectedPage;
             SelectedElement = _elements.First(element => element.Data == data);
             return true;
+        }
+
+        /// <summary>
+        /// Places a guide's lines on the selected page: a horizontal line at its height, a vertical
+        /// one at its left. False when no page is selected.
+        /// </summary>
+        public bool InsertGuide(GuideModel guide)
+        {
+            if (_selectedPage == null)
+            {
+                return false;
+            }
+
+            foreach (GuideLineModel line in guide.GuideLines)
+            {
+                if (line.Orientation == Orientation.Horizontal)
+                {
+                    _selectedPage.GuidelineData.HorizontalGuides.Add(line.Line.Y1);
+                }
+                else
+                {
+                    _selectedPage.GuidelineData.VerticalGuides.Add(line.Line.X1);
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Saves the selected page's guide lines, each a line across the page, as a guide of the
+        /// project's type under the name, and lists the guides again.
+        /// </summary>
+        public void SaveGuide(string name)
+        {
+            Size page = ProjectHelpers.GetOrientedPageSize(OpenProject.Data);
+            bool metric = RegionInfo.CurrentRegion.IsMetric;
+            var lines = new List<GuideLineModel>();
+            foreach (double y in _selectedPage.GuidelineData.HorizontalGuides)
+            {
+                lines.Add(new GuideLineModel(metric, Guid.NewGuid(), Orientation.Horizontal, new Line { X2 = page.Width, Y1 = y, Y2 = y, Stroke = Brushes.Black }));
+            }
+            foreach (double x in _selectedPage.GuidelineData.VerticalGuides)
+            {
+                lines.Add(new GuideLineModel(metric, Guid.NewGuid(), Orientation.Vertical, new Line { X1 = x, X2 = x, Y2 = page.Height, Stroke = Brushes.Black }));
+            }
+            new GuideModel(page, metric, Guid.NewGuid(), lines) { FriendlyName = name, AssociatedProjectType = OpenProject.Data.ProjectType.Id }.Save();
+
+            Guides = new InsertGuideOverlayViewModel(metric, OpenProject.Data.ProjectType.Id);
+            RaisePropertyChanged("Guides");
         }
 
         private void AddElements(IEnumerable<DesignElementData> elements)

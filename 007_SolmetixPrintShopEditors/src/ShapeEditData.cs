@@ -43,8 +43,8 @@ namespace Solmetix.PrintShop.Editors
                     string _finalString = _editor.FinalShapeData;
 
                     // Plain string comparison. Pressing OK without changing the text still returns
-                    // null.
-                    if(_finalString != stringData)
+                    // null, and so does an empty result: the editor could not open the shape.
+                    if(!string.IsNullOrEmpty(_finalString) && _finalString != stringData)
                         return new ShapeEditData(_finalString, aspectRatio);
                 }
             }

@@ -5,6 +5,7 @@ using System.ComponentModel;
 
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
+using Solmetix.Common.Utilities.AppMessages;
 
 #endregion
 
@@ -31,6 +32,7 @@ namespace Solmetix.PrintShop.ViewModels
         #region Proped-Backing Variables
 
         private string _friendlyName;
+        private readonly Action<string> _saveGuide;
 
         #endregion
 
@@ -72,8 +74,13 @@ namespace Solmetix.PrintShop.ViewModels
 
         #region Constructors
 
-        public SaveGuideViewModel()
+        /// <summary>
+        /// Save hands the typed name to saveGuide, which saves the guide under it, and closes the
+        /// screen.
+        /// </summary>
+        public SaveGuideViewModel(Action<string> saveGuide)
         {
+            this._saveGuide = saveGuide;
             // Starts empty, not null, so the first setter call can clone the previous value; an
             // empty name is invalid, so Save starts disabled.
             this._friendlyName = String.Empty;
@@ -88,6 +95,8 @@ namespace Solmetix.PrintShop.ViewModels
 
         private void Save()
         {
+            this._saveGuide(this._friendlyName);
+            MessengerInstance.Send(new CloseWindowMessage(this, false));
         }
 
         #endregion

@@ -19,8 +19,8 @@ namespace PrintShop.Views
     /// editor's commands work in (the image, its mask canvas and transforms, the command manager)
     /// and a button for each of the manager's operations, with undo and redo. An operation that
     /// previews or waits for the mouse on the image stays the current one until Apply or Cancel,
-    /// or until another operation starts, which cancels it. OK makes Result: the edited image as
-    /// PNG, of its new size, with the other values of the data it was given.
+    /// or until another operation starts, which cancels it. OK makes Result: the edited image, cut
+    /// to the crop, as PNG, of its new size, with the other values of the data it was given.
     /// </summary>
     public partial class ImageEditorView : Window
     {
@@ -325,6 +325,14 @@ namespace PrintShop.Views
         private void OnOk(object sender, RoutedEventArgs e)
         {
             EndCommand();
+            // The crop shown is cut from the pixels: the outline's bounds, as fractions of the image.
+            ImageMask crop = _manager.CurrentEditState.Mask;
+            if (crop != null)
+            {
+                double width = EditedImage.ActualWidth, height = EditedImage.ActualHeight;
+                Rect bounds = Rect.Intersect(crop.OutlineBounds, new Rect(0, 0, width, height));
+                _manager.ApplyCrop(new Rect(bounds.X / width, bounds.Y / height, bounds.Width / width, bounds.Height / height));
+            }
             BitmapSource image = _manager.CurrentEditState.ConvertedRasterImage;
             Result = new ImageEditData(_imageData)
             {

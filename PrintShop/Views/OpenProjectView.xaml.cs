@@ -11,11 +11,13 @@ using Solmetix.Common.Utilities;
 using Solmetix.Common.Utilities.AppMessages;
 using Solmetix.Controls;
 using Solmetix.Controls.ColorPicker;
+using Solmetix.Controls.CommonDialogs;
 using Solmetix.Controls.GradientPicker;
 using Solmetix.PrintShop.Editors;
 using Solmetix.PrintShop.Editors.XamlEditor;
 using Solmetix.PrintShop.Interfaces.ProjectModel.DesignElements.TableSupport;
 using Solmetix.PrintShop.Models;
+using Solmetix.PrintShop.SKUs;
 using Solmetix.PrintShop.ViewModels;
 using Unit = Solmetix.Common.Utilities.UnitConversion.Unit;
 
@@ -31,6 +33,7 @@ namespace PrintShop.Views
     {
         private const string NO_PRINTER = "No printer available.";
         private const string SELECT_ELEMENT = "Select {0} first.";
+        private const string TABLE_SIZE = "Enter the table's rows and columns, each at least 1.";
 
         private readonly EventHandler _requery;
 
@@ -68,7 +71,12 @@ namespace PrintShop.Views
 
         private void OpenSaveGuide(object sender, RoutedEventArgs e)
         {
-            WindowService.ShowDialog(target => new SaveGuideViewModel());
+            if (ViewModel.SelectedPage == null)
+            {
+                Messages.SShowInformation(string.Format(SELECT_ELEMENT, "a page"));
+                return;
+            }
+            WindowService.ShowDialog(target => new SaveGuideViewModel(ViewModel.SaveGuide));
         }
 
         private void OpenEmailShare(object sender, RoutedEventArgs e)
@@ -107,6 +115,115 @@ namespace PrintShop.Views
                 OpenProject.HeadlineChangeManager.ChangeHeadlineProportionWarp(proportion.ProportionWarp);
             }
         }
+
+        #region Elements and guides on the page
+
+        // Photos, clip art, headlines, tables and the chosen shape are placed on the selected page,
+        // and so are the chosen guide's lines; the chosen frame goes to the selected photo.
+
+        /// <summary>
+        /// The item chosen in an overlay list, unselected again so that it can be chosen again.
+        /// </summary>
+        private static T Chosen<T>(object sender) where T : class
+        {
+            var list = (ListBox)sender;
+            var item = list.SelectedItem as T;
+            list.SelectedItem = null;
+            return item;
+        }
+
+        private void PlaceElement(DesignElementData data)
+        {
+            if (!ViewModel.Place(data))
+            {
+                Messages.SShowInformation(string.Format(SELECT_ELEMENT, "a page"));
+            }
+        }
+
+        private void PlaceShape(object sender, SelectionChangedEventArgs e)
+        {
+            var shape = Chosen<ReadyMadeShape>(sender);
+            if (shape != null)
+            {
+                PlaceElement(new ShapeData { PathData = shape.ShapeAsset.Data, AspectRatio = shape.ShapeAsset.AspectRatio, FriendlyName = shape.ShapeAsset.FriendlyName });
+            }
+        }
+
+        private void ApplyRasterImageFrame(object sender, SelectionChangedEventArgs e)
+        {
+            var frame = Chosen<ReadyMadeRasterImageFrame>(sender);
+            var photo = frame == null ? null : SelectedData<RasterImageData>("a photo");
+            if (photo != null)
+            {
+                photo.RasterImageFrame = frame.RasterImageFrame.Clone();
+            }
+        }
+
+        private void InsertGuide(object sender, SelectionChangedEventArgs e)
+        {
+            var guide = Chosen<GuideModel>(sender);
+            if (guide != null && !ViewModel.InsertGuide(guide))
+            {
+                Messages.SShowInformation(string.Format(SELECT_ELEMENT, "a page"));
+            }
+        }
+
+        /// <summary>
+        /// Places what create makes of the file picked; a file it can't read is reported.
+        /// </summary>
+        private void PlaceFromFile(Constants.Filters filter, Func<string, DesignElementData> create)
+        {
+            var dialog = new OpenFileDlg();
+            if (dialog.ShowDialog(filter, Environment.GetFolderPath(Environment.SpecialFolder.MyPictures), false))
+            {
+                DesignElementData data = create(dialog.FileName);
+                if (data == null)
+                {
+                    ShowError.ShowErrorDialog(AppErrors.Error_Common_FileOpenErrorFormat, string.Empty, this);
+                    return;
+                }
+                PlaceElement(data);
+            }
+        }
+
+        private void AddPhoto(object sender, RoutedEventArgs e)
+        {
+            PlaceFromFile(Constants.Filters.ReadableImageTypes, file => RasterImageData.CreateFromFile(this, file));
+        }
+
+        private void AddClipArt(object sender, RoutedEventArgs e)
+        {
+            PlaceFromFile(Constants.Filters.ReadableVectorImageTypes, file => VectorImageData.CreateFromFile(this, file));
+        }
+
+        /// <summary>
+        /// A headline of the typed text (with none typed, the headline's own).
+        /// </summary>
+        private void AddHeadline(object sender, RoutedEventArgs e)
+        {
+            var headline = new HeadlineTextData();
+            if (!string.IsNullOrWhiteSpace(NewHeadlineText.Text))
+            {
+                headline.Text = NewHeadlineText.Text;
+            }
+            headline.FriendlyName = headline.Text;
+            PlaceElement(headline);
+        }
+
+        private void AddTable(object sender, RoutedEventArgs e)
+        {
+            int rows, columns;
+            if (int.TryParse(NewTableRows.Text, out rows) && int.TryParse(NewTableColumns.Text, out columns) && rows > 0 && columns > 0)
+            {
+                PlaceElement(new TableData(rows, columns));
+            }
+            else
+            {
+                Messages.SShowInformation(TABLE_SIZE);
+            }
+        }
+
+        #endregion
 
         private void OnTableCellsSelectionChanged(object sender, SelectionChangedEventArgs e)
         {

@@ -9,6 +9,7 @@ using GalaSoft.MvvmLight.Messaging;
 using PrintShop.Tests.ContactManagement;
 using Solmetix.Common.ContactManagement;
 using Solmetix.Common.Utilities;
+using Solmetix.Common.Utilities.AppMessages;
 using Solmetix.PrintShop.Interfaces;
 using Solmetix.PrintShop.Interfaces.EventArguments;
 using Solmetix.PrintShop.Models;
@@ -88,9 +89,11 @@ namespace PrintShop.Tests.ViewModels
         }
 
         [Fact]
-        public void SaveGuideNeedsANameOfAtMost25Characters()
+        public void SaveGuideSavesUnderANameOfAtMost25CharactersAndCloses()
         {
-            var save = new SaveGuideViewModel();
+            var saved = new List<string>();
+            var closed = new List<CloseWindowMessage>();
+            var save = new SaveGuideViewModel(saved.Add);
             Assert.False(save.SaveCommand.CanExecute(null));
             save.FriendlyName = new string('g', 26);
             Assert.Equal("The name is too long.  Please use 25 characters or less.", save["FriendlyName"]);
@@ -99,6 +102,18 @@ namespace PrintShop.Tests.ViewModels
             Assert.Equal("Please enter a name for the guide.", save["FriendlyName"]);
             save.FriendlyName = new string('g', 25);
             Assert.True(save.SaveCommand.CanExecute(null));
+
+            Messenger.Default.Register<CloseWindowMessage>(this, closed.Add);
+            try
+            {
+                save.SaveCommand.Execute(null);
+            }
+            finally
+            {
+                Messenger.Default.Unregister<CloseWindowMessage>(this);
+            }
+            Assert.Equal(new[] { new string('g', 25) }, saved);
+            Assert.Same(save, closed.Single().Target);
         }
 
         [Fact]
