@@ -381,6 +381,7 @@ namespace Solmetix.PrintShop.ViewModels
 
         private void AddAllFromGroup()
         {
+            SelectedContacts = new ObservableCollection<ContactEntry>(SelectedGroup.Contacts);
         }
 
         /// <summary>
@@ -405,6 +406,7 @@ namespace Solmetix.PrintShop.ViewModels
             MailMergeDataManager.MailMergeDataMgrInstance.OneContactPerItem = OneContactPerItem;
             MailMergeDataManager.MailMergeDataMgrInstance.LoopContacts = LoopContacts;
             MailMergeDataManager.MailMergeDataMgrInstance.TiledObjectStartingCell = TiledObjectStartingCell;
+            MailMergeDataManager.MailMergeDataMgrInstance.UseMailMergeForPrint = UseCardsWhenPrinting;
             // The source type is saved too, so a later Reinitialize with the same source restores
             // these options.
             MailMergeDataManager.MailMergeDataMgrInstance.ContactSourceType = ContactSourceType;

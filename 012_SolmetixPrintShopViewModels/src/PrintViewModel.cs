@@ -637,10 +637,9 @@ namespace Solmetix.PrintShop.ViewModels {
                 printQueue.InitializeUserPrintTicket();
 				_availablePrintQueues.Add(printQueue.FullName, printQueue);
 				if (hasDefaultPrintQueue && printQueue.FullName == localPrintServer.DefaultPrintQueue.FullName) {
-					// The selected queue is the server's DefaultPrintQueue object, not the
-					// dictionary entry with the same name, so ticket changes made on it are not
-					// seen through _availablePrintQueues.
-					PrintQueue = localPrintServer.DefaultPrintQueue;
+					// The selected queue is the dictionary's entry, whose user ticket was just
+					// initialized and which Cleanup disposes.
+					PrintQueue = printQueue;
 				}
 			}
 			if (PrintQueue == null) {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Printing;
@@ -12,7 +13,8 @@ namespace PrintShop.ProjectModel
     /// <summary>
     /// STAND-IN for the design desk's page renderer, which is not in the tree. It draws none of
     /// the project's elements: the page it writes is a blank white page of the project's page size
-    /// (in 96ths of an inch, one pixel each). Printed, each page of the project is such a page.
+    /// (in 96ths of an inch, one pixel each). Printed, each item is such a page (a cell's size on
+    /// label paper), at the offset and scale that the print job hands it.
     /// </summary>
     public static class PageRenderer
     {
@@ -30,20 +32,42 @@ namespace PrintShop.ProjectModel
         }
 
         /// <summary>
-        /// Sends the pages in range (all of them for an empty range) to the queue with its user
-        /// ticket, each a blank page of the project's page size.
+        /// Sends the printed pages, each of the project's page size, to the queue as one job of the
+        /// name given, with the queue's user ticket. Each placement (see PrintSequence) is drawn
+        /// from the project copy of its contact: a blank white item of the page's size (its cell's
+        /// on label paper).
         /// </summary>
-        public static void Print(ProjectData project, PrintQueue queue, PageRange range)
+        public static void Print(ProjectData project, PrintQueue queue, string jobName, IEnumerable<PrintedPage> pages, Func<int, ProjectData> copyOf)
         {
             System.Windows.Size size = ProjectHelpers.GetOrientedPageSize(project);
-            int first = range.PageFrom > 0 ? range.PageFrom : 1;
-            int last = range.PageTo > 0 ? Math.Min(range.PageTo, project.Children.Count) : project.Children.Count;
+            System.Windows.Size item = project.PaperStock.Rows * project.PaperStock.Cols > 1 ? ProjectHelpers.GetOrientedTileSize(project) : size;
             var document = new FixedDocument();
-            for (int page = first; page <= last; page++)
+            foreach (PrintedPage page in pages)
             {
-                document.Pages.Add(new PageContent { Child = new FixedPage { Width = size.Width, Height = size.Height } });
+                var sheet = new FixedPage { Width = size.Width, Height = size.Height };
+                foreach (Placement placement in page.Placements)
+                {
+                    sheet.Children.Add(Render(copyOf(placement.Contact), placement, item));
+                }
+                document.Pages.Add(new PageContent { Child = sheet });
             }
+            queue.CurrentJobSettings.Description = jobName;
             PrintQueue.CreateXpsDocumentWriter(queue).Write(document, queue.UserPrintTicket);
+        }
+
+        /// <summary>
+        /// The placement's pages of the project (none of whose elements are drawn here), at its
+        /// offset and scale.
+        /// </summary>
+        private static Canvas Render(ProjectData project, Placement placement, System.Windows.Size item)
+        {
+            return new Canvas
+            {
+                Width = item.Width,
+                Height = item.Height,
+                Background = System.Windows.Media.Brushes.White,
+                RenderTransform = new System.Windows.Media.MatrixTransform(placement.ScaleX, 0, 0, placement.ScaleY, placement.X, placement.Y)
+            };
         }
     }
 }

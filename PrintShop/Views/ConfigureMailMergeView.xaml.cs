@@ -1,7 +1,10 @@
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using GalaSoft.MvvmLight.Messaging;
 using Solmetix.Common.ContactManagement;
 using Solmetix.PrintShop.ViewModels;
 
@@ -13,9 +16,23 @@ namespace PrintShop.Views
     /// </summary>
     public partial class ConfigureMailMergeView : Window
     {
+        /// <summary>
+        /// The sources that list the contacts that their import screen previews.
+        /// </summary>
+        private static readonly Dictionary<ContactSources, ContactImportMethod> Imports = new Dictionary<ContactSources, ContactImportMethod>
+        {
+            { ContactSources.Google, ContactImportMethod.Google },
+            { ContactSources.Yahoo, ContactImportMethod.Yahoo },
+            { ContactSources.Outlook, ContactImportMethod.Outlook },
+            { ContactSources.FlatFile, ContactImportMethod.FlatFile },
+            { ContactSources.TPS2Dot1, ContactImportMethod.TPS21 },
+            { ContactSources.TPS23, ContactImportMethod.TPS23 }
+        };
+
         public ConfigureMailMergeView()
         {
             InitializeComponent();
+            DataContextChanged += (sender, e) => ViewModel.PropertyChanged += OnViewModelPropertyChanged;
         }
 
         private ConfigureMailMergeViewModel ViewModel
@@ -26,9 +43,33 @@ namespace PrintShop.Views
         private void OnContactSourceChanged(object sender, SelectionChangedEventArgs e)
         {
             // Reinitialize sets the selection again; the source it has loaded is not loaded twice.
-            if (ViewModel.SelectedContactSourceTypeItem.Value != ViewModel.ContactSourceType)
+            // An imported source is first filled by its import screen in preview mode, which keeps
+            // the contacts out of the user's address book.
+            ContactSources source = ViewModel.SelectedContactSourceTypeItem.Value;
+            if (source != ViewModel.ContactSourceType)
             {
-                ViewModel.Reinitialize(ViewModel.SelectedContactSourceTypeItem.Value);
+                ContactImportMethod import;
+                if (Imports.TryGetValue(source, out import))
+                {
+                    WindowService.ShowDialog(target => new ContactsViewModel(target, import, Messenger.Default, false));
+                }
+                ViewModel.Reinitialize(source);
+            }
+        }
+
+        /// <summary>
+        /// Contacts selected by the view model (Select from Group) are selected in the grid.
+        /// </summary>
+        private void OnViewModelPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            List<ContactEntry> selected = e.PropertyName == "SelectedContacts" ? ViewModel.SelectedContacts.ToList() : null;
+            if (selected != null && !selected.SequenceEqual(ContactsGrid.SelectedItems.Cast<ContactEntry>()))
+            {
+                ContactsGrid.SelectedItems.Clear();
+                foreach (ContactEntry contact in ContactsGrid.Items.Cast<ContactEntry>().Where(selected.Contains).ToList())
+                {
+                    ContactsGrid.SelectedItems.Add(contact);
+                }
             }
         }
 
