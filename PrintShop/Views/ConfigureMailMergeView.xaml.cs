@@ -6,6 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using GalaSoft.MvvmLight.Messaging;
 using Solmetix.Common.ContactManagement;
+using Solmetix.PrintShop.SKUs;
 using Solmetix.PrintShop.ViewModels;
 
 namespace PrintShop.Views
@@ -44,12 +45,12 @@ namespace PrintShop.Views
         {
             // Reinitialize sets the selection again; the source it has loaded is not loaded twice.
             // An imported source is first filled by its import screen in preview mode, which keeps
-            // the contacts out of the user's address book.
+            // the contacts out of the user's address book; the 2.3 import only where the edition allows it.
             ContactSources source = ViewModel.SelectedContactSourceTypeItem.Value;
             if (source != ViewModel.ContactSourceType)
             {
                 ContactImportMethod import;
-                if (Imports.TryGetValue(source, out import))
+                if (Imports.TryGetValue(source, out import) && (import != ContactImportMethod.TPS23 || SKU.AllowTPS23Import))
                 {
                     WindowService.ShowDialog(target => new ContactsViewModel(target, import, Messenger.Default, false));
                 }
