@@ -97,5 +97,18 @@ namespace PrintShop
                 }
             }
         }
+
+        /// <summary>
+        /// An online project opened from the art library opens in the open project's window.
+        /// </summary>
+        private void OpenArtLibrary(object sender, RoutedEventArgs e)
+        {
+            ArtLibraryViewModel library = null;
+            WindowService.ShowDialog(target => library = new ArtLibraryViewModel(target, null));
+            if (library.ProjectOpened)
+            {
+                WindowService.ShowDialog(target => new OpenProjectViewModel(target));
+            }
+        }
     }
 }

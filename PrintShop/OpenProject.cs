@@ -47,6 +47,31 @@ namespace PrintShop
             Guid handle;
             ProjectAsset asset;
             ErrorCode result = DataProvider.SynchronousOpenProject(fileName, out handle, out asset);
+            if (!Read(result, handle, asset))
+            {
+                return false;
+            }
+            View.FileName = fileName;
+            return true;
+        }
+
+        /// <summary>
+        /// Opens a project of the online content that a search found: the data layer downloads its
+        /// file and opens it, and it is read as OpenFile reads a file. Until Save As it has no file
+        /// to be saved to. False when it can't be had or read.
+        /// </summary>
+        public static bool OpenOnline(ProjectSearchResponseItem project)
+        {
+            Guid handle;
+            ProjectAsset asset;
+            return Read(DataProvider.SynchronousOpenProject(project, out handle, out asset), handle, asset);
+        }
+
+        /// <summary>
+        /// Reads the project from the file opened under handle, and closes it.
+        /// </summary>
+        private static bool Read(ErrorCode result, Guid handle, ProjectAsset asset)
+        {
             try
             {
                 if (result != ErrorCode.Success || asset == null || asset.Blob == null)
@@ -64,7 +89,6 @@ namespace PrintShop
                     }
                 }
                 Open(new Project(asset.Id, data, Project.Location.File));
-                View.FileName = fileName;
                 return true;
             }
             catch (InvalidOperationException ex)

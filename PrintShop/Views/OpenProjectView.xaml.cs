@@ -151,6 +151,14 @@ namespace PrintShop.Views
         }
 
         /// <summary>
+        /// The art library, whose Insert places the chosen art on the selected page.
+        /// </summary>
+        private void OpenArtLibrary(object sender, RoutedEventArgs e)
+        {
+            WindowService.ShowDialog(target => new ArtLibraryViewModel(target, ViewModel.Place));
+        }
+
+        /// <summary>
         /// The selected element's data when it is a T, else null after saying what to select.
         /// </summary>
         private T SelectedData<T>(string what) where T : DesignElementData

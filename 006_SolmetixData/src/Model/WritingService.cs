@@ -2045,7 +2045,8 @@ namespace Solmetix.Data.Model
         }
 
         /// <summary>
-        /// Replaces the asset's user search tags and sets its favourite flag. System tags are kept,
+        /// Replaces the asset's user search tags and marks it a favourite when Meta.Favorite is set; an
+        /// update without it keeps the flag (SetFavorite clears it). System tags are kept,
         /// because RemoveSearchTerms filters on tSystem.
         /// </summary>
         internal ErrorCode WriteMetadata(Database db, Guid asset, Metadata Meta, bool Overwrite)
@@ -2059,7 +2060,8 @@ namespace Solmetix.Data.Model
             {
                 db.BeginTransaction();
 
-                SetFavorite(asset, Meta.Favorite);
+                if (Meta.Favorite)
+                    SetFavorite(asset, true);
 
                 long Id = getAssetId(db, asset);
 
