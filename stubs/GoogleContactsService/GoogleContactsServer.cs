@@ -4,6 +4,7 @@
 // by their next link, to requests that carry the account's token.
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -11,7 +12,6 @@ using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
-using System.Web;
 using System.Xml.Linq;
 
 namespace GoogleContactsService
@@ -116,7 +116,13 @@ namespace GoogleContactsService
                 {
                     form = reader.ReadToEnd();
                 }
-                var fields = HttpUtility.ParseQueryString(form);
+                // Parsed without System.Web, whose configuration would replace the host's under Mono.
+                var fields = new NameValueCollection();
+                foreach (string pair in form.Split('&'))
+                {
+                    string[] parts = pair.Split(new[] { '=' }, 2);
+                    fields[WebUtility.UrlDecode(parts[0])] = parts.Length > 1 ? WebUtility.UrlDecode(parts[1]) : string.Empty;
+                }
                 if (string.IsNullOrEmpty(fields["Email"]) || string.IsNullOrEmpty(fields["Passwd"]) || fields["service"] != "cp")
                 {
                     status = 403;
