@@ -34,6 +34,7 @@ namespace PrintShop.Views
         private const string NO_PRINTER = "No printer available.";
         private const string SELECT_ELEMENT = "Select {0} first.";
         private const string TABLE_SIZE = "Enter the table's rows and columns, each at least 1.";
+        private const string NO_GUIDE_LINES = "The page has no guide lines to save.";
 
         private readonly EventHandler _requery;
 
@@ -74,6 +75,12 @@ namespace PrintShop.Views
             if (ViewModel.SelectedPage == null)
             {
                 Messages.SShowInformation(string.Format(SELECT_ELEMENT, "a page"));
+                return;
+            }
+            GuideLineData guides = ViewModel.SelectedPage.GuidelineData;
+            if (guides.HorizontalGuides.Count + guides.VerticalGuides.Count == 0)
+            {
+                Messages.SShowInformation(NO_GUIDE_LINES);
                 return;
             }
             WindowService.ShowDialog(target => new SaveGuideViewModel(ViewModel.SaveGuide));

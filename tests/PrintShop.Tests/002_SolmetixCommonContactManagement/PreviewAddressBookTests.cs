@@ -36,8 +36,8 @@ namespace PrintShop.Tests.ContactManagement
                     "Name      Surname   E-mail              \r\n" +
                     "Dana      Fox       dana@mail.example   \r\n" +
                     "                                        \r\n" +
-                    // Cut short: the last column takes what is left.
-                    "Eli       Gray      eli@work.example\r\n"),
+                    // Cut short: a column takes what the row holds of it, one wholly past the end is null.
+                    "Eli       Gray\r\n"),
                 FlatFileColumns = new[] { new FlatFileColumn("FirstName", 10), new FlatFileColumn("LastName", 10), new FlatFileColumn("WorkEmail", 20) },
                 RowDelimiter = "\r\n",
                 HeaderRowsToSkip = 1
@@ -47,7 +47,7 @@ namespace PrintShop.Tests.ContactManagement
             Assert.Equal(2, book.ImportContacts(contacts));
 
             Assert.Equal(new[] { "Dana Fox", "Eli Gray" }, book.Contacts.Select(c => c.FirstName + " " + c.LastName));
-            Assert.Equal("eli@work.example", book.Contacts[1].Email1);
+            Assert.Equal(new[] { "dana@mail.example", null }, book.Contacts.Select(c => c.WorkEmail));
             Assert.Equal("contacts.txt", book.UserNameOrFileNameOfImport);
         }
 

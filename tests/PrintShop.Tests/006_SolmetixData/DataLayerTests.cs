@@ -193,6 +193,7 @@ namespace PrintShop.Tests.SolmetixData
                 Assert.True(done.WaitOne(10000));
             }
             List<ShapeAsset> shapes = response.Assets.Cast<ShapeAsset>().ToList();
+            Assert.Equal(new[] { "Rectangle", "Ellipse", "Triangle", "Banner" }, shapes.Select(s => s.FriendlyName));
             Assert.Equal(new[] { 1.0, 1.0, 1.0, 2.0 }, shapes.Select(s => s.AspectRatio));
             Assert.Equal(new[] { true, true, true, false }, shapes.Select(s => s.Editable));
             Assert.Equal("M0.5,0 L1,1 L0,1 Z", shapes[2].Data);
