@@ -80,7 +80,7 @@ namespace PrintShop.Views
             GuideLineData guides = ViewModel.SelectedPage.GuidelineData;
             if (guides.HorizontalGuides.Count + guides.VerticalGuides.Count == 0)
             {
-                Messages.SShowInformation(NO_GUIDE_LINES);
+                Messages.SShowError(NO_GUIDE_LINES);
                 return;
             }
             WindowService.ShowDialog(target => new SaveGuideViewModel(ViewModel.SaveGuide));
