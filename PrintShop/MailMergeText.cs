@@ -1,13 +1,12 @@
 using System.Collections.Generic;
-using System.Security;
-using System.Text;
 
 namespace PrintShop
 {
     /// <summary>
-    /// A contact's copy of the project's text: each placeholder that it holds (ContactEntry.KeyNamesArray)
-    /// becomes the contact's value for it (MailMergeDataManager.BuildReplacementsForContact). It
-    /// names no WPF type.
+    /// A contact's copy of a headline's plain text: each placeholder that it holds
+    /// (ContactEntry.KeyNamesArray) becomes the contact's value for it
+    /// (MailMergeDataManager.BuildReplacementsForContact). It names no WPF type; rich text is merged
+    /// by TextHelpers.ReplaceTextInDocument (PrintView).
     /// </summary>
     public static class MailMergeText
     {
@@ -21,24 +20,6 @@ namespace PrintShop
                 }
             }
             return text;
-        }
-
-        /// <summary>
-        /// Rich text, stored as XAML in UTF-8: the values are escaped for XML.
-        /// </summary>
-        public static byte[] ApplyToXaml(byte[] xaml, IDictionary<string, string> replacements)
-        {
-            if (xaml == null)
-            {
-                return null;
-            }
-
-            var escaped = new Dictionary<string, string>();
-            foreach (KeyValuePair<string, string> replacement in replacements)
-            {
-                escaped[replacement.Key] = SecurityElement.Escape(replacement.Value);
-            }
-            return Encoding.UTF8.GetBytes(Apply(Encoding.UTF8.GetString(xaml), escaped));
         }
     }
 }

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Xml.Linq;
 using Solmetix.Common.Data;
 using Solmetix.Common.Utilities;
 using Solmetix.PrintShop.SKUs;
@@ -44,37 +42,6 @@ namespace Solmetix.Controls
         public IEnumerable<PaperStock> GetPaperStocks()
         {
             return sPaperStocks;
-        }
-
-        /// <summary>
-        /// The project type's papers, then those the user defined for it.
-        /// </summary>
-        public List<PaperStock> GetPaperStocks(ProjectType projectType)
-        {
-            return projectType.SupportedPaperStockList.Concat(UserPaperStocks.Read(projectType.Id).Select(
-                paper => (PaperStock)XmlData.DeserializeObjectFromString(typeof(PaperStock), paper.ToString()))).ToList();
-        }
-
-        /// <summary>
-        /// Keeps the paper as one the user defined for its project type (AssocProjectTypeId).
-        /// </summary>
-        public void AddUserPaperStock(PaperStock paperStock)
-        {
-            paperStock.IsUserDefined = true;
-            UserPaperStocks.Add(XElement.Load(new MemoryStream(XmlData.SerializeObject(paperStock))));
-        }
-
-        public void RemoveUserPaperStock(PaperStock paperStock)
-        {
-            UserPaperStocks.Remove(paperStock.Id);
-        }
-
-        /// <summary>
-        /// The papers the user defined, in the catalog's paper form in the user's data folder.
-        /// </summary>
-        private static UserPaperStockFile UserPaperStocks
-        {
-            get { return new UserPaperStockFile(Constants.UserDataPath + "PaperStocks.xml"); }
         }
 
         public bool IsCalendarProjectType(Guid projectTypeId)

@@ -422,7 +422,7 @@ namespace Solmetix.PrintShop.ViewModels
             // empty project type list throws here.
             _paperLayoutList = _selectedProjectType.SupportedPaperLayoutList;
             _selectedPaperLayout = _selectedProjectType.DefaultPaperLayout;
-            _paperStockList = controller.GetPaperStocks(_selectedProjectType);
+            _paperStockList = UserPaperStocks.Read(_selectedProjectType);
             _selectedPaperStock = _selectedProjectType.DefaultPaperStock;
 
             // Connect commands
@@ -453,7 +453,7 @@ namespace Solmetix.PrintShop.ViewModels
 
         private void RemovePaperStock()
         {
-            ProjectDataController.Create().RemoveUserPaperStock(SelectedPaperStock);
+            UserPaperStocks.Remove(SelectedPaperStock);
             RefreshPaperStockList();
         }
 
@@ -499,7 +499,7 @@ namespace Solmetix.PrintShop.ViewModels
         /// </summary>
         private void RefreshPaperStockList()
         {
-            PaperStockList = ProjectDataController.Create().GetPaperStocks(SelectedProjectType);
+            PaperStockList = UserPaperStocks.Read(SelectedProjectType);
             SelectedPaperStock = SelectedProjectType.DefaultPaperStock;
         }
 

@@ -697,11 +697,17 @@ namespace Solmetix.PrintShop.ViewModels
 
 
 		/// <summary>
+		/// The paper that Save kept, for the project to take: PaperStock read once.
+		/// </summary>
+		public PaperStock SavedPaperStock { get; private set; }
+
+		/// <summary>
 		/// Keeps the paper for the selected project type, where the blank project screen lists it.
 		/// </summary>
 		private void Save()
 		{
-			ProjectDataController.Create().AddUserPaperStock(PaperStock);
+			SavedPaperStock = PaperStock;
+			UserPaperStocks.Add(SavedPaperStock);
 		}
 
 		#region Variables + Constants

@@ -263,7 +263,7 @@ namespace PrintShop.Views
             CustomPaperStockViewModel paper = null;
             if (WindowService.ShowDialog(target => paper = new CustomPaperStockViewModel(OpenProject.Data.ProjectType, OpenProject.Data.PaperStock)) == true)
             {
-                OpenProject.Data.PaperStock = paper.PaperStock;
+                OpenProject.Data.PaperStock = paper.SavedPaperStock;
             }
         }
 

@@ -91,6 +91,48 @@ namespace PrintShop.Tests.SolmetixData
             Assert.Equal(101L, Assert.Single(Arcs())[3]);
         }
 
+        /// <summary>
+        /// The user's papers as Custom Paper's Save, Blank Project's paper list and Remove Paper
+        /// keep them (012 UserPaperStocks, whose PaperStock doesn't load under Mono). WriteAsset and
+        /// the paper search's createAsset name the guide-line class, so the writer's steps for a
+        /// paper are taken one by one and its rows checked under the keys the search reads.
+        /// </summary>
+        [Fact]
+        public void UserPapersKeepEveryFieldUntilDeleted()
+        {
+            Guid layout = Guid.NewGuid(), projectType = Guid.NewGuid();
+            var paper = new PaperstockAsset(Guid.NewGuid())
+            {
+                FriendlyName = "Labels", Unit = Solmetix.Common.Data.EnumMeasurementUnit.Millimeters, PsWidth = 210, PsHeight = 297.5,
+                NumRows = 7, NumCols = 3, TopIndent = 15.5, LeftIndent = 7, RowGutter = 0.5, ColumnGutter = 2.5,
+                IsCircular = true, UniqueLayoutGuid = layout, AssociatedProjectType = projectType
+            };
+            Assert.True((bool)typeof(WritingService).GetMethod("WriteAssetData", Private).Invoke(WritingService.Writer,
+                new object[] { user, false, 100L, paper.Id, paper.AssetType, paper.FriendlyName, -1L, -1L }));
+            foreach (string step in new[] { "WritePaperstockAssetAttributes", "WriteAssociatedProjectTypeAttributes" })
+            {
+                Assert.True((bool)typeof(WritingService).GetMethod(step, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { user, 100, paper }));
+            }
+            Func<Dictionary<EnumAssetAttr, object>> stored = () => new[] { "afa AssetFloatAttrs", "aia AssetIntegerAttrs", "aba AssetBooleanAttrs", "ata AssetTextAttrs" }
+                .Select(table => table.Split(' ')).SelectMany(table => Rows(user, string.Format("SELECT {0}Key, {0}Value FROM {1} WHERE {0}Asset = 100;", table[0], table[1])))
+                .ToDictionary(row => (EnumAssetAttr)(long)row[0], row => row[1]);
+
+            Assert.Equal(EnumAssetType.Paperstock, SearchService.getAssetType(user, paper.Id));
+            Assert.Equal(new Dictionary<EnumAssetAttr, object>
+            {
+                { EnumAssetAttr.PaperstockWidth, 210.0 }, { EnumAssetAttr.PaperstockHeight, 297.5 }, { EnumAssetAttr.PaperstockTopIndent, 15.5 },
+                { EnumAssetAttr.PaperstockLeftIndent, 7.0 }, { EnumAssetAttr.PaperstockRowGutter, 0.5 }, { EnumAssetAttr.PaperstockColumnGutter, 2.5 },
+                { EnumAssetAttr.PaperstockMeasurementUnit, (long)Solmetix.Common.Data.EnumMeasurementUnit.Millimeters },
+                { EnumAssetAttr.PaperstockRows, 7L }, { EnumAssetAttr.PaperstockCols, 3L }, { EnumAssetAttr.PaperstockIsCircular, true },
+                { EnumAssetAttr.ProductIsDisabled, false }, { EnumAssetAttr.PaperstockUniqueLayoutGuid, layout.ToString() },
+                { EnumAssetAttr.PaperstockAssociatedProjectTypeGuid, projectType.ToString() }
+            }, stored());
+
+            Assert.Equal(ErrorCode.Success, DataProvider.SynchronousDeleteAsset(paper.Id));
+            Assert.Equal(EnumAssetType.Invalid, SearchService.getAssetType(user, paper.Id));
+            Assert.Empty(stored());
+        }
+
         [Fact]
         public void TagsFavouritesAndFriendlyNamesOfUserAssets()
         {

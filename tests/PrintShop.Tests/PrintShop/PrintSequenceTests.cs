@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Text;
 using Solmetix.Common.ContactManagement;
 using Solmetix.Controls;
 using Xunit;
@@ -10,7 +9,7 @@ namespace PrintShop.Tests.Start
 {
     /// <summary>
     /// The print job's pages (PrintSequence) from the print screens' choices, and a contact's copy
-    /// of the project's text.
+    /// of a headline's text (the flow documents' merge, TextHelpers, needs WPF).
     /// </summary>
     public class PrintSequenceTests
     {
@@ -114,14 +113,11 @@ namespace PrintShop.Tests.Start
         }
 
         [Fact]
-        public void AContactsCopyOfTheTextHoldsItsValuesEscapedInRichText()
+        public void AContactsCopyOfAHeadlinesTextHoldsItsValues()
         {
             Dictionary<string, string> values = MailMergeDataManager.BuildReplacementsForContact(new ContactEntry { FirstName = "Ann", Organization = "Lee & Co" });
 
             Assert.Equal("Dear Ann of Lee & Co, {{Unknown}}", MailMergeText.Apply("Dear {{FirstName}} of {{Organization}}, {{Unknown}}", values));
-            byte[] xaml = MailMergeText.ApplyToXaml(Encoding.UTF8.GetBytes("<Run>{{FirstName}}, {{Organization}}</Run>"), values);
-            Assert.Equal("<Run>Ann, Lee &amp; Co</Run>", Encoding.UTF8.GetString(xaml));
-            Assert.Null(MailMergeText.ApplyToXaml(null, values));
         }
     }
 }
