@@ -256,6 +256,13 @@ namespace PrintShop
             List<string> keywords = Split(Keywords);
             request.Keywords = keywords.Count == 0 ? new List<string> { ALL } : keywords;
             request.Count = RESULTS;
+            // The online search shows its results with a placeholder thumbnail until theirs load:
+            // the data layer's blank default image brush.
+            RasterImageAsset placeholder;
+            if (DataProvider.SynchronousGetDefaultImageBrush(out placeholder) == ErrorCode.Success)
+            {
+                request.PlaceholderThumbnail = placeholder.Blob;
+            }
 
             SearchResponse response = request.Submit(null, null);
             Results = response.Items.ToList();

@@ -5,6 +5,8 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Threading;
+using System.Xml.Linq;
+using Solmetix.Common.Data;
 using Solmetix.Data;
 using Solmetix.Data.Local;
 using Solmetix.Data.Model;
@@ -15,12 +17,12 @@ using Xunit;
 namespace PrintShop.Tests.SolmetixData
 {
     /// <summary>
-    /// The data layer over temporary databases made the way the program makes them: master and the
-    /// thumbnail cache from the embedded Schema.txt, the user database from Schema.txt and
-    /// UserData.txt. Under Mono the edition paths (SKU) and the catalogue's brush and guide-line
-    /// assets can't load, so the databases are handed to the factories directly, the catalogue
-    /// cache is built only from its WPF-free tables, and assets are placed with SQL where the
-    /// writer would need the guide-line class.
+    /// The data layer over temporary databases made the way the program makes them: the thumbnail
+    /// cache from the embedded Schema.txt, the user database from Schema.txt and UserData.txt, and
+    /// master as the build makes it (Master.sql). Under Mono the edition paths (SKU) and the
+    /// catalogue's brush and guide-line assets can't load, so the databases are handed to the
+    /// factories directly, the catalogue cache is built only from its WPF-free tables, and assets
+    /// are placed with SQL where the writer would need the guide-line class.
     /// </summary>
     [Collection("SolmetixData")]
     public class DataLayerTests : TemporaryDataLayer
@@ -56,6 +58,65 @@ namespace PrintShop.Tests.SolmetixData
             Assert.Equal(ErrorCode.Success, WriteDatabase.BuildWriteDatabase(Path.Combine(dir, "userData.psDb"), true, out again));
             Assert.Equal(assets, again.getIntValue("SELECT COUNT(*) FROM Assets;"));
             again.flushConnections();
+        }
+
+        [Fact]
+        public void ShippedMasterHoldsTheCatalogAsTheCatalogueCacheReadsIt()
+        {
+            // Mono can't run the cache (see TemporaryDataLayer), nor load the catalog's classes, so
+            // the catalog's files are read here, and master's rows under the cache's keys: each
+            // project type, paper and layout, and the paper stock and layout lists, which the
+            // cache takes without a null check.
+            string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Catalog");
+            Func<string, IEnumerable<XElement>> items = file => XDocument.Load(Path.Combine(folder, file)).Root.Elements().Elements();
+            Func<XElement, EnumAssetType, string, int> asset = (item, type, name) =>
+            {
+                Guid id = (Guid)item.Element("Id");
+                Assert.Equal(new object[] { type, (string)item.Element(name) }, new object[] { SearchService.getAssetType(master, id),
+                    master.getStringValue("SELECT aFriendly FROM Assets WHERE aAsset = " + master.sqlGuid(id) + ";") });
+                return (int)SearchService.getAssetId(master, id);
+            };
+            // None held reads as 0 (-1 here), as in the cache.
+            Func<int, EnumAssetAttr, long> integer = (id, key) => Math.Max(0, SearchService.getAssetIntAttribute(master, id, key));
+            foreach (XElement type in items("ProjectTypes.xml"))
+            {
+                int id = asset(type, EnumAssetType.ProjectType, "FriendlyName");
+                Assert.Equal(new object[] { (bool)type.Element("IsNUpAllowed"), (bool)type.Element("IsAddRemoveSheetsAllowed"),
+                                            (string)type.Element("DefaultPaperLayoutId"), (string)type.Element("DefaultPaperStockId") },
+                    new object[] { SearchService.getAssetBoolAttribute(master, id, (EnumAssetAttr)EnumAssetAttributeType.SupportsNUp),
+                                   SearchService.getAssetBoolAttribute(master, id, (EnumAssetAttr)EnumAssetAttributeType.SupportsAddingSheets),
+                                   SearchService.GetAssetStringAttribute(master, id, (EnumAssetAttr)EnumAssetAttributeType.DefaultLayoutAssetId),
+                                   SearchService.GetAssetStringAttribute(master, id, (EnumAssetAttr)EnumAssetAttributeType.DefaultPaperstockAssetId) });
+            }
+            foreach (XElement paper in items("PaperStocks.xml"))
+            {
+                int id = asset(paper, EnumAssetType.Paperstock, "FriendlyName");
+                Assert.Equal(new object[] { (double)paper.Element("WidthPreConversion"), (double)paper.Element("HeightPreConversion"),
+                                            (string)paper.Element("UnitName") == "in" ? EnumMeasurementUnit.Inches : EnumMeasurementUnit.Millimeters,
+                                            (long)paper.Element("Rows"), (long)paper.Element("Cols") },
+                    new object[] { SearchService.getAssetFloatAttribute(master, id, EnumAssetAttr.PaperstockWidth),
+                                   SearchService.getAssetFloatAttribute(master, id, EnumAssetAttr.PaperstockHeight),
+                                   (EnumMeasurementUnit)integer(id, EnumAssetAttr.PaperstockMeasurementUnit),
+                                   integer(id, EnumAssetAttr.PaperstockRows), integer(id, EnumAssetAttr.PaperstockCols) });
+            }
+            foreach (XElement layout in items("PaperLayouts.xml"))
+            {
+                int id = asset(layout, EnumAssetType.LayoutStyle, "FriendlyName");
+                Assert.Equal(new object[] { (string)layout.Element("Orientation"), (long)layout.Element("VerticalFoldCount"), (long)layout.Element("HorizontalFoldCount") },
+                    new object[] { ((EnumOrientation)integer(id, (EnumAssetAttr)EnumAssetAttributeType.FoldsPerSheet)).ToString(),
+                                   integer(id, (EnumAssetAttr)EnumAssetAttributeType.VerticalFoldCount),
+                                   integer(id, (EnumAssetAttr)EnumAssetAttributeType.HorizontalFoldCount) });
+            }
+            foreach (XElement facet in items("FacetLayouts.xml"))
+            {
+                int id = asset(facet, EnumAssetType.FacetLayout, "DefaultFacetFriendlyName");
+                Assert.Equal(new[] { "FoldRow", "FoldCol", "FoldRowSpan", "FoldColSpan", "Side" }.Select(name => (long)facet.Element(name)),
+                    new[] { EnumAssetAttributeType.FoldRow, EnumAssetAttributeType.FoldColumn, EnumAssetAttributeType.FoldRowSpan,
+                            EnumAssetAttributeType.FoldColumnSpan, EnumAssetAttributeType.Side }.Select(key => integer(id, (EnumAssetAttr)key)));
+                Assert.Equal((double)facet.Element("Rotation"), SearchService.getAssetFloatAttribute(master, id, (EnumAssetAttr)EnumAssetAttributeType.FacetRotation));
+            }
+            Assert.NotEqual(Guid.Empty, SearchService.getSingleAssetIdByType(master, EnumAssetType.PaperstockList, string.Empty));
+            Assert.NotEqual(Guid.Empty, SearchService.getSingleAssetIdByType(master, EnumAssetType.LayoutList, string.Empty));
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -11,9 +12,11 @@ using Xunit;
 namespace PrintShop.Tests.SolmetixData
 {
     /// <summary>
-    /// The data layer started over temporary databases made as the program makes them (see
-    /// DataLayerTests), for the tests of the data layer and of the screens on it; the tests that
-    /// use it are in the "SolmetixData" collection, since the data layer's state is static.
+    /// The data layer started as the program starts it (DataProvider.Init, but for the catalogue
+    /// cache) over temporary databases: master.psDb as the build makes it, the user database and
+    /// the thumbnail cache as the program makes them (see DataLayerTests); for the tests of the data
+    /// layer and of the screens on it. The tests that use it are in the "SolmetixData" collection, since the data
+    /// layer's state is static.
     /// </summary>
     public abstract class TemporaryDataLayer : IDisposable
     {
@@ -26,13 +29,16 @@ namespace PrintShop.Tests.SolmetixData
         protected TemporaryDataLayer()
         {
             Directory.CreateDirectory(dir);
-            master = Build("master.psDb", false);
+            master = ShippedMaster();
             user = Build("userData.psDb", true);
             cache = Build("thumbCache.psDb", false);
             ReadDatabase.masterDb = master;
             ReadDatabase.Initialized = true;
             WriteDatabase._userDb = user;
             WriteDatabase._thumbnailCacheDb = cache;
+            // Mono can't run the catalogue cache's constructor: its reads of the catalogue make
+            // their assets through SearchService.createAsset, which names the WPF-typed
+            // GuideLineAsset, and its palettes hold WPF brush data.
             DataProvider._cs = (CachingService)FormatterServices.GetUninitializedObject(typeof(CachingService));
             Assert.Equal(ErrorCode.Success, DataProvider.Init());
         }
@@ -61,6 +67,25 @@ namespace PrintShop.Tests.SolmetixData
             Database db;
             Assert.Equal(ErrorCode.Success, WriteDatabase.BuildWriteDatabase(Path.Combine(dir, name), userData, out db));
             return db;
+        }
+
+        /// <summary>
+        /// As 006's target ShippedDatabases makes it: the sqlite3 shell runs Master.sql from the
+        /// folder of the scripts.
+        /// </summary>
+        private Database ShippedMaster()
+        {
+            string path = Path.Combine(dir, "master.psDb");
+            string scripts = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ShippedDatabases");
+            using (Process shell = Process.Start(new ProcessStartInfo("sqlite3", "\"" + path + "\"")
+                { WorkingDirectory = scripts, UseShellExecute = false, RedirectStandardInput = true }))
+            {
+                shell.StandardInput.Write(File.ReadAllText(Path.Combine(scripts, "Master.sql")));
+                shell.StandardInput.Close();
+                shell.WaitForExit();
+                Assert.Equal(0, shell.ExitCode);
+            }
+            return new Database(Database.EnumDbType.DBType_SQLite, "Data Source=" + path);
         }
 
         protected static void Execute(Database db, string sql, params object[] values)
