@@ -30,6 +30,16 @@ namespace PrintShop.Tests.ContactManagement
             File.WriteAllText(BookFolder.In(Path) + BookFolder.FileName, string.Empty);
         }
 
+        /// <summary>
+        /// A file of the given text in the folder, for the imports to read.
+        /// </summary>
+        public string Write(string name, string text)
+        {
+            string file = System.IO.Path.Combine(Path, name);
+            File.WriteAllText(file, text);
+            return file;
+        }
+
         public void Dispose()
         {
             Directory.Delete(Path, true);

@@ -20,19 +20,12 @@ namespace PrintShop.Tests.ContactManagement
             this.folder = folder;
         }
 
-        private string Write(string name, string text)
-        {
-            string file = Path.Combine(folder.Path, name);
-            File.WriteAllText(file, text);
-            return file;
-        }
-
         [Fact]
         public void FixedWidthFileImportCutsColumnsByWidthAndSkipsHeaderAndBlankRows()
         {
             var contacts = new FixedWidthContacts
             {
-                Filename = Write("contacts.txt",
+                Filename = folder.Write("contacts.txt",
                     "Name      Surname   E-mail              \r\n" +
                     "Dana      Fox       dana@mail.example   \r\n" +
                     "                                        \r\n" +
@@ -55,8 +48,8 @@ namespace PrintShop.Tests.ContactManagement
         public void PreviewBooksHoldOnlyTheirLatestImportAndKeepNothing()
         {
             var flatFile = FlatFileAddressBook.Instance;
-            flatFile.ImportContacts(new DelimitedFileContacts { Filename = Write("one.csv", "Ida,Hart\n"), FlatFileColumns = new[] { new FlatFileColumn("FirstName"), new FlatFileColumn("LastName") }, ColumnDelimiter = ",", RowDelimiter = "\n" });
-            flatFile.ImportContacts(new DelimitedFileContacts { Filename = Write("two.csv", "Jo,Kerr\n"), FlatFileColumns = new[] { new FlatFileColumn("FirstName"), new FlatFileColumn("LastName") }, ColumnDelimiter = ",", RowDelimiter = "\n" });
+            flatFile.ImportContacts(new DelimitedFileContacts { Filename = folder.Write("one.csv", "Ida,Hart\n"), FlatFileColumns = new[] { new FlatFileColumn("FirstName"), new FlatFileColumn("LastName") }, ColumnDelimiter = ",", RowDelimiter = "\n" });
+            flatFile.ImportContacts(new DelimitedFileContacts { Filename = folder.Write("two.csv", "Jo,Kerr\n"), FlatFileColumns = new[] { new FlatFileColumn("FirstName"), new FlatFileColumn("LastName") }, ColumnDelimiter = ",", RowDelimiter = "\n" });
             Assert.Equal("Kerr", flatFile.Contacts.Single().LastName);
 
             var tps21 = TPS2Dot1AddressBook.Instance;
@@ -65,7 +58,7 @@ namespace PrintShop.Tests.ContactManagement
             Assert.Equal("AddressBook21.xml", tps21.UserNameOrFileNameOfImport);
 
             var tps23 = TPS23AddressBook.Instance;
-            Assert.Equal(0, tps23.ImportContactsFromTPS23(Write("contacts.ab2", "not readable here")));
+            Assert.Equal(0, tps23.ImportContactsFromTPS23(folder.Write("contacts.ab2", "not readable here")));
             Assert.Equal("contacts.ab2", tps23.UserNameOrFileNameOfImport);
 
             var empty = EmptyAddressBook.Instance;

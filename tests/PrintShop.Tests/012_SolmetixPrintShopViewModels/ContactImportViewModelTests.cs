@@ -28,17 +28,10 @@ namespace PrintShop.Tests.ViewModels
             this.folder = folder;
         }
 
-        private string Write(string name, string text)
-        {
-            string file = Path.Combine(folder.Path, name);
-            File.WriteAllText(file, text);
-            return file;
-        }
-
         [Fact]
         public void FlatFileImportReportsTheCountClosesTheDialogAndIsRememberedForTheNextImport()
         {
-            string file = Write("people.csv", "First,Last,Mail\r\nVera,Lund,vera@mail.example\r\nTom,Berg,tom@mail.example\r\n");
+            string file = folder.Write("people.csv", "First,Last,Mail\r\nVera,Lund,vera@mail.example\r\nTom,Berg,tom@mail.example\r\n");
             using (var dialogs = new Dialogs())
             {
                 var import = new ContactsViewModel(this, ContactImportMethod.FlatFile);
@@ -116,7 +109,7 @@ namespace PrintShop.Tests.ViewModels
                 var tps23 = new ContactsViewModel(this, ContactImportMethod.TPS23);
                 tps23.TPS23AddressBookExporterInput = " ";
                 Assert.False(tps23.ImportTPS23ContactsCommand.CanExecute(null));
-                tps23.TPS23AddressBookExporterInput = Write("old.ab2", "not an address book");
+                tps23.TPS23AddressBookExporterInput = folder.Write("old.ab2", "not an address book");
                 tps23.ImportTPS23ContactsCommand.Execute(null);
                 Assert.Equal("No contacts were found that could be imported.", dialogs.Prompts.Single().Message);
                 Assert.Single(dialogs.Closed);
