@@ -270,7 +270,8 @@ namespace Solmetix.Controls {
             foreach (string KeyName in ContactEntry.KeyNamesArray)
             {
                 key = KeyName;
-                // Reset for each name so that no value from an earlier pass carries over.
+                // Reset for each name so that no value from an earlier pass carries over. A field
+                // that the contact lacks gives an empty value, so its placeholder is removed.
                 value = String.Empty;
 
                 switch (KeyName)
@@ -562,7 +563,7 @@ namespace Solmetix.Controls {
                 {
                     // Dictionary.Add throws ArgumentException on a duplicate key. Each name must
                     // therefore appear only once in ContactEntry.KeyNamesArray.
-                    retVal.Add(key, value);
+                    retVal.Add(key, value ?? String.Empty);
                 }
             }
             return retVal;

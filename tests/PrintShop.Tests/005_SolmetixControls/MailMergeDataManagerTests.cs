@@ -46,6 +46,7 @@ namespace PrintShop.Tests.Controls
             Assert.Equal("Springfield", filled[0]["{{WorkCity}}"]);
             Assert.Equal(string.Format("{0:d}", new DateTime(1980, 2, 29)), filled[0]["{{Birthday}}"]);
             Assert.Equal("", filled[0]["{{Anniversary}}"]);
+            Assert.Equal("", filled[0]["{{Organization}}"]);
             Assert.Equal("Bo", filled[1]["{{Name_FirstLast}}"]);
 
             // Every placeholder a template can hold gets a value, and only those.
