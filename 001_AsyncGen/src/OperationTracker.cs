@@ -82,9 +82,8 @@ namespace AsyncGen
     public bool TryCancelOperation(object userState)
     {
       OperationState opState;
-      // The indexer throws KeyNotFoundException for an unknown task ID, so the null check below
-      // only covers a null entry and unknown IDs never return false.
-      lock(opStateForTaskID) opState = opStateForTaskID[userState];
+      // TryGetValue leaves opState null for an unknown task ID, so unknown IDs return false.
+      lock(opStateForTaskID) opStateForTaskID.TryGetValue(userState, out opState);
       if(opState != null) opState.Cancelled = true;
       return opState != null;
     }
@@ -136,12 +135,15 @@ namespace AsyncGen
     {
       OperationState opState = null;
       object userState = (iar.AsyncState==null)?dummyTaskID:iar.AsyncState;
-      // This lookup and removal run without the lock that the other members take.
-      if(!opStateForTaskID.TryGetValue(userState, out opState))
+      // This lookup and removal run under the same lock that the other members take.
+      lock(opStateForTaskID)
       {
-        throw new InvalidOperationException(string.Format("No operation found with task ID {0}.", iar.AsyncState));
+        if(!opStateForTaskID.TryGetValue(userState, out opState))
+        {
+          throw new InvalidOperationException(string.Format("No operation found with task ID {0}.", iar.AsyncState));
+        }
+        opStateForTaskID.Remove(userState);
       }
-      opStateForTaskID.Remove(userState);
       TOutput output = default(TOutput);
       Exception error = null;
       // Only a remoting AsyncResult exposes the delegate; otherwise the subclass receives a

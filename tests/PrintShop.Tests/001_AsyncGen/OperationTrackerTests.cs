@@ -155,7 +155,7 @@ namespace PrintShop.Tests.AsyncGen
             Assert.True(done.WaitOne(5000));
             Assert.True(seenByWorker);
             Assert.True(completed.Cancelled);
-            Assert.Throws<System.Collections.Generic.KeyNotFoundException>(() => tracker.TryCancelOperation("job"));
+            Assert.False(tracker.TryCancelOperation("job"));
         }
     }
 }
