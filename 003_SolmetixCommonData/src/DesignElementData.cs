@@ -298,7 +298,7 @@ namespace Solmetix.Common.Data
 
             if (color != null)
             {
-                double depth = element.Attribute(SHADOW_OFFSET_ATTRIBUTE).ToDoubleOrDefault(0.7).Value;
+                double depth = element.Attribute(SHADOW_OFFSET_ATTRIBUTE).ToDoubleOrDefault(0.0).Value;
 
                 // A stored offset of 0 (or a missing one) becomes a depth of 0.7. Any other value
                 // is multiplied by 10, so a stored 0.5 becomes a depth of 5.
@@ -836,7 +836,7 @@ namespace Solmetix.Common.Data
                 if (imageData == null)
                 {
                     // Convert the image to a JPEG
-                    using (System.Drawing.Image originalImage = System.Drawing.Image.FromFile(fileName))
+                    using (System.Drawing.Image originalImage = System.Drawing.Image.FromStream(new System.IO.MemoryStream(System.IO.File.ReadAllBytes(fileName))))
                     {
                         // The bitmap is sized from the element's layout box, rounded to whole
                         // pixels, not from the source pixel size. For example, 288.4 becomes 288.
@@ -1127,7 +1127,7 @@ namespace Solmetix.Common.Data
 
             // The byte array is cloned, and the id lists are copied element by element. The new
             // object therefore shares no collections with the source.
-            mFlowDocData = iData.mFlowDocData.Clone() as byte[];
+            mFlowDocData = iData.mFlowDocData != null ? iData.mFlowDocData.Clone() as byte[] : null;
             mPadding = iData.mPadding;
             foreach (Guid element in iData.mElementIds)
             { mElementIds.Add(element); }
