@@ -122,7 +122,7 @@ namespace Solmetix.Common.Data
         /// </summary>
         public static FlowTextData ReadFromXml(XElement textRecord, Size pageSize)
         {
-            return ReadFromXml(textRecord, new List<XElement>(), pageSize,
+            return ReadFromXml(textRecord, new List<XElement> { textRecord }, pageSize,
                 new List<FlowTextData>(), new Dictionary<int, Guid>());
         }
 
@@ -366,9 +366,8 @@ namespace Solmetix.Common.Data
                 {
                     TextRange textRange = new TextRange(doc.ContentStart, doc.ContentEnd);
 
-                    // ASCII encoding turns any non-ASCII character in the markup into '?', so such
-                    // text would be lost rather than kept.
-                    using (MemoryStream stream = new MemoryStream(new ASCIIEncoding().GetBytes(docElementsXml)))
+                    // UTF-8 encoding keeps any non-ASCII character in the markup intact.
+                    using (MemoryStream stream = new MemoryStream(new UTF8Encoding().GetBytes(docElementsXml)))
                     {
                         try
                         {
