@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using System.Windows.Media;
 using System.Windows;
 
@@ -102,7 +103,7 @@ namespace Solmetix.Common.Data
                     }
                     else if (cnt == 4)
                     {
-                        if (!double.TryParse(grnStr.Replace(VECTOR_ANGLE_TOKEN, string.Empty), out vectorAngle))
+                        if (!double.TryParse(grnStr.Replace(VECTOR_ANGLE_TOKEN, string.Empty), NumberStyles.Float, CultureInfo.InvariantCulture, out vectorAngle))
                         {
                             return null;
                         }
@@ -110,7 +111,7 @@ namespace Solmetix.Common.Data
                     }
                     else if (cnt == 5)
                     {
-                        if (!double.TryParse(grnStr.Replace(VECTOR_LENGTH_TOKEN, string.Empty), out vectorLength))
+                        if (!double.TryParse(grnStr.Replace(VECTOR_LENGTH_TOKEN, string.Empty), NumberStyles.Float, CultureInfo.InvariantCulture, out vectorLength))
                         {
                             return null;
                         }
@@ -118,7 +119,7 @@ namespace Solmetix.Common.Data
                     }
                     else if (cnt == 6)
                     {
-                        if (!double.TryParse(grnStr.Replace(HILITE_PCNT_POSITION_TOKEN, string.Empty), out hilitePcntPosition))
+                        if (!double.TryParse(grnStr.Replace(HILITE_PCNT_POSITION_TOKEN, string.Empty), NumberStyles.Float, CultureInfo.InvariantCulture, out hilitePcntPosition))
                         {
                             return null;
                         }
@@ -126,7 +127,7 @@ namespace Solmetix.Common.Data
                     }
                     else if (cnt == 7)
                     {
-                        if (!double.TryParse(grnStr.Replace(HILITE_ANGLE_TOKEN, string.Empty), out hiliteAngle))
+                        if (!double.TryParse(grnStr.Replace(HILITE_ANGLE_TOKEN, string.Empty), NumberStyles.Float, CultureInfo.InvariantCulture, out hiliteAngle))
                         {
                             return null;
                         }
@@ -228,8 +229,8 @@ namespace Solmetix.Common.Data
                                 continue;
                             }
 
-                            if(double.TryParse(splitPoint[2].Replace(MIDPOINT_TOKEN, string.Empty), out midPoint) &&
-                               double.TryParse(splitPoint[3].Replace(RAMP_POINT_TOKEN, string.Empty), out rampPoint) &&
+                            if(double.TryParse(splitPoint[2].Replace(MIDPOINT_TOKEN, string.Empty), NumberStyles.Float, CultureInfo.InvariantCulture, out midPoint) &&
+                               double.TryParse(splitPoint[3].Replace(RAMP_POINT_TOKEN, string.Empty), NumberStyles.Float, CultureInfo.InvariantCulture, out rampPoint) &&
                                tmpColor != null)
                             {
                                 color = (Color)tmpColor;
