@@ -50,7 +50,7 @@ namespace Solmetix.Common.Data
                 double newVerticalGuide = verticalGuide;
                 _verticalGuides.Add(newVerticalGuide);
             }
-            
+            _page = source._page;
         }
 
         #endregion
