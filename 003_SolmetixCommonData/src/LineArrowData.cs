@@ -70,7 +70,9 @@ namespace Solmetix.Common.Data
             double width = 0;
             // The integer point width wins when present; the fractional width is used only when it
             // is absent and is rounded up.
-            int? iWidthPoints = lineRecord.Attribute(WIDTH_POINTS_ATTRIBUTE).ToInt32OrDefault(0);
+            int? iWidthPoints = lineRecord.Attribute(WIDTH_POINTS_ATTRIBUTE) != null
+                ? lineRecord.Attribute(WIDTH_POINTS_ATTRIBUTE).ToInt32OrDefault(0)
+                : (int?)null;
             if (iWidthPoints != null)
             {
                 width = iWidthPoints.Value;
@@ -102,8 +104,8 @@ namespace Solmetix.Common.Data
             double widthOver2 = width / 2.0;
             // Offsets the origin by half the stroke width across the line so the stroke is centred
             // on it.
-            lineArrowData.Y = bottom - widthOver2 * Math.Sin(-angle);
-            lineArrowData.X = left - widthOver2 * Math.Cos(-angle);
+            lineArrowData.Y = bottom - widthOver2 * Math.Sin(-angle * Math.PI / 180.0);
+            lineArrowData.X = left - widthOver2 * Math.Cos(-angle * Math.PI / 180.0);
             // Horizontal flip mirrors the angle; vertical flip then reflects it about 90 degrees,
             // and both flips apply in this order.
             if (flipX)
