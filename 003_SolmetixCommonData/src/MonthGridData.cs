@@ -294,13 +294,13 @@ namespace Solmetix.Common.Data
                         FlowTextData ftd = FlowTextData.ReadFromXml(textRecElement, pageSize);
                         // Extract fields
                         TextRange range = new TextRange(ftd.Document.ContentStart, ftd.Document.ContentEnd);
-                        // An out-of-range day makes DateTime throw, and a second text item for the
-                        // same day makes dictionary.Add throw.
+                        // An out-of-range day makes DateTime throw; a second text item for the
+                        // same day takes the first one's place in the dictionary.
                         CalendarEventData ced = new CalendarEventData(new DateTime(date.Year, date.Month, itemDay.Value), range.Text);
                         ced.Background = new SolidColorBrushData(ftd.Background);
                         list.Add(ced);
                         // Save to dictionary
-                        dictionary.Add(ced.Date, ced);
+                        dictionary[ced.Date] = ced;
                     }
                 }
             }
