@@ -55,16 +55,19 @@ namespace Solmetix.Common.Data.Project.Warps.Line
             double proportionTotal = proportionList.Take(textLineGeometryInfo.Count).Sum();
 
             double top = 0.0;
+            double scaledTop = 0.0;
             for (int i = 0; i < textLineGeometryInfo.Count; i++)
             {
                 // With [1, 2, 2] and 3 lines, the scales are 0.6, 1.2 and 1.2.
                 double scale = CalculateScale(proportionList[i], proportionTotal, textLineGeometryInfo.Count);
-                double translateY = CalculateShiftY(top, i, textLineGeometryInfo[i].Size.Height, scale);
+                double height = textLineGeometryInfo[i].Size.Height;
+                double translateY = CalculateShiftY(top, i, height, scale) + (scaledTop - top);
 
                 GeometryHelpers.ScaleAndTranslatePathGeometryList(textLineGeometryInfo[i], scale, 0.0, translateY);
 
                 // move to next top in path/textLineList
-                top = top + textLineGeometryInfo[i].Size.Height;
+                top = top + height;
+                scaledTop = scaledTop + scale * height;
             }
         }
 
@@ -84,7 +87,7 @@ namespace Solmetix.Common.Data.Project.Warps.Line
         }
 
         /// <summary>
-        /// Shift the Y axis up to ensure no space between text lines
+        /// Shift the Y axis to undo the move of the line's top caused by scaling
         /// </summary>
         /// <param name="top">The Y position, in pixels, of the top of the current line</param>
         /// <param name="lineIndex">The index of the current line</param>
@@ -92,8 +95,7 @@ namespace Solmetix.Common.Data.Project.Warps.Line
         /// <param name="scale">The scale applied to the line</param>
         private double CalculateShiftY(double top, int lineIndex, double height, double scale)
         {
-            var scaledHeight = scale * height; // Get the amount the height will shrink or grow by
-            var translateY = scaledHeight * lineIndex; // Figure out how much the shift up has to move the text line to compensate for the scale
+            var translateY = scale * top; // Where the top of the line lands once scaled, which the shift has to compensate for
             
             return top - translateY;
         }
