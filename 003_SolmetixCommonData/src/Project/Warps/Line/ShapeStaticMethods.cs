@@ -110,8 +110,8 @@ namespace Solmetix.Common.Data.Project.Warps.Line
             decimalPlaces++;
             // Leftmost edge by start X and rightmost by end X; both can be the same edge when only
             // one was found.
-            var referencePoints = potentialReferencePoints.OrderBy(rp => rp.StartPoint.X).First();
-            var maxRp = potentialReferencePoints.OrderByDescending(rp => rp.EndPoint.X).First();
+            var referencePoints = potentialReferencePoints.OrderBy(rp => rp.StartPoint.X).ThenBy(rp => rp.EndPoint.X).First();
+            var maxRp = potentialReferencePoints.OrderByDescending(rp => rp.EndPoint.X).ThenByDescending(rp => rp.StartPoint.X).First();
 
             var leftPoint = CalculateReferencePointForY(referencePoints.StartPoint, referencePoints.EndPoint, point);
             // Arguments are swapped so the X of the right-hand end is kept when the edge is flat
@@ -340,14 +340,14 @@ namespace Solmetix.Common.Data.Project.Warps.Line
         }
 
         /// <summary>
-        /// X values where the open polyline crosses y, sorted ascending. The edge from the last
-        /// point back to the first is not checked.
+        /// X values where the outline crosses y, sorted ascending, including the edge from the last
+        /// point back to the first.
         /// </summary>
         private static IList<double> GetAllXForIntersections(double y, IList<Point> points)
         {
             var xValues = new List<double>();
             Point? prevPoint = null;
-            foreach (var curPoint in points)
+            foreach (var curPoint in points.Concat(points.Take(1)))
             {
                 if(prevPoint != null)
                 {
