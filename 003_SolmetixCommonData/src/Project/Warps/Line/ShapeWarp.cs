@@ -66,7 +66,7 @@ namespace Solmetix.Common.Data.Project.Warps.Line
 
             // Reading Shape never gives null, because the getter supplies a default, so this
             // comparison cannot throw on an unset shape.
-            return Shape.Equals(warp.Shape);
+            return string.Equals(Shape.ToString(), warp.Shape.ToString());
         }
 
         #region Public Properties
