@@ -44,7 +44,7 @@ namespace Solmetix.Common.Data
         }
         /// <summary>
         /// Builds a deep copy. Each child, flow text controller and thumbnail array is duplicated,
-        /// so editing the copy never changes the source project.
+        /// so editing those in the copy never changes the source project.
         /// </summary>
         public ProjectData(ProjectData iData)
         {
@@ -58,6 +58,10 @@ namespace Solmetix.Common.Data
             mPaperLayout = new PaperLayout(iData.mPaperLayout);
             mTemplateFinishingOption = iData.mTemplateFinishingOption;
             mContentVersion = iData.mContentVersion;
+            mSelectedStartingCell = iData.mSelectedStartingCell;
+            mNumberOfItems = iData.mNumberOfItems;
+            mMaxNumberOfItems = iData.mMaxNumberOfItems;
+            mCalenderControllerData = iData.mCalenderControllerData;
             mPageMarkupData = new PageMarkupData(iData.mPageMarkupData);
             foreach (FacetData aFacetData in iData.Children)
             {
@@ -164,7 +168,7 @@ namespace Solmetix.Common.Data
         public int MaxNumberOfItems
         {
             get { return mMaxNumberOfItems; }
-            set { mMaxNumberOfItems = PaperStock.Rows * PaperStock.Cols; }
+            set { mMaxNumberOfItems = value; }
         }
         #endregion
 
