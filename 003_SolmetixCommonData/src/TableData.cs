@@ -136,19 +136,19 @@ namespace Solmetix.Common.Data
             // The border brush is assigned by reference, not duplicated.
             BorderBrush = data.BorderBrush;
 
-            int rowHeight;
+            double rowHeight;
             foreach(double item in data.RowColumnCollection.RowHeights)
             {
-                // The cast to int drops the fraction, so a default height of 28.8 comes back as 28
+                // Heights keep their fraction, so a default height of 28.8 stays 28.8
                 // in the copy.
-                rowHeight = (int)item;
+                rowHeight = item;
                 RowColumnCollection.RowHeights.Add(rowHeight);
             }
 
-            int columnWidth;
+            double columnWidth;
             foreach (double item in data.RowColumnCollection.ColumnWidths)
             {
-                columnWidth = (int)item;
+                columnWidth = item;
                 RowColumnCollection.ColumnWidths.Add(columnWidth);
             }
 
