@@ -606,10 +606,10 @@ namespace Solmetix.Controls
                 using (drawingContext)
                 {
                     Rect r = new Rect(new Point(0, 0), new Point(width, height));
-                    // The white fill is drawn before the transform is pushed, in unscaled
-                    // coordinates, so with a scale above 1 it covers only part of the target.
+                    // The white fill is drawn before the transform is pushed, at the scaled
+                    // size, so it covers the whole target.
                     // Areas that get no fill stay transparent, and JPEG has no alpha channel.
-                    drawingContext.DrawRectangle(Brushes.White, null, r);
+                    drawingContext.DrawRectangle(Brushes.White, null, new Rect(0, 0, scaledwidth, scaledHeight));
                     drawingContext.PushTransform(new ScaleTransform(scale, scale));
                     // Drawing at width x height under the scale transform makes the element fill
                     // the scaled target.
