@@ -162,9 +162,9 @@ namespace Solmetix.Controls
 
         public override TextEmbeddedObjectMetrics Format(double remainingParagraphWidth)
         {
-            // Width comes from PrepareRender, height from the TextBlock's LineHeight, and the
-            // baseline is 0.
-            double height = mTextBlock.LineHeight;
+            // Width comes from PrepareRender, height from the TextBlock's LineHeight (or the
+            // measured height when LineHeight is unset), and the baseline is 0.
+            double height = double.IsNaN(mTextBlock.LineHeight) ? mSize.Height : mTextBlock.LineHeight;
             TextEmbeddedObjectMetrics metrics = new TextEmbeddedObjectMetrics(
                 mSize.Width, height, 0);
             return metrics;
