@@ -79,7 +79,7 @@ namespace Solmetix.Controls
             for (int i = 0; i < VisualTreeHelper.GetChildrenCount(fe); ++i)
             {
                 childFE = VisualTreeHelper.GetChild(fe, i) as FrameworkElement;
-                if (childFE.GetType() == type)
+                if (childFE != null && childFE.GetType() == type)
                 {
                     return childFE;
                 }
