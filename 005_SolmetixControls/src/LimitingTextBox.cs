@@ -34,12 +34,14 @@ namespace Solmetix.Controls
         }
 
         /// <summary>
-        /// Each lifecycle handler unsubscribes itself, so the input filters are attached on the
-        /// first load and detached on the first unload only.
+        /// Each lifecycle handler unsubscribes itself and subscribes the other, so the input filters
+        /// are attached on each load and detached on each unload.
         /// </summary>
         private void LimitingTextBox_Loaded(object sender, RoutedEventArgs e)
         {
             this.Loaded -= new RoutedEventHandler(LimitingTextBox_Loaded);
+            this.Unloaded -= new RoutedEventHandler(LimitingTextBox_Unloaded);
+            this.Unloaded += new RoutedEventHandler(LimitingTextBox_Unloaded);
             this.PreviewKeyDown += new KeyEventHandler(LimitingTextBox_PreviewKeyDown);
             this.PreviewTextInput += new TextCompositionEventHandler(LimitingTextBox_PreviewTextInput);
         }
@@ -47,6 +49,7 @@ namespace Solmetix.Controls
         private void LimitingTextBox_Unloaded(object sender, RoutedEventArgs e)
         {
             this.Unloaded -= new RoutedEventHandler(LimitingTextBox_Unloaded);
+            this.Loaded += new RoutedEventHandler(LimitingTextBox_Loaded);
             this.PreviewKeyDown -= new KeyEventHandler(LimitingTextBox_PreviewKeyDown);
             this.PreviewTextInput -= new TextCompositionEventHandler(LimitingTextBox_PreviewTextInput);
 
