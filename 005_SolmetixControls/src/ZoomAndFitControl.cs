@@ -24,9 +24,9 @@ namespace Solmetix.Controls
 
         private const double ZOOM_BUTTON_INCREMENT = 0.10;
         /// <summary>
-        /// Static, so one zoom value is shared by every instance of this control.
+        /// Per instance, so each control keeps its own zoom value.
         /// </summary>
-        private static double _zoomValue = 1.0;
+        private double _zoomValue = 1.0;
 
         protected bool _setupInProgress;
 
@@ -78,7 +78,7 @@ namespace Solmetix.Controls
                 if (this._partTextBox != null)
                 {
                     // Runs before the text box handlers are attached, so writing "100%" here is
-                    // not handled by TextChanged. It also resets the shared zoom to 1.0.
+                    // not handled by TextChanged. It also resets this control's zoom to 1.0.
                     this.SetupComboBox(1.0);
 
                     // Four characters fit the widest value, "400%".
