@@ -394,6 +394,7 @@ namespace Solmetix.Data
 			catch (Exception exception)
 			{
 				DataModelSupport.SLogErrorLine(exception, exception.ToString());
+				return false;
 			}
 			finally
 			{
@@ -812,6 +813,7 @@ namespace Solmetix.Data
 				AcquireWriter(sql, out myConnection, out myCommand);
 
 				i = myCommand.ExecuteNonQuery();
+				rval = true;
 			}
 			catch (Exception exception)
 			{
@@ -819,7 +821,7 @@ namespace Solmetix.Data
 			}
 			finally
 			{
-				rval = ReleaseWriter(sql, bIgnore, ref myConnection, i, "executeNonQuery");
+				rval = ReleaseWriter(sql, bIgnore, ref myConnection, i, "executeNonQuery") || rval;
 			}
 
 			return rval;
