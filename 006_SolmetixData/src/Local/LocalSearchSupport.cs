@@ -380,13 +380,13 @@ namespace Solmetix.Data.Local
 
                     if (size == 0)
                     {
-                        // A short page means this is the last page, but the count taken is only
-                        // the rows on this page, not start plus rows. For example, start 40 with 5
-                        // rows reports a total of 5.
+                        // A short page means this is the last page, so the total is start plus
+                        // the rows on this page. For example, start 40 with 5 rows reports a total
+                        // of 45.
                         if (count > itemMetaData.Count)
                         {
                             // optimization for late pages
-                            searchResponse.ResultSetTotalSize = (UInt32)itemMetaData.Count;
+                            searchResponse.ResultSetTotalSize = start + (UInt32)itemMetaData.Count;
                         }
                         else
                         {
@@ -423,9 +423,12 @@ namespace Solmetix.Data.Local
                         ImageSearchResponseItem imageSearchResponseItem = new ImageSearchResponseItem();
 
                         Int64 assetInternalId = DataModelSupport.GetLongVal(list[0]);
-                        // Add throws if an internal id appears twice, for example when an image
-                        // sits on more than one arc. That exception aborts the whole search as
-                        // ErrorIndeterminate.
+                        // An internal id can appear twice, for example when an image sits on more
+                        // than one arc. Only its first row is kept; later rows are skipped.
+                        if (imagesHash.ContainsKey(assetInternalId))
+                        {
+                            continue;
+                        }
                         imagesHash.Add(assetInternalId, imageSearchResponseItem);
 
                         imageSearchResponseItem.Id = (Guid)list[1];
