@@ -63,15 +63,20 @@ namespace Solmetix.Data.Model
         }
 
         /// <summary>
-        /// A completion with no Output raises no event, so listeners never hear about that write.
+        /// A write that failed, was cancelled or gave no Output still raises the event, with a null
+        /// response. Output is read only after a success, since it throws otherwise.
         /// </summary>
         private void writeRequestAsyncClient_WriteRequestCompleted(object sender, AsyncGen.AsyncCompletedEventArgs<WriteResponse> args)
         {
-            if (args.Output != null)
+            if (args.Error == null && !args.Cancelled && args.Output != null)
             {
                 WriteResponse response = args.Output;
                 WriteCompletedEventArgs writeArgs = new WriteCompletedEventArgs(response);
                 OnWriteCompleted(writeArgs);
+            }
+            else
+            {
+                OnWriteCompleted(new WriteCompletedEventArgs(null));
             }
         }
 
