@@ -982,11 +982,10 @@ namespace Solmetix.Data.Model
                     }
                     else
                     {
-                        // The cache result is discarded because the break reaches the null
-                        // assignment and the unsupported return below.
+                        // Other locations are served from the cache.
                         assets = _cs.GetAssets(eat);
+                        return ErrorCode.Success;
                     }
-                    break;
 
                 case EnumAssetType.UserTrayItem:
                 case EnumAssetType.ArtSuperCollection:
@@ -1046,6 +1045,8 @@ namespace Solmetix.Data.Model
                 {
                     UserTrayItemAsset userTrayItem = new UserTrayItemAsset(userTrayItemId);
                     Int64 userTrayItemAssetPkid = userDb.getIntValue("SELECT aId FROM Assets WHERE aAsset = " + userDb.sqlGuid(userTrayItemId) + ";");
+                    Asset userTrayItemAsset = userTrayItem as Asset;
+                    SearchService.GetImageAttributes(userDb, ref userTrayItemAsset);
                     // The tray item's stored media type decides which image class is built.
                     EnumAssetType userTrayItemAssetType = (EnumAssetType)(Int32)SearchService.getAssetIntAttribute(userDb, (Int32)userTrayItemAssetPkid, EnumAssetAttr.UserTrayItemAssetType);
                     
@@ -1064,9 +1065,6 @@ namespace Solmetix.Data.Model
                         img = null;
                         return ErrorCode.DataLayer_UnsupportedMediaType;
                     }
-
-                    Asset userTrayItemAsset = userTrayItem as Asset;
-                    SearchService.GetImageAttributes(userDb, ref userTrayItemAsset);
 
                     img.ImageFormat = userTrayItem.ImageFormat;
                     img.ImageHeight = userTrayItem.ImageHeight;
@@ -1164,15 +1162,15 @@ namespace Solmetix.Data.Model
             handle = Guid.Empty;
             project = null;
             // For an online project, the file is fetched to a local location and then opened from
-            // there. The fetch result is returned and the open result is ignored.
+            // there. A failed fetch is returned, otherwise the open result is returned.
             if (psri.SourceRepository == SearchResponseItem.EnumSourceRepository.PrintShop_Online)
             {
                 String resultLocation;
                 ErrorCode onlineResult = SearchService.GetOnlineProjectAssetFromCollection(psri.Metadata.Collection, psri.Id, out resultLocation);
 
-                SynchronousOpenProject(resultLocation, out handle, out project);
+                ErrorCode openResult = SynchronousOpenProject(resultLocation, out handle, out project);
 
-                return onlineResult;
+                return ErrorCode.Success == onlineResult ? openResult : onlineResult;
             }
             else
             {
@@ -1303,7 +1301,7 @@ namespace Solmetix.Data.Model
             // the project in question would be appended to the existing database.  So, to summarize
             // if this next block throws an exception for any reason, we should expect that the
             // existing database is in place and nothing was changed.
-            String fileNameNew;
+            String fileNameNew = null;
             // If the target file exists it is renamed aside first, so the new write starts from an
             // empty database instead of being added onto the old project. A failed write renames
             // it back, and a successful write deletes it.
@@ -1346,9 +1344,29 @@ namespace Solmetix.Data.Model
             }
             catch (Exception e)
             {
-                // An exception thrown after the rename leaves the aside file in place, and path
-                // may then hold a partly written database.
+                // An exception thrown after the rename puts the aside file back in place of any
+                // partly written database at path.
                 DataModelSupport.SLogErrorLine(e, "Error in trying to save project\r\n" + e.ToString());
+                if (null != fileNameNew && File.Exists(fileNameNew))
+                {
+                    try
+                    {
+                        DbFactory.getSqliteDataSource(path, out Guid openHandle);
+                        if (DbFactory.ContainsDatabase(openHandle))
+                        {
+                            DbFactory.ReleaseDatabase(openHandle);
+                        }
+                        if (File.Exists(path))
+                        {
+                            File.Delete(path);
+                        }
+                        File.Move(fileNameNew, path);
+                    }
+                    catch (Exception restoreError)
+                    {
+                        DataModelSupport.SLogErrorLine(restoreError, restoreError.ToString());
+                    }
+                }
             }
             return ErrorCode.DataLayer_FailedProjectSave;
         }
@@ -1385,6 +1403,10 @@ namespace Solmetix.Data.Model
                 return newHandle;
             }
 
+            if (null != db)
+            {
+                DbFactory.ReleaseDatabase(newHandle);
+            }
             return Guid.Empty;
         }
 
@@ -1612,8 +1634,8 @@ namespace Solmetix.Data.Model
                 }
             }
 
-            // Success is returned even when an image write failed.
-            return ErrorCode.Success;
+            // The result of the last image write is returned.
+            return ec;
         }
 
         /// <summary>
