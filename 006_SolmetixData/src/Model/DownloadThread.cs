@@ -151,7 +151,7 @@ namespace Solmetix.Data.Model
                 imageData = LocalSearchSupport.GetBlobByAssetId(_responseItem.AssetType, _responseItem.SourceRepository, _responseItem.Metadata.Collection, _responseItem.Id);
             }
 
-            DataModelSupport.SLogVerboseLine("DownloadThread:GetBlob", "Location: " + _responseItem.SourceRepository + "\tStatus: " + (ServerResponseStatus)((imageData == null) ? 1 : 0) + "\tReturned bytes: " + ((imageData == null) ? 0 : imageData.Length) + "\tElapsed time: " + stopwatch.ElapsedMilliseconds + " ms\tCollection: " + collection + "\tFriendly Name: " + _responseItem.Metadata.FriendlyName);
+            DataModelSupport.SLogVerboseLine("DownloadThread:GetBlob", "Location: " + _responseItem.SourceRepository + "\tStatus: " + (ServerResponseStatus)((imageData == null) ? 1 : 0) + "\tReturned bytes: " + ((imageData == null) ? 0 : imageData.Length) + "\tElapsed time: " + stopwatch.ElapsedMilliseconds + " ms\tCollection: " + collection + "\tFriendly Name: " + ((_responseItem.Metadata == null) ? string.Empty : _responseItem.Metadata.FriendlyName));
         }
         #endregion Non-Public Methods
     }
