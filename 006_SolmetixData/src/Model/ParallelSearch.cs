@@ -454,7 +454,7 @@ namespace Solmetix.Data.Model
 
         /// <summary>
         /// Must run before ExecuteSearch. It records the start time, reloads favorites and resets
-        /// the size cache unless cached sizes already exist.
+        /// the size cache unless cached sizes for the same request text already exist.
         /// </summary>
         public void ConfigureSearch(SearchRequest searchRequest)
         {
@@ -478,7 +478,7 @@ namespace Solmetix.Data.Model
             if (filterByFavoritesOnly)
                 SearchRequest.AssetsFilter = Favorites;
 
-            if (!HasCachedResults())
+            if (!HasCachedResults() || !CacheMatchesSearch())
             {
                 CombinedResultSetSize = 0;
 
@@ -630,98 +630,106 @@ namespace Solmetix.Data.Model
                 
                 searchExecutionTicksTotal = start.Ticks;
 
-
-                switch (_threadId)
+                try
                 {
-                    case ThreadIdentifier.User:
-                        if (_searchRequest is ArtGallerySearchRequest)
-                            searchResponse = Local.LocalSearchSupport.GetArtListByKeywords(_searchRequest, SearchResponseItem.EnumSourceRepository.User,
-                                _parallelSearch.Dispatcher, _parallelSearch.CachedResultSetSizes[(int)ThreadIdentifier.User], _start, _count);
-                        else if (_searchRequest is ProjectGallerySearchRequest)
-                            searchResponse = Local.LocalSearchSupport.GetProjectListByKeywords(_searchRequest, SearchResponseItem.EnumSourceRepository.User,
-                                _parallelSearch.Dispatcher, _parallelSearch.CachedResultSetSizes[(int)ThreadIdentifier.User], _start, _count);
-                        break;
+                    switch (_threadId)
+                    {
+                        case ThreadIdentifier.User:
+                            if (_searchRequest is ArtGallerySearchRequest)
+                                searchResponse = Local.LocalSearchSupport.GetArtListByKeywords(_searchRequest, SearchResponseItem.EnumSourceRepository.User,
+                                    _parallelSearch.Dispatcher, _parallelSearch.CachedResultSetSizes[(int)ThreadIdentifier.User], _start, _count);
+                            else if (_searchRequest is ProjectGallerySearchRequest)
+                                searchResponse = Local.LocalSearchSupport.GetProjectListByKeywords(_searchRequest, SearchResponseItem.EnumSourceRepository.User,
+                                    _parallelSearch.Dispatcher, _parallelSearch.CachedResultSetSizes[(int)ThreadIdentifier.User], _start, _count);
+                            break;
 
-                    case ThreadIdentifier.Local:
-                        if (_searchRequest is ArtGallerySearchRequest)
-                            searchResponse = Local.LocalSearchSupport.GetArtListByKeywords(_searchRequest, SearchResponseItem.EnumSourceRepository.PrintShop_Local,
-                                _parallelSearch.Dispatcher, _parallelSearch.CachedResultSetSizes[(int)ThreadIdentifier.Local], _start, _count);
-                        else if (_searchRequest is ProjectGallerySearchRequest)
-                            searchResponse = Local.LocalSearchSupport.GetProjectListByKeywords(_searchRequest, SearchResponseItem.EnumSourceRepository.PrintShop_Local,
-                                _parallelSearch.Dispatcher, _parallelSearch.CachedResultSetSizes[(int)ThreadIdentifier.Local], _start, _count);
-                        break;
+                        case ThreadIdentifier.Local:
+                            if (_searchRequest is ArtGallerySearchRequest)
+                                searchResponse = Local.LocalSearchSupport.GetArtListByKeywords(_searchRequest, SearchResponseItem.EnumSourceRepository.PrintShop_Local,
+                                    _parallelSearch.Dispatcher, _parallelSearch.CachedResultSetSizes[(int)ThreadIdentifier.Local], _start, _count);
+                            else if (_searchRequest is ProjectGallerySearchRequest)
+                                searchResponse = Local.LocalSearchSupport.GetProjectListByKeywords(_searchRequest, SearchResponseItem.EnumSourceRepository.PrintShop_Local,
+                                    _parallelSearch.Dispatcher, _parallelSearch.CachedResultSetSizes[(int)ThreadIdentifier.Local], _start, _count);
+                            break;
 
-                    case ThreadIdentifier.Online:
-                        if (_searchRequest is ArtGallerySearchRequest)
-                        {
-                            // With a metadata database the online catalogue is read locally after
-                            // a session check; without one, the server is queried directly.
-                            if (DbFactory.Metadata != null)
+                        case ThreadIdentifier.Online:
+                            if (_searchRequest is ArtGallerySearchRequest)
                             {
-                                if (Online.SessionManager.ValidateSession())
+                                // With a metadata database the online catalogue is read locally after
+                                // a session check; without one, the server is queried directly.
+                                if (DbFactory.Metadata != null)
                                 {
-                                    searchResponse = Local.LocalSearchSupport.GetArtListByKeywords(_searchRequest, SearchResponseItem.EnumSourceRepository.PrintShop_Online,
-                                        _parallelSearch.Dispatcher, _parallelSearch.CachedResultSetSizes[(int) ThreadIdentifier.Online], _start, _count);
+                                    if (Online.SessionManager.ValidateSession())
+                                    {
+                                        searchResponse = Local.LocalSearchSupport.GetArtListByKeywords(_searchRequest, SearchResponseItem.EnumSourceRepository.PrintShop_Online,
+                                            _parallelSearch.Dispatcher, _parallelSearch.CachedResultSetSizes[(int) ThreadIdentifier.Online], _start, _count);
 
-                                    // Throws if the local call returns null, and then this slot's
-                                    // event is never set.
-                                    searchResponse.OnlineStatus = EnumSearchResultStatus.Succeeded;
+                                        // Throws if the local call returns null; this slot's event is
+                                        // still set afterwards.
+                                        searchResponse.OnlineStatus = EnumSearchResultStatus.Succeeded;
+                                    }
+                                    else
+                                    {
+                                        searchResponse = new SearchResponse(_searchRequest);
+                                        searchResponse.OnlineStatus = EnumSearchResultStatus.ErrorOnlineServer_SessionFailure;
+                                        searchResponse.Exception = new Exception(Online.SessionManager.Instance.StatusMessage);
+                                    }
                                 }
                                 else
                                 {
-                                    searchResponse = new SearchResponse(_searchRequest);
-                                    searchResponse.OnlineStatus = EnumSearchResultStatus.ErrorOnlineServer_SessionFailure;
-                                    searchResponse.Exception = new Exception(Online.SessionManager.Instance.StatusMessage);
+                                    searchResponse = Online.OnlineServerSupport.GetArtListByKeywords(_searchRequest,
+                                        _parallelSearch.Dispatcher, _start, _count);
                                 }
                             }
-                            else
+                            else if (_searchRequest is ProjectGallerySearchRequest)
                             {
-                                searchResponse = Online.OnlineServerSupport.GetArtListByKeywords(_searchRequest,
-                                    _parallelSearch.Dispatcher, _start, _count);
-                            }
-                        }
-                        else if (_searchRequest is ProjectGallerySearchRequest)
-                        {
-                            if (DbFactory.Metadata != null)
-                            {
-                                if (Online.SessionManager.ValidateSession())
+                                if (DbFactory.Metadata != null)
                                 {
-                                    searchResponse = Local.LocalSearchSupport.GetProjectListByKeywords(_searchRequest, SearchResponseItem.EnumSourceRepository.PrintShop_Online,
-                                        _parallelSearch.Dispatcher, _parallelSearch.CachedResultSetSizes[(int)ThreadIdentifier.Online], _start, _count);
+                                    if (Online.SessionManager.ValidateSession())
+                                    {
+                                        searchResponse = Local.LocalSearchSupport.GetProjectListByKeywords(_searchRequest, SearchResponseItem.EnumSourceRepository.PrintShop_Online,
+                                            _parallelSearch.Dispatcher, _parallelSearch.CachedResultSetSizes[(int)ThreadIdentifier.Online], _start, _count);
 
-                                    searchResponse.OnlineStatus = EnumSearchResultStatus.Succeeded;
+                                        searchResponse.OnlineStatus = EnumSearchResultStatus.Succeeded;
+                                    }
+                                    else
+                                    {
+                                        searchResponse = new SearchResponse(_searchRequest);
+                                        searchResponse.OnlineStatus = EnumSearchResultStatus.ErrorOnlineServer_SessionFailure;
+                                        searchResponse.Exception = new Exception(Online.SessionManager.Instance.StatusMessage);
+                                    }
                                 }
                                 else
                                 {
-                                    searchResponse = new SearchResponse(_searchRequest);
-                                    searchResponse.OnlineStatus = EnumSearchResultStatus.ErrorOnlineServer_SessionFailure;
-                                    searchResponse.Exception = new Exception(Online.SessionManager.Instance.StatusMessage);
+                                    searchResponse = Online.OnlineServerSupport.GetProjectListByKeywords(_searchRequest, _parallelSearch.Dispatcher, _start, _count);
                                 }
                             }
-                            else
-                            {
-                                searchResponse = Online.OnlineServerSupport.GetProjectListByKeywords(_searchRequest, _parallelSearch.Dispatcher, _start, _count);
-                            }
-                        }
-                        break;
+                            break;
+                    }
+
+                    // Despite its name, this variable now holds milliseconds.
+                    searchExecutionTicksTotal = (DateTime.Now.Ticks - searchExecutionTicksTotal) / TimeSpan.TicksPerMillisecond;
+
+                    if (searchResponse != null)
+                    {
+                        searchResponse.ExecutionMillisecondsTotal = searchExecutionTicksTotal;
+                        // The response is stored before its size is cached and before the event is
+                        // set, so waiters always see both.
+                        _parallelSearch.SearchResponses[(int)_threadId] = searchResponse;
+                        _parallelSearch.CachedResultSetSizes[(int)_threadId] = searchResponse.ResultSetTotalSize;
+                    }
                 }
-
-                // Despite its name, this variable now holds milliseconds.
-                searchExecutionTicksTotal = (DateTime.Now.Ticks - searchExecutionTicksTotal) / TimeSpan.TicksPerMillisecond;
-
-                if (searchResponse != null)
+                catch (Exception ex)
                 {
-                    searchResponse.ExecutionMillisecondsTotal = searchExecutionTicksTotal;
-                    // The response is stored before its size is cached and before the event is
-                    // set, so waiters always see both.
-                    _parallelSearch.SearchResponses[(int)_threadId] = searchResponse;
-                    _parallelSearch.CachedResultSetSizes[(int)_threadId] = searchResponse.ResultSetTotalSize;
+                    DataModelSupport.SLogErrorLine(_parallelSearch, ex.ToString());
                 }
-
-                // Must be reached, or WaitAll blocks forever. An exception earlier in the search
-                // skips this call.
-                if (_parallelSearch != null && _parallelSearch.ResetEvents != null)
-                    _parallelSearch.ResetEvents[(int)_threadId].Set();
+                finally
+                {
+                    // Must be reached, or WaitAll blocks forever, so it runs even when the search
+                    // throws.
+                    if (_parallelSearch != null && _parallelSearch.ResetEvents != null)
+                        _parallelSearch.ResetEvents[(int)_threadId].Set();
+                }
             }
         }
 
