@@ -325,7 +325,14 @@ namespace Solmetix.Data.Model
                     }
                     break;
                 case EnumAssetType.ProjectSuperCollection:
-                    response.Assets = DataProvider._cs.GetProjectSuperCollectionAssets();
+                    if (DataProvider._cs != null)
+                    {
+                        response.Assets = DataProvider._cs.GetProjectSuperCollectionAssets();
+                    }
+                    else
+                    {
+                        response.Assets = new List<Asset>();
+                    }
                     break;
             }
 
