@@ -1069,9 +1069,9 @@ namespace Solmetix.Data.Model
                     pra.Paperstock = (Guid)list[0][4];
                     pra.LastUsed = (long)list[0][6];
 
-                    // This path reads the reference Guid from the OriginalReadyMadeGuid key, while
-                    // GetProjectReferenceAssets reads ReferenceProjectGuid.
-                    string sIdGuid = GetAssetStringAttribute(db, (int)value, EnumAssetAttr.OriginalReadyMadeGuid);
+                    // This path reads the reference Guid from the ReferenceProjectGuid key, as
+                    // GetProjectReferenceAssets does.
+                    string sIdGuid = GetAssetStringAttribute(db, (int)value, EnumAssetAttr.ReferenceProjectGuid);
                     pra.ReferenceProjectGuid = DataModelSupport.GuidFromString(sIdGuid);
 
                     // Get the thumnail
@@ -1382,7 +1382,7 @@ namespace Solmetix.Data.Model
                         psia.RenderBlob = GetBytes(database, psia.Id, true);
 
                         // Add the item to the collection of the PSA
-                        psa.Children.Add(psia);
+                        psa.Children.Add(pa);
                     }
                 }
             }
@@ -2421,7 +2421,10 @@ namespace Solmetix.Data.Model
                     (a as GuideAsset).Blob = blob;
 
                     List<Asset> lines = GetGuideLineAssets(database, a.Id, EnumAssetType.GuideLine);
-                    (a as GuideAsset).Children.AddRange(lines);
+                    if (null != lines)
+                    {
+                        (a as GuideAsset).Children.AddRange(lines);
+                    }
                 }
             }
 
