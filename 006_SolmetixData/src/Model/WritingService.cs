@@ -343,15 +343,15 @@ namespace Solmetix.Data.Model
                     }
 
                     long thumbId = WriteAssetThumbnail(db, toSave, Exists, ExistingId);
-                    // Passes -1 for the blob so a thumbnail-only flush writes aBlobs as NULL on
-                    // the Assets row.
+                    // Passes the stored blob key for an existing row, or -1 for a new one, so a
+                    // thumbnail-only flush keeps any aBlobs link already on the Assets row.
                     WriteAssetData(db,
                                     Exists,
                                     ExistingId,
                                     toSave.Id,
                                     toSave.AssetType,
                                     toSave.FriendlyName,
-                                    -1,
+                                    Exists ? db.getIntValue("SELECT aBlobs FROM Assets WHERE aId = " + ExistingId + ";") : -1,
                                     thumbId);
                 }
             }
@@ -430,7 +430,7 @@ namespace Solmetix.Data.Model
                 // aBlobs and aRenders on the Assets row.
                 long blobId = WriteAssetBlob(db, Item, Exists, ExistingId);
                 long thumbId = WriteAssetThumbnail(db, Item, Exists, ExistingId);
-                WriteAssetData(db,
+                bool ok = WriteAssetData(db,
                                 Exists,
                                 ExistingId,
                                 Item.Id,
@@ -441,24 +441,26 @@ namespace Solmetix.Data.Model
 
                 // The attribute tables are keyed by the integer aId, not by the asset Guid, so the
                 // cast narrows the long id to int.
-                WriteImageAssetAttributes(db, (int)ExistingId, Item);
-                WriteProjectAssetAttributes(db, (int)ExistingId, Item);
+                ok = WriteImageAssetAttributes(db, (int)ExistingId, Item) && ok;
+                ok = WriteProjectAssetAttributes(db, (int)ExistingId, Item) && ok;
                 if (Item is ShapeAsset)
-                    WriteShapeAttributes(db, (int)ExistingId, Item);
-                WriteRasterImageAttributes(db, (int)ExistingId, Item);
+                    ok = WriteShapeAttributes(db, (int)ExistingId, Item) && ok;
+                ok = WriteRasterImageAttributes(db, (int)ExistingId, Item) && ok;
 
-                WritePaperstockAssetAttributes(db, (int)ExistingId, Item);
-                WriteUserProfileAssetAttributes(db, (int)ExistingId, Item);
-                WriteUserTrayItemAssetAttributes(db, (int)ExistingId, Item);
+                ok = WritePaperstockAssetAttributes(db, (int)ExistingId, Item) && ok;
+                ok = WriteUserProfileAssetAttributes(db, (int)ExistingId, Item) && ok;
+                ok = WriteUserTrayItemAssetAttributes(db, (int)ExistingId, Item) && ok;
 
-                WriteProjectClassificationAttributes(db, (int)ExistingId, Item);
-                WriteProjectTypeAttributes(db, (int)ExistingId, Item);
-                WriteLayoutStyleAttributes(db, (int)ExistingId, Item);
-                WriteFacetLayoutAttributes(db, (int)ExistingId, Item);
+                ok = WriteProjectClassificationAttributes(db, (int)ExistingId, Item) && ok;
+                ok = WriteProjectTypeAttributes(db, (int)ExistingId, Item) && ok;
+                ok = WriteLayoutStyleAttributes(db, (int)ExistingId, Item) && ok;
+                ok = WriteFacetLayoutAttributes(db, (int)ExistingId, Item) && ok;
 
-                WritePrintAlignmentAttributes(db, (int)ExistingId, Item);
+                ok = WritePrintAlignmentAttributes(db, (int)ExistingId, Item) && ok;
 
-                WriteAssociatedProjectTypeAttributes(db, (int)ExistingId, Item);
+                ok = WriteAssociatedProjectTypeAttributes(db, (int)ExistingId, Item) && ok;
+                if (!ok)
+                    ret = ErrorCode.DBNonQueryFailed;
 
                 // The collection types are tested before their base types. An asset that matches
                 // an earlier branch never reaches a later one, so this order must be kept.
@@ -1702,13 +1704,13 @@ namespace Solmetix.Data.Model
             if (-1 == attrId)
             {
                 attrId = getNext(db, "AssetFloatAttrs", "afaId");
-                // The double is formatted with the current culture. Under a culture that uses a
-                // comma decimal separator, the text would not be a plain SQL number.
-                sql = "INSERT INTO AssetFloatAttrs VALUES ( " + attrId + ", " + asset + ", " + key + ", " + value + " );";
+                // The double is formatted with the invariant culture, so the text is always a
+                // plain SQL number.
+                sql = "INSERT INTO AssetFloatAttrs VALUES ( " + attrId + ", " + asset + ", " + key + ", " + value.ToString(System.Globalization.CultureInfo.InvariantCulture) + " );";
             }
             else
             {
-                sql = "UPDATE AssetFloatAttrs SET afaValue = " + value + " WHERE afaId = " + attrId + ";";
+                sql = "UPDATE AssetFloatAttrs SET afaValue = " + value.ToString(System.Globalization.CultureInfo.InvariantCulture) + " WHERE afaId = " + attrId + ";";
             }
 
             ret = db.executeNonQuery(sql);
@@ -1850,8 +1852,8 @@ namespace Solmetix.Data.Model
 
         /// <summary>
         /// Delete order is links, then tag metadata, then the asset rows, then extended attributes.
-        /// A failed unlink stops the delete before any row is removed. Each later step overwrites
-        /// status, so only the last step's result is returned.
+        /// A failed unlink stops the delete before any row is removed. A failed later step stops
+        /// the delete and its status is returned.
         /// </summary>
         internal ErrorCode DeleteAsset(Database db, Guid Id)
         {
@@ -1874,8 +1876,12 @@ namespace Solmetix.Data.Model
                 return status;
 
             status = DeleteMetadata(db, (int)assetId, eat);
+            if (ErrorCode.Success != status)
+                return status;
 
             status = DeleteAsset(db, Id, eat);
+            if (ErrorCode.Success != status)
+                return status;
 
             //### remove all extended attributes for this item
             status = DeleteExtendedAttributes(Id);
