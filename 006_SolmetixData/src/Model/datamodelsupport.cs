@@ -483,12 +483,12 @@ namespace Solmetix.Data.Model
 
         public static bool IsValidURL(string url)
         {
-            // The response is not disposed; any exception from GetResponse, including HTTP error
+            // The response is closed at once; any exception from GetResponse, including HTTP error
             // statuses, counts as invalid. A malformed url throws from Create before the try.
             WebRequest webRequest = WebRequest.Create(url);
             try
             {
-                webRequest.GetResponse();
+                webRequest.GetResponse().Close();
             }
             catch
             {
