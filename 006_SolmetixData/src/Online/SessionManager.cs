@@ -571,9 +571,21 @@ namespace Solmetix.Data.Online
 
                     // GetUri can throw, for example with SessionInvalidException, and here that
                     // happens inside the completion handler rather than on the caller's thread.
-                    Uri sourceUri = requestData.GetUri(this);
-                    this._worker.DownloadDataAsync(sourceUri, requestData);
-                    return;
+                    try
+                    {
+                        Uri sourceUri = requestData.GetUri(this);
+                        this._worker.DownloadDataAsync(sourceUri, requestData);
+                        return;
+                    }
+                    catch (Exception ex)
+                    {
+                        eventArgs = new DownloadImageCompletedEventArgs(
+                            null,
+                            e.ContentType,
+                            ex,
+                            false,
+                            requestData.UserToken);
+                    }
                 }
 
                 OnDownloadDataCompleted(eventArgs);
