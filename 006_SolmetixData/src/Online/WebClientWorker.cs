@@ -182,11 +182,15 @@ namespace Solmetix.Data.Online
 
 		/// <summary>
 		/// Construction starts the request at once. The helper is kept in the list only so
-		/// CancelAsync can reach it; Remove is never called from the shown code.
+		/// CancelAsync can reach it; it removes itself when it ends.
 		/// </summary>
 		private void DownloadAsync(Uri uri, IGetData getData, object userToken)
 		{
-			lock (this.asyncHelpers) { this.asyncHelpers.Add(new AsyncHelper(this, getData, uri, userToken)); }
+			lock (this.asyncHelpers)
+			{
+				var helper = new AsyncHelper(this, getData, uri, userToken);
+				if (!helper.IsEnded) this.asyncHelpers.Add(helper);
+			}
 		}
 
 		#endregion
@@ -425,6 +429,7 @@ namespace Solmetix.Data.Online
 
 			private bool isCompleted;
 			private bool isCanceled;
+			private volatile bool isEnded;
 			private object syncObject = new object();
 
 			private WebRequest request;
@@ -447,8 +452,12 @@ namespace Solmetix.Data.Online
 
 			#endregion
 
+			public bool IsEnded { get { return this.isEnded; } }
+
 			private void End()
 			{
+				this.isEnded = true;
+				this.worker.Remove(this);
 				this.getData.OnDownloadCompleted(this.worker, this.innerException, this.isCanceled, this.userToken);
 			}
 
