@@ -35,18 +35,18 @@ namespace PrintShop.Tests.Editors
         }
 
         [Fact]
-        public void SettingsReplaceTheDefaultsAndUnknownNamesAreNotCounted()
+        public void SettingsReplaceOnlyTheDefaultsTheyName()
         {
             var loader = new RasterImageEditorConfigLoader();
             int loaded = Load(loader, Setting("PosterizeDimension", "5", "21", "3") + Setting("SaveIntermediateOnPlayback", "true", "", "") +
                                       Setting("BlurDimension", "9", "40", "2"));
 
-            Assert.Equal(2, loaded);
+            Assert.Equal(3, loaded);
             Assert.Equal(5, loader.PosterizeDimensionPreview);
             Assert.Equal(21, loader.PosterizeDimensionFullImage);
             Assert.Equal(3.0, loader.PosterizeFullImageSizeRatioFloor);
             Assert.True(loader.SaveIntermediateOnPlayback);
-            Assert.Equal(7, loader.BlurDimensionPreview);
+            Assert.Equal(9, loader.BlurDimensionPreview);
             Assert.Equal(128, loader.SolarizeThresholdPreview);
         }
 
