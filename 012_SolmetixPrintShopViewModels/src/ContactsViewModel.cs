@@ -1001,7 +1001,7 @@ namespace Solmetix.PrintShop.ViewModels
                 for (int columnNumber = 0; columnNumber < columns.Length; columnNumber++)
                 {
                     string columnValue = columns[columnNumber];
-                    int columnWidth = columnValue.Length;
+                    int columnWidth = Math.Max(columnValue.Length, 1);
                     if (columnWidths.Count < columnNumber + 1)
                     {
                         columnWidths.Add(columnWidth);
