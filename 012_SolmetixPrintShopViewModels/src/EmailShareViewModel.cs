@@ -356,6 +356,7 @@ namespace Solmetix.PrintShop.ViewModels
             {
                 // The handler removes itself on first call so repeated Share calls do not attach
                 // handlers that send once per earlier click.
+                if (_saveProjectCompletedEventHandler != null) _projectView.SaveProjectCompleted -= _saveProjectCompletedEventHandler;
                 _saveProjectCompletedEventHandler = (s, e) =>
                                                         {
                                                             _projectView.SaveProjectCompleted -= _saveProjectCompletedEventHandler;
