@@ -361,6 +361,7 @@ namespace Solmetix.PrintShop.ViewModels
             // Reset before starting uploads; HandlePostFinished compares it to the file count to
             // detect the last completion.
             _countShared = 0;
+            _shareError = null;
             for (int i = 0; i < _photoFiles.Count; i++)
             {
                 string fileName = _photoFiles.Keys.ElementAt(i);
