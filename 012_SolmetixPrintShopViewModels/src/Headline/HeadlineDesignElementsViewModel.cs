@@ -296,9 +296,11 @@ namespace Solmetix.PrintShop.ViewModels.Headline
                         DefaultMessenger.Send(promptMessage);
                         if (promptMessage.PromptMessageResult == UserPromptMessageResult.No)
                         {
-                            // Declining keeps the headline horizontal instead of applying
-                            // vertical.
-                            value = true;
+                            // Declining abandons the change and keeps the current orientation.
+                            _lineLimit = (oldVal ?? true) ? 3 : 1;
+                            RaisePropertyChanged("HorizontalOrientation");
+                            RaisePropertyChanged("VerticalOrientation");
+                            return;
                         }
                         else
                         {
@@ -867,7 +869,8 @@ namespace Solmetix.PrintShop.ViewModels.Headline
                 }
             }
 
-            // The field is set directly, so _lineLimit is not recalculated here.
+            // The field is set directly, so _lineLimit is recalculated here.
+            _lineLimit = (newVal ?? true) ? 3 : 1;
             if (newVal != _horizontalOrientation)
             {
                 var oldVal = _horizontalOrientation;
