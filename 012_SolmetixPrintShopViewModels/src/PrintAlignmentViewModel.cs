@@ -354,13 +354,13 @@ namespace Solmetix.PrintShop.ViewModels
         }
 
         /// <summary>
-        /// Printing needs only a selected alignment. Bad measurement text does not block it.
+        /// Printing needs only a selected alignment with a paper size. Bad measurement text does not block it.
         /// </summary>
         public bool CanPrintTest
         {
             get
             {
-                return ValidatePrintAlignment() == null;
+                return ValidatePrintAlignment() == null && ValidatePaperSize() == null;
             }
         }
 
