@@ -103,6 +103,7 @@ namespace SQLiteDBInterface
         unsafe virtual public void Close()
         {
             SQLiteDB.sqlite3_reset(m_connection.m_db, m_stmt);
+            m_closed = true;
             if (m_closeConnectionOnClose)
             {
                 m_connection.m_state = ConnectionState.Broken;
