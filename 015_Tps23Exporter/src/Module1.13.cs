@@ -154,7 +154,7 @@ internal class Module1
                     lineDescent = (*(int*)((int)line + 36));
                     // The bottom is only ever raised here, never lowered. The position at 498 is
                     // then reset to the new bottom minus the origin at 510.
-                    if ((lineDescent + spacing) > (*(int*)((int)flow + 514)))
+                    if (((*(int*)((int)line + 16)) + lineDescent + spacing) > (*(int*)((int)flow + 514)))
                     {
                         bottom = spacing + ((*(int*)((int)line + 16)) + lineDescent);
                         (*(int*)((int)flow + 514)) = bottom;
