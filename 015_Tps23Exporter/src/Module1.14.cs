@@ -670,12 +670,22 @@ internal partial class Module1
     {
         void* handle = CreateFileA(hmf((RMBCString*)((nint)stream + 12)), (uint)0xC0000000, (uint)0, 0, (uint)3, (uint)128, 0);
         *(int*)((nint)stream + 16) = (int)handle;
+        if ((nint)handle == -1)
+        {
+            ThrowFileExceptionIfError();
+        }
         // The file is cut to the logical size at offset 28 by moving the pointer from the file
         // start and calling SetEndOfFile.
         SetFilePointer(handle, *(int*)((nint)stream + 28), 0, (uint)0);
-        SetEndOfFile((void*)*(int*)((nint)stream + 16));
+        int truncated = SetEndOfFile((void*)*(int*)((nint)stream + 16));
+        uint truncateError = GetLastError();
         CloseHandle((void*)*(int*)((nint)stream + 16));
         *(int*)((nint)stream + 16) = -1;
+        if (truncated == 0)
+        {
+            SetLastError(truncateError);
+            ThrowFileExceptionIfError();
+        }
     }
     internal static unsafe void GetMemoryMappedAccessFlags(RMemoryMappedStream* stream, EAccessMode eOpenMode, uint* ulDesiredAccess, uint* ulProtection, uint* ulMapAccess, uint* ulCreateDist)
     {
