@@ -498,7 +498,7 @@ internal partial class Module1 {
         return chunk;
     }
     internal static byte FlagIsSet(uint yFlagStorage, uint yFlag) {
-        return (byte)(yFlagStorage & yFlag);
+        return (byte)((yFlagStorage & yFlag) != 0u ? 1 : 0);
     }
     internal static unsafe eg.RArrayIterator* eyy(eg* array, eg.RArrayIterator* result) {
         *(int*)result = *(int*)((nint)array + 4);
