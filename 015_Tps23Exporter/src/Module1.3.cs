@@ -799,9 +799,9 @@ internal partial class Module1
                     if ((byte*)hResized != null)
                     {
                         *(int*)((nint)self + 4) = (int)hResized;
-                        // The capacity at offset 20 is only raised here, never lowered, even when
-                        // the block was shrunk.
-                        if (dwCount > (uint)(*(int*)((nint)self + 20)))
+                        // The capacity at offset 20 follows the new block size, whether it grew
+                        // or shrank.
+                        if (dwCount != (uint)(*(int*)((nint)self + 20)))
                         {
                             *(int*)((nint)self + 20) = unchecked((int)dwCount);
                         }
