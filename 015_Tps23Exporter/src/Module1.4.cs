@@ -678,7 +678,7 @@ internal partial class Module1
             {
                 // An input in the 16-bit form that needs more than 15 integer bits drops 8
                 // fraction bits before the flag is set.
-                scaled = scaled >> (16 - fractionBits);
+                scaled = scaled >> (fractionBits - 8);
             }
 
             scaled = scaled | 2147483648u;
@@ -1140,7 +1140,7 @@ internal partial class Module1
         int total = 0;
         index = 0;
         // The line array is reloaded inside the loop because it may not be loaded yet. If loading
-        // fails, line stays null and is still read.
+        // fails, line stays null and is skipped.
         if (0 < gej(frame))
         {
             do
@@ -1158,7 +1158,10 @@ internal partial class Module1
                     line = (CTextLine*)efe(lineArray, (uint)index);
                 }
 
-                total = *(int*)line + total;
+                if (line != null)
+                {
+                    total = *(int*)line + total;
+                }
                 index++;
             }
             while (index < gej(frame));
