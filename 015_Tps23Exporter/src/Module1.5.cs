@@ -590,7 +590,7 @@ internal partial class Module1
         }
         else
         {
-            gpj(crossings, lMin, 1);
+            gpj(crossings, lMin, -1);
         }
     }
 
