@@ -291,7 +291,7 @@ internal unsafe partial class Module1
     {
         uint color = *(uint*)a;
         int brightness = (byte)(color >> 8) * 10 + (byte)color * 3 + *((byte*)a + 2);
-        return brightness >= 1785 ? (ushort)EColors.kBlue : (ushort)EColors.kDarkGray;
+        return brightness >= 1785 ? (ushort)EColors.kBlack : (ushort)EColors.kWhite;
     }
 
     internal static byte IsDarkColor(RSolidColor* a)
