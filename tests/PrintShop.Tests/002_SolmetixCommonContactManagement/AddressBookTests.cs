@@ -125,6 +125,22 @@ namespace PrintShop.Tests.ContactManagement
         }
 
         [Fact]
+        public void ADamagedBookFileIsNotReadAsAnEmptyBook()
+        {
+            string file = Directory.GetFiles(folder.Path, "AddressBook.xml", SearchOption.AllDirectories).Single();
+            string kept = File.ReadAllText(file);
+            File.WriteAllText(file, "<AddressBook><Contacts><Contact>");
+            try
+            {
+                Assert.Throws<System.Xml.XmlException>(() => new NextStart());
+            }
+            finally
+            {
+                File.WriteAllText(file, kept);
+            }
+        }
+
+        [Fact]
         public void DelimitedFileImportMapsColumnsSkipsHeaderAndBlankRowsAndSaves()
         {
             string file = Path.Combine(folder.Path, "contacts.csv");
