@@ -309,8 +309,8 @@ namespace Solmetix.Common.Data.Project.Warps.Line
             }
 
             decimalPlaces++;
-            var referencePoints = potentialReferencePoints.OrderBy(rp => rp.StartPoint.Y).First();
-            var maxRp = potentialReferencePoints.OrderByDescending(rp => rp.EndPoint.Y).First();
+            var referencePoints = potentialReferencePoints.OrderBy(rp => rp.StartPoint.Y).ThenBy(rp => rp.EndPoint.Y).First();
+            var maxRp = potentialReferencePoints.OrderByDescending(rp => rp.EndPoint.Y).ThenByDescending(rp => rp.StartPoint.Y).First();
 
             var topPoint = CalculateReferencePointForX(referencePoints.StartPoint, referencePoints.EndPoint, point);
             var bottomPoint = CalculateReferencePointForX(maxRp.EndPoint, maxRp.StartPoint, point);
