@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.IO;
+using System.Globalization;
 using System.Windows.Documents;
 using System.Windows;
 using System.Windows.Media;
@@ -312,25 +313,25 @@ namespace Solmetix.Common.Data
         private static Thickness ReadPagePaddingFromXml(XElement textRecord)
         {
             double leftMargin;
-            if (!double.TryParse(textRecord.Attribute(LEFT_MARGIN_ATTRIBUTE).ToStringOrDefault(""), out leftMargin))
+            if (!double.TryParse(textRecord.Attribute(LEFT_MARGIN_ATTRIBUTE).ToStringOrDefault(""), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out leftMargin))
             {
                 leftMargin = 0.0;
             }
 
             double topMargin;
-            if (!double.TryParse(textRecord.Attribute(TOP_MARGIN_ATTRIBUTE).ToStringOrDefault(""), out topMargin))
+            if (!double.TryParse(textRecord.Attribute(TOP_MARGIN_ATTRIBUTE).ToStringOrDefault(""), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out topMargin))
             {
                 topMargin = 0.0;
             }
 
             double rightMargin;
-            if (!double.TryParse(textRecord.Attribute(RIGHT_MARGIN_ATTRIBUTE).ToStringOrDefault(""), out rightMargin))
+            if (!double.TryParse(textRecord.Attribute(RIGHT_MARGIN_ATTRIBUTE).ToStringOrDefault(""), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out rightMargin))
             {
                 rightMargin = 0.0;
             }
 
             double bottomMargin;
-            if (!double.TryParse(textRecord.Attribute(BOTTOM_MARGIN_ATTRIBUTE).ToStringOrDefault(""), out bottomMargin))
+            if (!double.TryParse(textRecord.Attribute(BOTTOM_MARGIN_ATTRIBUTE).ToStringOrDefault(""), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out bottomMargin))
             {
                 bottomMargin = 0.0;
             }
