@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows;
@@ -52,6 +53,19 @@ namespace PrintShop.Tests.CommonData
             Assert.NotSame(container.Children[0], copiedContainer.Children[0]);
             Assert.Equal(40, ((VectorImageData)copiedContainer.Children[0]).PixelWidth);
             Assert.Equal(new double[] { 48 }, facet.GuidelineData.HorizontalGuides);
+        }
+
+        [Fact]
+        public void TableCopyKeepsFractionalRowHeightsAndColumnWidths()
+        {
+            var table = new TableData { Cells = new List<CellData>(), RowColumnCollection = new RowColumnData() };
+            table.RowColumnCollection.RowHeights.Add(TableData.DefaultRowHeight);
+            table.RowColumnCollection.ColumnWidths.Add(96.5);
+
+            var copy = (TableData)table.Copy();
+
+            Assert.Equal(new[] { 28.8 }, copy.RowColumnCollection.RowHeights);
+            Assert.Equal(new[] { 96.5 }, copy.RowColumnCollection.ColumnWidths);
         }
 
         [Fact]
