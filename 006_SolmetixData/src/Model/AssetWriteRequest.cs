@@ -127,11 +127,15 @@ namespace Solmetix.Data.Model
 
         private void writeRequestAsyncClient_WriteRequestCompleted(object sender, AsyncGen.AsyncCompletedEventArgs<WriteResponse> args)
         {
-            if (args.Output != null)
+            if (args.Error == null && !args.Cancelled && args.Output != null)
             {
                 WriteResponse response = args.Output;
                 WriteCompletedEventArgs writeArgs = new WriteCompletedEventArgs(response);
                 OnWriteCompleted(writeArgs);
+            }
+            else
+            {
+                OnWriteCompleted(new WriteCompletedEventArgs(null));
             }
         }
 
@@ -180,11 +184,15 @@ namespace Solmetix.Data.Model
 
         private void writeRequestAsyncClient_WriteRequestCompleted(object sender, AsyncGen.AsyncCompletedEventArgs<WriteResponse> args)
         {
-            if (args.Output != null)
+            if (args.Error == null && !args.Cancelled && args.Output != null)
             {
                 WriteResponse response = args.Output;
                 WriteCompletedEventArgs writeArgs = new WriteCompletedEventArgs(response);
                 OnWriteCompleted(writeArgs);
+            }
+            else
+            {
+                OnWriteCompleted(new WriteCompletedEventArgs(null));
             }
         }
 
