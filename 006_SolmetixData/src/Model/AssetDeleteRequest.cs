@@ -13,12 +13,17 @@ namespace Solmetix.Data.Model
         }
         void writeRequestAsyncClient_WriteRequestCompleted(object sender, AsyncCompletedEventArgs<WriteResponse> args)
         {
-            // A completion without output raises no WriteCompleted event.
-            if ((null != args.Output))
+            // A delete that failed, was cancelled or gave no output raises WriteCompleted with a
+            // null response; Output is read only after a success, since it throws otherwise.
+            if ((null == args.Error) && !args.Cancelled && (null != args.Output))
             {
                 var result = args.Output;
                 var eventArgs = new EventArguments.WriteCompletedEventArgs(result);
                 OnWriteCompleted(eventArgs);
+            }
+            else
+            {
+                OnWriteCompleted(new EventArguments.WriteCompletedEventArgs(null));
             }
         }
 
