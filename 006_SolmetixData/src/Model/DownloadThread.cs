@@ -101,7 +101,7 @@ namespace Solmetix.Data.Model
                             if (bmp == null)
                             {
                                 DataModelSupport.SLogErrorLine(_responseItem,
-                                    "Error setting thumbnail for " + _responseItem.Metadata.FriendlyName);
+                                    "Error setting thumbnail for " + ((_responseItem.Metadata == null) ? string.Empty : _responseItem.Metadata.FriendlyName));
                             }
 
                             if (thumbResponse != null)
@@ -148,7 +148,7 @@ namespace Solmetix.Data.Model
             else if (SearchResponseItem.EnumSourceRepository.PrintShop_Local == _responseItem.SourceRepository 
                 || SearchResponseItem.EnumSourceRepository.User == _responseItem.SourceRepository)
             {
-                imageData = LocalSearchSupport.GetBlobByAssetId(_responseItem.AssetType, _responseItem.SourceRepository, _responseItem.Metadata.Collection, _responseItem.Id);
+                imageData = LocalSearchSupport.GetBlobByAssetId(_responseItem.AssetType, _responseItem.SourceRepository, collection, _responseItem.Id);
             }
 
             DataModelSupport.SLogVerboseLine("DownloadThread:GetBlob", "Location: " + _responseItem.SourceRepository + "\tStatus: " + (ServerResponseStatus)((imageData == null) ? 1 : 0) + "\tReturned bytes: " + ((imageData == null) ? 0 : imageData.Length) + "\tElapsed time: " + stopwatch.ElapsedMilliseconds + " ms\tCollection: " + collection + "\tFriendly Name: " + ((_responseItem.Metadata == null) ? string.Empty : _responseItem.Metadata.FriendlyName));
