@@ -717,6 +717,11 @@ namespace Solmetix.Data.Local
                         // Here the columns are cast straight to Int64 rather than going through
                         // GetLongVal, so they must come back as 64-bit integers.
                         Int64 assetInternalId = (Int64)list[0];
+                        // A project on more than one arc keeps only its first row.
+                        if (imagesHash.ContainsKey(assetInternalId))
+                        {
+                            continue;
+                        }
                         imagesHash.Add(assetInternalId, projectSearchResponseItem);
 
                         projectSearchResponseItem.Id = (Guid)list[1];
