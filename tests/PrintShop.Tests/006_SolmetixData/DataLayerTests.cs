@@ -61,6 +61,13 @@ namespace PrintShop.Tests.SolmetixData
         }
 
         [Fact]
+        public void AFailedQueryIsNotReportedAsAnEmptyList()
+        {
+            List<List<object>> rows;
+            Assert.False(user.FetchList("SELECT aId FROM NoSuchTable;", out rows));
+        }
+
+        [Fact]
         public void ShippedMasterHoldsTheCatalogAsTheCatalogueCacheReadsIt()
         {
             // Mono can't run the cache (see TemporaryDataLayer), nor load the catalog's classes, so
