@@ -1270,8 +1270,8 @@ namespace Solmetix.Data.Model
                     attrId = getNext(db, "ImageAttributes", "iaId");
                     sql = "INSERT INTO ImageAttributes VALUES( " + attrId + ", " + assetId + ", "
                             + (null == ia.OriginalFilename ? "NULL" : "'" + DataModelSupport.SanitizeKeywordData(ia.OriginalFilename) + "'") + ", "
-                            + ia.ImageWidth + ", "
-                            + ia.ImageHeight + ", "
+                            + ia.ImageWidth.ToString(System.Globalization.CultureInfo.InvariantCulture) + ", "
+                            + ia.ImageHeight.ToString(System.Globalization.CultureInfo.InvariantCulture) + ", "
                             + (int)ia.ImageUnit + ", "
                             + (int)ia.ImageFormat + ", "
                             + (int)ia.ImageType + ", "
@@ -1281,8 +1281,8 @@ namespace Solmetix.Data.Model
                 else
                 {
                     sql = "UPDATE ImageAttributes SET iaFilename = " + (null == ia.OriginalFilename ? "NULL" : "'" + DataModelSupport.SanitizeKeywordData(ia.OriginalFilename) + "'") + ", "
-                            + "iaWidth = " + ia.ImageWidth + ", "
-                            + "iaHeight = " + ia.ImageHeight + ", "
+                            + "iaWidth = " + ia.ImageWidth.ToString(System.Globalization.CultureInfo.InvariantCulture) + ", "
+                            + "iaHeight = " + ia.ImageHeight.ToString(System.Globalization.CultureInfo.InvariantCulture) + ", "
                             + "iaUnit = " + (int)ia.ImageUnit + ", "
                             + "iaFormat = " + (int)ia.ImageFormat + ", "
                             + "iaType = " + (int)ia.ImageType + ", "
