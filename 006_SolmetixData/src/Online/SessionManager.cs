@@ -605,9 +605,21 @@ namespace Solmetix.Data.Online
                 {
                     requestData.SetRetry();
 
-                    Uri sourceUri = requestData.GetUri(this);
-                    this._worker.DownloadFileAsync(sourceUri, requestData);
-                    return;
+                    try
+                    {
+                        Uri sourceUri = requestData.GetUri(this);
+                        this._worker.DownloadFileAsync(sourceUri, requestData);
+                        return;
+                    }
+                    catch (Exception ex)
+                    {
+                        eventArgs = new DownloadProjectCompletedEventArgs(
+                            null,
+                            e.ContentType,
+                            ex,
+                            false,
+                            requestData.UserToken);
+                    }
                 }
 
                 OnDownloadFileCompleted(eventArgs);
