@@ -202,6 +202,29 @@ namespace PrintShop.Tests.SolmetixData
         }
 
         [Fact]
+        public void FractionalSizesAreStoredUnderACommaDecimalCulture()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                var paper = new PaperstockAsset(Guid.NewGuid()) { ColumnGutter = 2.5 };
+                var image = new RasterImageAsset(Guid.NewGuid()) { ImageWidth = 1234.5, ImageHeight = 480 };
+                foreach (var step in new Dictionary<string, Asset> { { "WritePaperstockAssetAttributes", paper }, { "WriteImageAssetAttributes", image } })
+                {
+                    Assert.True((bool)typeof(WritingService).GetMethod(step.Key, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { user, 100, step.Value }));
+                }
+                Assert.Equal(2.5, Rows(user, "SELECT afaValue FROM AssetFloatAttrs WHERE afaAsset = 100 AND afaKey = "
+                    + (int)EnumAssetAttr.PaperstockColumnGutter + ";")[0][0]);
+                Assert.Equal(1234.5, Rows(user, "SELECT iaWidth FROM ImageAttributes WHERE iaAsset = 100;")[0][0]);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void TagsFavouritesAndFriendlyNamesOfUserAssets()
         {
             Guid sun = InsertImage(user, 100, "Sun");
