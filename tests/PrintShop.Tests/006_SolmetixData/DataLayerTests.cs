@@ -61,6 +61,13 @@ namespace PrintShop.Tests.SolmetixData
         }
 
         [Fact]
+        public void AFailedQueryIsNotReportedAsAnEmptyList()
+        {
+            List<List<object>> rows;
+            Assert.False(user.FetchList("SELECT aId FROM NoSuchTable;", out rows));
+        }
+
+        [Fact]
         public void ShippedMasterHoldsTheCatalogAsTheCatalogueCacheReadsIt()
         {
             // Mono can't run the cache (see TemporaryDataLayer), nor load the catalog's classes, so
@@ -192,6 +199,29 @@ namespace PrintShop.Tests.SolmetixData
             Assert.Equal(ErrorCode.Success, DataProvider.SynchronousDeleteAsset(paper.Id));
             Assert.Equal(EnumAssetType.Invalid, SearchService.getAssetType(user, paper.Id));
             Assert.Empty(stored());
+        }
+
+        [Fact]
+        public void FractionalSizesAreStoredUnderACommaDecimalCulture()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                var paper = new PaperstockAsset(Guid.NewGuid()) { ColumnGutter = 2.5 };
+                var image = new RasterImageAsset(Guid.NewGuid()) { ImageWidth = 1234.5, ImageHeight = 480 };
+                foreach (var step in new Dictionary<string, Asset> { { "WritePaperstockAssetAttributes", paper }, { "WriteImageAssetAttributes", image } })
+                {
+                    Assert.True((bool)typeof(WritingService).GetMethod(step.Key, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { user, 100, step.Value }));
+                }
+                Assert.Equal(2.5, Rows(user, "SELECT afaValue FROM AssetFloatAttrs WHERE afaAsset = 100 AND afaKey = "
+                    + (int)EnumAssetAttr.PaperstockColumnGutter + ";")[0][0]);
+                Assert.Equal(1234.5, Rows(user, "SELECT iaWidth FROM ImageAttributes WHERE iaAsset = 100;")[0][0]);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]
