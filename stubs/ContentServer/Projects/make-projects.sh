@@ -9,7 +9,7 @@
 # Run: bash stubs/ContentServer/Projects/make-projects.sh
 set -eu
 cd "$(dirname "$0")/../Catalogue"
-schema=../../../006_SolmetixData/src/Resources/Schema.txt
+schema=../../../Solmetix.Data/src/Resources/Schema.txt
 
 # Column $3 of the row of table $1 whose File is $2.
 cell() {

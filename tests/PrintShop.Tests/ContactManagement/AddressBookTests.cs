@@ -74,7 +74,7 @@ namespace PrintShop.Tests.ContactManagement
 
         internal static string DataFile(string name)
         {
-            return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "002_SolmetixCommonContactManagement", name);
+            return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ContactManagement", name);
         }
 
         [Fact]

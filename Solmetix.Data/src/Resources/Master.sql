@@ -1,5 +1,5 @@
 -- The shipped master.psDb (target ShippedDatabases; run by the sqlite3 shell in this folder): Schema.txt,
--- then the catalogue assets that CachingService reads, as 005_SolmetixControls/Catalog holds them: its
+-- then the catalogue assets that CachingService reads, as Solmetix.Controls/Catalog holds them: its
 -- project types, paper stocks, paper layout and facet layout, and its paper stock and paper layout lists
 -- (no classification graph links them). Attributes at the readers' defaults (false, 0) are left out.
 .read Schema.txt
