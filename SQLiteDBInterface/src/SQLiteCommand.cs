@@ -160,7 +160,7 @@ namespace SQLiteDBInterface
             }
         }
 
-        protected virtual void Dispose(bool b)
+        protected virtual void Dispose(bool disposing)
         {
         }
 

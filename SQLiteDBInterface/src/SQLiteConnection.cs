@@ -118,7 +118,7 @@ namespace SQLiteDBInterface
             m_state = ConnectionState.Closed;
         }
 
-        protected virtual void Dispose(bool b)
+        protected virtual void Dispose(bool disposing)
         {
             Close();
         }

@@ -43,7 +43,7 @@ namespace SQLiteDBInterface
 
         }
 
-        protected virtual void Dispose(bool b)
+        protected virtual void Dispose(bool disposing)
         {
         }
 
@@ -122,7 +122,7 @@ namespace SQLiteDBInterface
             return false;
         }
 
-        protected virtual void Dispose(bool b)
+        protected virtual void Dispose(bool disposing)
         {
         }
 
