@@ -296,9 +296,9 @@ namespace Solmetix.Controls
 
                 // FileMode.Open works here because GetTempFileName has already created the empty
                 // file.
-                using (FileStream memoryStream = File.Open(lTempFile, FileMode.Open))
+                using (FileStream fileStream = File.Open(lTempFile, FileMode.Open))
                 {
-                    encoder.Save(memoryStream);
+                    encoder.Save(fileStream);
                 }
 
                 // The file is read only after the using block has closed the stream, so the
@@ -328,9 +328,9 @@ namespace Solmetix.Controls
                 tList.Add(lTempFile);
                 Application.Current.Resources["TempFileNames"] = tList;
 
-                using (FileStream memoryStream = File.Open(lTempFile, FileMode.Open))
+                using (FileStream fileStream = File.Open(lTempFile, FileMode.Open))
                 {
-                    encoder.Save(memoryStream);
+                    encoder.Save(fileStream);
                 }
                 return File.ReadAllBytes(lTempFile);
             }
@@ -367,9 +367,9 @@ namespace Solmetix.Controls
                 tList.Add(lTempFile);
                 Application.Current.Resources["TempFileNames"] = tList;
 
-                using (FileStream memoryStream = File.Open(lTempFile, FileMode.Open))
+                using (FileStream fileStream = File.Open(lTempFile, FileMode.Open))
                 {
-                    encoder.Save(memoryStream);
+                    encoder.Save(fileStream);
                 }
                 return File.ReadAllBytes(lTempFile);
             }
@@ -426,9 +426,9 @@ namespace Solmetix.Controls
                 tList.Add(lTempFile);
                 Application.Current.Resources["TempFileNames"] = tList;
 
-                using (FileStream memoryStream = File.Open(lTempFile, FileMode.Open))
+                using (FileStream fileStream = File.Open(lTempFile, FileMode.Open))
                 {
-                    encoder.Save(memoryStream);
+                    encoder.Save(fileStream);
                 }
 
                 return File.ReadAllBytes(lTempFile);
@@ -629,9 +629,9 @@ namespace Solmetix.Controls
                 tList.Add(lTempFile);
                 Application.Current.Resources["TempFileNames"] = tList;
 
-                using (FileStream memoryStream = File.Open(lTempFile, FileMode.Open))
+                using (FileStream fileStream = File.Open(lTempFile, FileMode.Open))
                 {
-                    encoder.Save(memoryStream);
+                    encoder.Save(fileStream);
                 }
 
                 return File.ReadAllBytes(lTempFile);
