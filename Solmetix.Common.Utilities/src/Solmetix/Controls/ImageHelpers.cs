@@ -186,19 +186,19 @@ namespace Solmetix.Controls
             {
                 // The worker thread writes its results into this object. They are read only after
                 // Join returns.
-                var vectorImageBytes = new VectorImageData() { FileBytes = imageBytes };
+                var vectorImageData = new VectorImageData() { FileBytes = imageBytes };
 
                 //using a seperate thread for STA apartment model
                 var thread = new Thread(ValidateVectorImage);
                 thread.SetApartmentState(ApartmentState.STA);
-                thread.Start(vectorImageBytes);
+                thread.Start(vectorImageData);
                 // Join blocks the caller until parsing ends, so the call behaves synchronously.
                 thread.Join();
 
-                width = vectorImageBytes.Width;
-                height = vectorImageBytes.Height;
+                width = vectorImageData.Width;
+                height = vectorImageData.Height;
 
-                return vectorImageBytes.IsValid;
+                return vectorImageData.IsValid;
             }
             catch (Exception ex)
             {
@@ -214,8 +214,8 @@ namespace Solmetix.Controls
         /// </summary>
         public static void ValidateVectorImage(object data)
         {
-            var vectorImageBytes = data as VectorImageData;
-            if(vectorImageBytes!=null)
+            var vectorImageData = data as VectorImageData;
+            if(vectorImageData!=null)
             {
                 
                 try
@@ -238,7 +238,7 @@ namespace Solmetix.Controls
                         Application.Current.Resources["TempFileNames"] = tList;
                     }
 
-                    System.IO.File.WriteAllBytes(lTempFile, vectorImageBytes.FileBytes); // Requires System.IO
+                    System.IO.File.WriteAllBytes(lTempFile, vectorImageData.FileBytes); // Requires System.IO
 
 
                     DrawingImage tDrawingImage;
@@ -248,15 +248,15 @@ namespace Solmetix.Controls
                         tDrawingImage = SvgReader.Load(lStream, new SvgReaderOptions(true));
 
                     //some images like fonts that we've encountered use a 0x0 size. So we should just use the altenative image path for them.
-                    vectorImageBytes.Height = GetSvgImageDimension(tDrawingImage.Height, 100);
+                    vectorImageData.Height = GetSvgImageDimension(tDrawingImage.Height, 100);
                     // A NaN or infinite height falls back to 100. The width then falls back to
                     // that height, so an image with no usable size validates as 100 x 100.
-                    vectorImageBytes.Width = GetSvgImageDimension(tDrawingImage.Width, vectorImageBytes.Height);
-                    vectorImageBytes.IsValid = true;
+                    vectorImageData.Width = GetSvgImageDimension(tDrawingImage.Width, vectorImageData.Height);
+                    vectorImageData.IsValid = true;
                 }
                 catch
                 {
-                    vectorImageBytes.IsValid = false;
+                    vectorImageData.IsValid = false;
                 }
             }
         }
@@ -448,15 +448,15 @@ namespace Solmetix.Controls
         {
             try
             {
-                var vectorImageBytes = new VectorImageThumbnailData() { FileBytes = bytes, ImageWidth = pixelWidth, ImageHeight = pixelHeight, ThumbnailSize = maxPixelWidth };
+                var thumbnailData = new VectorImageThumbnailData() { FileBytes = bytes, ImageWidth = pixelWidth, ImageHeight = pixelHeight, ThumbnailSize = maxPixelWidth };
 
                 //using a seperate thread for STA apartment model
                 var thread = new Thread(GenerateVectorImageThumbnail);
                 thread.SetApartmentState(ApartmentState.STA);
-                thread.Start(vectorImageBytes);
+                thread.Start(thumbnailData);
                 thread.Join();
 
-                return vectorImageBytes.ThumbnailBytes;
+                return thumbnailData.ThumbnailBytes;
             }
             catch (Exception ex)
             {
@@ -471,8 +471,8 @@ namespace Solmetix.Controls
         /// </summary>
         public static void GenerateVectorImageThumbnail(object data)
         {
-            var vectorImageBytes = data as VectorImageThumbnailData;
-            if (vectorImageBytes != null)
+            var thumbnailData = data as VectorImageThumbnailData;
+            if (thumbnailData != null)
             {
                 try
                 {
@@ -488,7 +488,7 @@ namespace Solmetix.Controls
                     tList.Add(lTempFile);
                     Application.Current.Resources["TempFileNames"] = tList;
 
-                    System.IO.File.WriteAllBytes(lTempFile, vectorImageBytes.FileBytes); // Requires System.IO
+                    System.IO.File.WriteAllBytes(lTempFile, thumbnailData.FileBytes); // Requires System.IO
 
                     //read from temp file as stream
                     using (FileStream lStream = File.Open(lTempFile, FileMode.Open))
@@ -499,7 +499,7 @@ namespace Solmetix.Controls
                     tDrawingImage.Freeze();
 
                     var drawingBrush = new DrawingBrush(tDrawingImage.Drawing);
-                    var vectorImageSize = new Size(vectorImageBytes.ImageWidth, vectorImageBytes.ImageHeight);
+                    var vectorImageSize = new Size(thumbnailData.ImageWidth, thumbnailData.ImageHeight);
                     var canvasThumbnail = new Canvas()
                     {
                         Height = vectorImageSize.Height,
@@ -515,7 +515,7 @@ namespace Solmetix.Controls
                     BitmapSource renderingTarget = BitmapFromVisual(canvasThumbnail, vectorImageSize);
                     // The SVG is rendered at full size, encoded to PNG, and then sent through the
                     // raster thumbnail path to be scaled.
-                    vectorImageBytes.ThumbnailBytes = GetThumbnailBytes(null, GetImageBytes<PngBitmapEncoder>(null, renderingTarget), vectorImageBytes.ThumbnailSize);
+                    thumbnailData.ThumbnailBytes = GetThumbnailBytes(null, GetImageBytes<PngBitmapEncoder>(null, renderingTarget), thumbnailData.ThumbnailSize);
                 }
                 catch (Exception ex)
                 {
