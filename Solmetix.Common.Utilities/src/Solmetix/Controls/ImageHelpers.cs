@@ -152,10 +152,10 @@ namespace Solmetix.Controls
                 // Width and height of 0 make it decode at native size, so the ref values are the
                 // true pixel dimensions.
                 BitmapImage tBitmapImage = ImageHelpers.ConvertBytesToBitmapImage(sender, imageBytes, 0, 0);
-                // ConvertBytesToBitmapImage returns null on failure, and then this cast throws.
-                // The catch turns that into a false result.
-                width = ((BitmapSource)tBitmapImage).PixelWidth;
-                height = ((BitmapSource)tBitmapImage).PixelHeight;
+                // ConvertBytesToBitmapImage returns null on failure, and then reading PixelWidth
+                // throws. The catch turns that into a false result.
+                width = tBitmapImage.PixelWidth;
+                height = tBitmapImage.PixelHeight;
                 tBitmapImage.StreamSource = null;
                 tBitmapImage = null;
                 return true;
