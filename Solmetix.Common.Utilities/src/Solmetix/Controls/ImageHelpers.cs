@@ -709,9 +709,7 @@ namespace Solmetix.Controls
         {
             object loadedImageControl = null;
 
-            string tImageXamlString = ConvertSvgImageToXamlString(imageBytes);
-
-            XmlDocument tXamlDocument = CreateXamlDocument(tImageXamlString);
+            XmlDocument tXamlDocument = CreateXamlDocument(ConvertSvgImageToXamlString(imageBytes));
 
             // The initial capacity is only a hint. The stream grows as the writer writes.
             using (MemoryStream tStream = new MemoryStream(tXamlDocument.OuterXml.Length))
