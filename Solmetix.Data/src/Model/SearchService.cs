@@ -284,13 +284,13 @@ namespace Solmetix.Data.Model
             {
                 // The query requires the asset type, the Guid and a Blobs join to match together.
                 // An image with no Blobs row gives null, not an empty list.
-                string aAxatGuidStr = db.sqlGuid(Id);
+                string assetGuidStr = db.sqlGuid(Id);
 
                 List<List<object>> lloDoc;
                 long aType = (long)eat;
 
                 db.FetchList(string.Concat("SELECT aId, aAsset, aFriendly, bBlob",
-                     " FROM Assets, Blobs WHERE aType = ", aType, " AND aBlobs = bId AND aAsset = ", aAxatGuidStr, ";"), out lloDoc);
+                     " FROM Assets, Blobs WHERE aType = ", aType, " AND aBlobs = bId AND aAsset = ", assetGuidStr, ";"), out lloDoc);
 
                 //.. Empty
                 if ((null != lloDoc) && (0 < lloDoc.Count))
@@ -2045,9 +2045,9 @@ namespace Solmetix.Data.Model
             // An inner select returns the Guids of the requested type, and the outer select maps
             // them back to rowid, Guid and friendly name. GetGenericNamedAssets needs those three
             // columns in that order.
-            string sIkea = String.Concat("SELECT aAsset FROM Assets WHERE aType IN ( ", (long)enumAssetType, " ) ");
+            string sAssetsOfType = String.Concat("SELECT aAsset FROM Assets WHERE aType IN ( ", (long)enumAssetType, " ) ");
 
-            string sClause = String.Concat("SELECT aId, aAsset, aFriendly FROM Assets WHERE aAsset IN ( ", sIkea, " );");
+            string sClause = String.Concat("SELECT aId, aAsset, aFriendly FROM Assets WHERE aAsset IN ( ", sAssetsOfType, " );");
 
             List<List<object>> lstPaper;
             List<Asset> lstRet = GetGenericNamedAssets(db, enumAssetType, sClause, out lstPaper);
