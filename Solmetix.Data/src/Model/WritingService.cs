@@ -2111,19 +2111,19 @@ namespace Solmetix.Data.Model
             {
                 // The ids are integers joined with ", " into a SQL IN list, for example "3, 7,
                 // 12".
-                string barbList = _StringListFromInts(links);
+                string tagIdList = _StringListFromInts(links);
 
-                List<int> found = db.getIntValues("SELECT tId FROM Tags WHERE tSystem = " + (bSystem ? 1 : 0) + " AND tId IN ( " + barbList + " );");
+                List<int> found = db.getIntValues("SELECT tId FROM Tags WHERE tSystem = " + (bSystem ? 1 : 0) + " AND tId IN ( " + tagIdList + " );");
                 if ((null != found) && (0 < found.Count))
                 {
-                    foreach (int gGuid in found)
+                    foreach (int tagId in found)
                     {
-                        links.Remove(gGuid);
+                        links.Remove(tagId);
                     }
 
-                    barbList = _StringListFromInts(found);
+                    tagIdList = _StringListFromInts(found);
 
-                    bool ok = db.executeNonQuery("DELETE FROM AssetTags WHERE atAsset = " + asset + " AND atTag IN ( " + barbList + " );");
+                    bool ok = db.executeNonQuery("DELETE FROM AssetTags WHERE atAsset = " + asset + " AND atTag IN ( " + tagIdList + " );");
                     if (!ok)
                         Status = ErrorCode.DBNonQueryFailed;
                 }
@@ -2829,8 +2829,8 @@ namespace Solmetix.Data.Model
                         {
                             // A tray item whose image is already in the tray is treated as
                             // written, so the same image never gets a second tray entry.
-                            Guid rutia = SearchService.GetUserTrayItemAssetIdFromImageReference(db, utia.ImageAssetId);
-                            if (Guid.Empty != rutia)
+                            Guid existingTrayItemId = SearchService.GetUserTrayItemAssetIdFromImageReference(db, utia.ImageAssetId);
+                            if (Guid.Empty != existingTrayItemId)
                             {
                                 // this image reference already has a UserTrayItem
                                 Status = ErrorCode.Success;
