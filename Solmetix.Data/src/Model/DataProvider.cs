@@ -1469,8 +1469,8 @@ namespace Solmetix.Data.Model
                     return ec;
                 }
 
-                String ert = path + "\\" + friendlyName + ".txt";
-                String[] lines = File.ReadAllLines(ert);
+                String descriptionFile = path + "\\" + friendlyName + ".txt";
+                String[] lines = File.ReadAllLines(descriptionFile);
                 if (null == lines || 0 >= lines.Length)
                 {
                     return ec;
@@ -1689,8 +1689,8 @@ namespace Solmetix.Data.Model
                     return ec;
                 }
 
-                String ert = path + "\\" + friendlyName + ".txt";
-                String[] lines = File.ReadAllLines(ert);
+                String descriptionFile = path + "\\" + friendlyName + ".txt";
+                String[] lines = File.ReadAllLines(descriptionFile);
                 if (null == lines || 0 >= lines.Length)
                 {
                     return ec;
@@ -1724,12 +1724,12 @@ namespace Solmetix.Data.Model
 
                         // Write the project to the database:
                         // Special case to capture file layout/paper stock out:
-                        int dat = curfile.LastIndexOf('.');
-                        if (-1 == dat)
+                        int dotIndex = curfile.LastIndexOf('.');
+                        if (-1 == dotIndex)
                         {
                             return ec;
                         }
-                        String fileLayoutPaperCfg = curfile.Substring(0, dat + 1) + "txt";
+                        String fileLayoutPaperCfg = curfile.Substring(0, dotIndex + 1) + "txt";
                         String[] fileLayoutPaperLines = File.ReadAllLines(fileLayoutPaperCfg);
                         String pstock = fileLayoutPaperLines[0].Trim();
                         tgia.Paperstock = new Guid(pstock);
