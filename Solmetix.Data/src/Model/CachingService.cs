@@ -200,9 +200,9 @@ namespace Solmetix.Data.Model
         /// Expects at least eight hex digits in AARRGGBB order, for example "FF102030" gives alpha
         /// 255, red 16, green 32, blue 48. Shorter or non-hex text throws.
         /// </summary>
-        private SolidColorBrushData DecodeColor(string fsc)
+        private SolidColorBrushData DecodeColor(string argb)
         {
-            string hex = fsc.Trim();
+            string hex = argb.Trim();
             byte alpha = byte.Parse(hex.Substring(0, 2), NumberStyles.HexNumber);
             byte red = byte.Parse(hex.Substring(2, 2), NumberStyles.HexNumber);
             byte green = byte.Parse(hex.Substring(4, 2), NumberStyles.HexNumber);
@@ -1694,14 +1694,14 @@ namespace Solmetix.Data.Model
             }
 
             this.projClassHierarchies = new List<Asset>();
-            AssetFinder one = new AssetFinder();
+            AssetFinder fromFinder = new AssetFinder();
             {
                 // Walks the arcs already sorted by graph, then classification-before-other rows,
                 // then source and sequence. The first arc of each graph must come from a
                 // classification so that the graph gets a root entry in projClassHierarchies;
                 // later arcs in the same graph then attach children beneath nodes found by
                 // RecursiveFind.
-                AssetFinder two = new AssetFinder();
+                AssetFinder toFinder = new AssetFinder();
                 {
                     long lastGraphId = -1;
                     List<long> Graphs = new List<long>();
@@ -1721,11 +1721,11 @@ namespace Solmetix.Data.Model
                             // previous arc. The lookups below then match against that stale id.
                             if (IdTable.ContainsKey(From))
                             {
-                                one.Id = IdTable[From];
+                                fromFinder.Id = IdTable[From];
                             }
                             if (IdTable.ContainsKey(To))
                             {
-                                two.Id = IdTable[To];
+                                toFinder.Id = IdTable[To];
                             }
                             // temp is set only on the first arc of a graph, so only that arc can
                             // add a classification root. Every later arc in the same graph falls
@@ -1735,7 +1735,7 @@ namespace Solmetix.Data.Model
                             {
                                 lastGraphId = Graph;
                                 Graphs.Add(Graph);
-                                temp = this.ProjectClassifications.Find(one.MatchesByAssetId);
+                                temp = this.ProjectClassifications.Find(fromFinder.MatchesByAssetId);
                             }
 
                             if (temp is ProjectClassificationAsset)
@@ -1745,15 +1745,15 @@ namespace Solmetix.Data.Model
                                 // list. The same copy-before-attach rule holds for every level
                                 // below.
                                 ProjectClassificationAsset pca = new ProjectClassificationAsset(temp as ProjectClassificationAsset);
-                                Asset existingClassification = this.projClassHierarchies.Find(one.MatchesByAssetId);
+                                Asset existingClassification = this.projClassHierarchies.Find(fromFinder.MatchesByAssetId);
                                 if (null == existingClassification)
                                 {
                                     this.projClassHierarchies.Add(pca);
                                 }
-                                Asset pt = this.ProjectTypes.Find(two.MatchesByAssetId);
+                                Asset pt = this.ProjectTypes.Find(toFinder.MatchesByAssetId);
                                 if (null != pt)
                                 {
-                                    Asset existingType = pca.Children.Find(two.MatchesByAssetId);
+                                    Asset existingType = pca.Children.Find(toFinder.MatchesByAssetId);
                                     if (null == existingType)
                                     {
                                         ProjectTypeAsset pta = new ProjectTypeAsset(pt as ProjectTypeAsset);
@@ -1778,15 +1778,15 @@ namespace Solmetix.Data.Model
                                 }
                                 if (-1 != GraphIndex)
                                 {
-                                    temp = this.RecursiveFind(this.projClassHierarchies[GraphIndex] as IAssetHierarchy, ref one);
+                                    temp = this.RecursiveFind(this.projClassHierarchies[GraphIndex] as IAssetHierarchy, ref fromFinder);
                                     if (temp is ProjectTypeAsset)
                                     {
                                         ProjectTypeAsset kid = temp as ProjectTypeAsset;
 
-                                        Asset ps = this.PaperstockLists.Find(two.MatchesByAssetId);
+                                        Asset ps = this.PaperstockLists.Find(toFinder.MatchesByAssetId);
                                         if (null != ps)
                                         {
-                                            Asset existingStock = kid.Children.Find(two.MatchesByAssetId);
+                                            Asset existingStock = kid.Children.Find(toFinder.MatchesByAssetId);
                                             if (null == existingStock)
                                             {
                                                 PaperstockListAsset psa = new PaperstockListAsset(ps as PaperstockListAsset);
@@ -1795,10 +1795,10 @@ namespace Solmetix.Data.Model
                                         }
                                         else
                                         {
-                                            ps = this.LayoutLists.Find(two.MatchesByAssetId);
+                                            ps = this.LayoutLists.Find(toFinder.MatchesByAssetId);
                                             if (null != ps)
                                             {
-                                                Asset existingLayout = kid.Children.Find(two.MatchesByAssetId);
+                                                Asset existingLayout = kid.Children.Find(toFinder.MatchesByAssetId);
                                                 if (null == existingLayout)
                                                 {
                                                     LayoutListAsset lla = new LayoutListAsset(ps as LayoutListAsset);
@@ -1807,10 +1807,10 @@ namespace Solmetix.Data.Model
                                             }
                                             else
                                             {
-                                                ps = this._guideLists.Find(two.MatchesByAssetId);
+                                                ps = this._guideLists.Find(toFinder.MatchesByAssetId);
                                                 if (null != ps)
                                                 {
-                                                    Asset existingGuide = kid.Children.Find(two.MatchesByAssetId);
+                                                    Asset existingGuide = kid.Children.Find(toFinder.MatchesByAssetId);
                                                     if (null == existingGuide)
                                                     {
                                                         GuideListAsset gla = new GuideListAsset(ps as GuideListAsset);
@@ -1825,10 +1825,10 @@ namespace Solmetix.Data.Model
                                         if (temp is PaperstockListAsset)
                                         {
                                             PaperstockListAsset psKid = temp as PaperstockListAsset;
-                                            Asset p = this.Paperstocks.Find(two.MatchesByAssetId);
+                                            Asset p = this.Paperstocks.Find(toFinder.MatchesByAssetId);
                                             if (null != p)
                                             {
-                                                Asset existingStock = psKid.Children.Find(two.MatchesByAssetId);
+                                                Asset existingStock = psKid.Children.Find(toFinder.MatchesByAssetId);
                                                 if (null == existingStock)
                                                 {
                                                     PaperstockAsset pa = new PaperstockAsset(p as PaperstockAsset);
@@ -1842,10 +1842,10 @@ namespace Solmetix.Data.Model
                                             {
                                                 LayoutListAsset kid = temp as LayoutListAsset;
 
-                                                Asset lyt = this.LayoutStyles.Find(two.MatchesByAssetId);
+                                                Asset lyt = this.LayoutStyles.Find(toFinder.MatchesByAssetId);
                                                 if (null != lyt)
                                                 {
-                                                    Asset existingLayout = kid.Children.Find(two.MatchesByAssetId);
+                                                    Asset existingLayout = kid.Children.Find(toFinder.MatchesByAssetId);
                                                     if (null == existingLayout)
                                                     {
                                                         LayoutStyleAsset lla = new LayoutStyleAsset(lyt as LayoutStyleAsset);
@@ -1859,10 +1859,10 @@ namespace Solmetix.Data.Model
                                                 {
                                                     GuideListAsset kid = temp as GuideListAsset;
 
-                                                    Asset g = this.Guides.Find(two.MatchesByAssetId);
+                                                    Asset g = this.Guides.Find(toFinder.MatchesByAssetId);
                                                     if (null != g)
                                                     {
-                                                        Asset existingGuide = kid.Children.Find(two.MatchesByAssetId);
+                                                        Asset existingGuide = kid.Children.Find(toFinder.MatchesByAssetId);
                                                         if (null == existingGuide)
                                                         {
                                                             GuideAsset gla = new GuideAsset(g as GuideAsset);
@@ -1876,10 +1876,10 @@ namespace Solmetix.Data.Model
                                                     {
                                                         LayoutStyleAsset kid = temp as LayoutStyleAsset;
 
-                                                        Asset f = this.FacetLayouts.Find(two.MatchesByAssetId);
+                                                        Asset f = this.FacetLayouts.Find(toFinder.MatchesByAssetId);
                                                         if (null != f)
                                                         {
-                                                            Asset existingFacet = kid.Children.Find(two.MatchesByAssetId);
+                                                            Asset existingFacet = kid.Children.Find(toFinder.MatchesByAssetId);
                                                             if (null == existingFacet)
                                                             {
                                                                 FacetLayoutAsset gla = new FacetLayoutAsset(f as FacetLayoutAsset);
