@@ -1848,8 +1848,8 @@ namespace Solmetix.Data.Model
                                                     Asset existingLayout = kid.Children.Find(toFinder.MatchesByAssetId);
                                                     if (null == existingLayout)
                                                     {
-                                                        LayoutStyleAsset lla = new LayoutStyleAsset(lyt as LayoutStyleAsset);
-                                                        kid.Children.Add(lla);
+                                                        LayoutStyleAsset lsa = new LayoutStyleAsset(lyt as LayoutStyleAsset);
+                                                        kid.Children.Add(lsa);
                                                     }
                                                 }
                                             }
@@ -1865,8 +1865,8 @@ namespace Solmetix.Data.Model
                                                         Asset existingGuide = kid.Children.Find(toFinder.MatchesByAssetId);
                                                         if (null == existingGuide)
                                                         {
-                                                            GuideAsset gla = new GuideAsset(g as GuideAsset);
-                                                            kid.Children.Add(gla);
+                                                            GuideAsset ga = new GuideAsset(g as GuideAsset);
+                                                            kid.Children.Add(ga);
                                                         }
                                                     }
                                                 }
@@ -1882,8 +1882,8 @@ namespace Solmetix.Data.Model
                                                             Asset existingFacet = kid.Children.Find(toFinder.MatchesByAssetId);
                                                             if (null == existingFacet)
                                                             {
-                                                                FacetLayoutAsset gla = new FacetLayoutAsset(f as FacetLayoutAsset);
-                                                                kid.Children.Add(gla);
+                                                                FacetLayoutAsset fla = new FacetLayoutAsset(f as FacetLayoutAsset);
+                                                                kid.Children.Add(fla);
                                                             }
                                                         }
                                                     }
