@@ -173,9 +173,9 @@ namespace Solmetix.Data.Model
                 new AsyncGen.ProgressChangedEventHandler<string>(writeRequestAsyncClient_WriteRequestProgressChanged);
 
             // Always uses a new token, so UserState is never passed to the client.
-            Guid iAmTheGuid = Guid.NewGuid();
+            Guid taskId = Guid.NewGuid();
             
-            writeRequestAsyncClient.WriteAsync((object)iAmTheGuid);
+            writeRequestAsyncClient.WriteAsync((object)taskId);
         }
 
         private void writeRequestAsyncClient_WriteRequestProgressChanged(object sender, AsyncGen.ProgressChangedEventArgs<string> args)

@@ -52,10 +52,10 @@ namespace Solmetix.Data.Model
             #region Protected Methods
             protected virtual void OnAssetRequestProgressChanged(object args)
             {
-                var handler1 = AssetRequestProgressChanged;
+                var handler = AssetRequestProgressChanged;
                 // The sender is the client, not the tracker, so subscribers see the object they
                 // attached to.
-                if (handler1 != null) handler1(client, (AsyncGen.ProgressChangedEventArgs<string>)args);
+                if (handler != null) handler(client, (AsyncGen.ProgressChangedEventArgs<string>)args);
             }
             #endregion
 
