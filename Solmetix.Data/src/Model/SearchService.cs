@@ -2149,10 +2149,10 @@ namespace Solmetix.Data.Model
             {
                 foreach (List<object> llo in lloBoolAttrs)
                 {
-                    long l1 = (long)llo[0];
-                    long l2 = (long)llo[1];
+                    long rowAssetId = (long)llo[0];
+                    long rowKey = (long)llo[1];
 
-                    if (l1 == Id && l2 == key)
+                    if (rowAssetId == Id && rowKey == key)
                     {
                         // The unboxing casts require the column to arrive as exactly bool, long,
                         // double or string. A row holding another boxed type throws
@@ -2171,10 +2171,10 @@ namespace Solmetix.Data.Model
             {
                 foreach (List<object> llo in lloIntAttrs)
                 {
-                    long l1 = (long)llo[0];
-                    long l2 = (long)llo[1];
+                    long rowAssetId = (long)llo[0];
+                    long rowKey = (long)llo[1];
 
-                    if (l1 == Id && l2 == key)
+                    if (rowAssetId == Id && rowKey == key)
                     {
                         return (long)llo[2];
                     }
@@ -2190,10 +2190,10 @@ namespace Solmetix.Data.Model
             {
                 foreach (List<object> llo in lloFloatAttrs)
                 {
-                    long l1 = (long)llo[0];
-                    long l2 = (long)llo[1];
+                    long rowAssetId = (long)llo[0];
+                    long rowKey = (long)llo[1];
 
-                    if (l1 == Id && l2 == key)
+                    if (rowAssetId == Id && rowKey == key)
                     {
                         return (double)llo[2];
                     }
@@ -2209,10 +2209,10 @@ namespace Solmetix.Data.Model
             {
                 foreach (List<object> llo in lloTextAttrs)
                 {
-                    long l1 = (long)llo[0];
-                    long l2 = (long)llo[1];
+                    long rowAssetId = (long)llo[0];
+                    long rowKey = (long)llo[1];
 
-                    if (l1 == Id && l2 == key)
+                    if (rowAssetId == Id && rowKey == key)
                     {
                         return (string)llo[2];
                     }
