@@ -2387,37 +2387,37 @@ namespace Solmetix.Data.Model
 
             long gTo = getAssetId(db, Child);
             long gFrom = getAssetId(db, Parent);
-            long roid;
-            long org;
+            long rootAssetId;
+            long existingArcId;
 
             if (Guid.Empty != root)
             {
-                roid = getAssetId(db, root);
-                if (-1 != roid)
+                rootAssetId = getAssetId(db, root);
+                if (-1 != rootAssetId)
                 {
-                    long tmpGr = db.getIntValue("SELECT grId FROM GraphRoot WHERE grAsset = " + roid + ";");
-                    if (-1 != tmpGr)
+                    long rootGraphId = db.getIntValue("SELECT grId FROM GraphRoot WHERE grAsset = " + rootAssetId + ";");
+                    if (-1 != rootGraphId)
                     {
-                        org = db.getIntValue("SELECT gaId FROM GraphArc WHERE gaFrom = " + gFrom + " AND gaTo = " + gTo + " AND gaGraph = " + tmpGr + ";");
+                        existingArcId = db.getIntValue("SELECT gaId FROM GraphArc WHERE gaFrom = " + gFrom + " AND gaTo = " + gTo + " AND gaGraph = " + rootGraphId + ";");
                     }
                     else
                     {
-                        org = -1;
+                        existingArcId = -1;
                     }
                 }
                 else
                 {
-                    org = -1;
+                    existingArcId = -1;
                 }
             }
             else
             {
-                roid = -1;
-                org = db.getIntValue("SELECT gaId FROM GraphArc WHERE gaFrom = " + gFrom + " AND gaTo = " + gTo + ";");
+                rootAssetId = -1;
+                existingArcId = db.getIntValue("SELECT gaId FROM GraphArc WHERE gaFrom = " + gFrom + " AND gaTo = " + gTo + ";");
             }
 
             //### has this link already been made
-            if (-1 != org)
+            if (-1 != existingArcId)
             {
                 //### we've been asked to link up (same) assets, just return success
                 Status = ErrorCode.Success;
@@ -2438,9 +2438,9 @@ namespace Solmetix.Data.Model
                     long gRoot;
 
                     //### use the root asset's graph, if any.
-                    if (-1 != roid)
+                    if (-1 != rootAssetId)
                     {
-                        gRoot = db.getIntValue("SELECT grId FROM GraphRoot WHERE grAsset = " + roid + ";");
+                        gRoot = db.getIntValue("SELECT grId FROM GraphRoot WHERE grAsset = " + rootAssetId + ";");
                     }
                     else
                     {
