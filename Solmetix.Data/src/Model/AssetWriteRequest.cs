@@ -55,7 +55,7 @@ namespace Solmetix.Data.Model
             if (UserState == null)
                 UserState = Guid.NewGuid();
             
-            writeRequestAsyncClient.WriteAsync((object)UserState);
+            writeRequestAsyncClient.WriteAsync(UserState);
         }
 
         private void writeRequestAsyncClient_WriteRequestProgressChanged(object sender, AsyncGen.ProgressChangedEventArgs<string> args)
@@ -118,7 +118,7 @@ namespace Solmetix.Data.Model
             if (UserState == null)
                 UserState = Guid.NewGuid();
 
-            writeRequestAsyncClient.WriteAsync((object)UserState);
+            writeRequestAsyncClient.WriteAsync(UserState);
         }
 
         private void writeRequestAsyncClient_WriteRequestProgressChanged(object sender, AsyncGen.ProgressChangedEventArgs<string> args)
@@ -175,7 +175,7 @@ namespace Solmetix.Data.Model
             // Always uses a new token, so UserState is never passed to the client.
             Guid taskId = Guid.NewGuid();
             
-            writeRequestAsyncClient.WriteAsync((object)taskId);
+            writeRequestAsyncClient.WriteAsync(taskId);
         }
 
         private void writeRequestAsyncClient_WriteRequestProgressChanged(object sender, AsyncGen.ProgressChangedEventArgs<string> args)

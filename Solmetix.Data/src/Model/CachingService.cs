@@ -1508,7 +1508,7 @@ namespace Solmetix.Data.Model
                     {
                         foreach (SolidColorPaletteAsset pa in this.Palettes)
                         {
-                            result.Add((Asset)new SolidColorPaletteAsset(pa));
+                            result.Add(new SolidColorPaletteAsset(pa));
                         }
                     }
                     else
@@ -1517,7 +1517,7 @@ namespace Solmetix.Data.Model
                         {
                             foreach (PaperstockAsset paper in this.Paperstocks)
                             {
-                                result.Add((Asset)new PaperstockAsset(paper));
+                                result.Add(new PaperstockAsset(paper));
                             }
                         }
                         else

@@ -1045,7 +1045,7 @@ namespace Solmetix.Data.Model
                 {
                     UserTrayItemAsset userTrayItem = new UserTrayItemAsset(userTrayItemId);
                     Int64 userTrayItemAssetPkid = userDb.getIntValue("SELECT aId FROM Assets WHERE aAsset = " + userDb.sqlGuid(userTrayItemId) + ";");
-                    Asset userTrayItemAsset = userTrayItem as Asset;
+                    Asset userTrayItemAsset = userTrayItem;
                     SearchService.GetImageAttributes(userDb, ref userTrayItemAsset);
                     // The tray item's stored media type decides which image class is built.
                     EnumAssetType userTrayItemAssetType = (EnumAssetType)(Int32)SearchService.getAssetIntAttribute(userDb, (Int32)userTrayItemAssetPkid, EnumAssetAttr.UserTrayItemAssetType);

@@ -1684,7 +1684,7 @@ namespace Solmetix.Data.Model
                 ((TemplateGroupItemAsset)pa).LayoutStyle = (Guid)lloProject[0][3];
             }
 
-            asset = pa as ProjectAsset;
+            asset = pa;
 
             return ErrorCode.NoError;
         }
@@ -1747,7 +1747,7 @@ namespace Solmetix.Data.Model
                 ((TemplateGroupItemAsset)pa).LayoutStyle = (Guid)lloProject[0][3];
             }
 
-            asset = pa as ProjectAsset;
+            asset = pa;
 
             // Cache the database in the projects cache
             handle = DbFactory.GetHandle(database);

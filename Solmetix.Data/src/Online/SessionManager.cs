@@ -795,7 +795,7 @@ namespace Solmetix.Data.Online
                 byte[] data = DownloadImage(collectionId, filename, isThumbnail, out contentType);
                 // A text/plain reply holds a server status message, not image bytes. It is written
                 // to a temp file and read back as UTF-8 for decoding.
-                if (((string)contentType).ToLower().Contains("text/plain"))
+                if (contentType.ToLower().Contains("text/plain"))
                 {
                     // add temp file name to the resource list for deletion on app close
                     var tempFileNames = Application.Current.Resources["TempFileNames"] as List<string>;
@@ -1007,7 +1007,7 @@ namespace Solmetix.Data.Online
 
                         // Same handling as DownloadImageInternal, so async and sync image
                         // downloads decode server messages the same way.
-                        if (((string)contentType).ToLower().Contains("text/plain"))
+                        if (contentType.ToLower().Contains("text/plain"))
                         {
                             // add temp file name to the resource list for deletion on app close
                             var tempFileNames = Application.Current.Resources["TempFileNames"] as List<string>;
@@ -1067,7 +1067,7 @@ namespace Solmetix.Data.Online
 
                         // The downloaded file holds the server message. It is deleted once it has
                         // been read.
-                        if (((string)contentType).ToLower().Contains("text/plain"))
+                        if (contentType.ToLower().Contains("text/plain"))
                         {
                             using (StreamReader reader = new StreamReader(filePath, Encoding.UTF8))
                             {
