@@ -200,13 +200,13 @@ namespace Solmetix.Common.Data.Project.Warps.Line
         {
             var top = textLines.Min(l => l.PathGeometryList.Min(g => g.Bounds.Top));
             var left = textLines.Min(l => l.PathGeometryList.Min(g => g.Bounds.Left));
-            var right = textLines.Max(l => l.PathGeometryList.Max(g => g.Bounds.Bottom));
-            var bottom = textLines.Max(l => l.PathGeometryList.Max(g => g.Bounds.Right));
+            var bottom = textLines.Max(l => l.PathGeometryList.Max(g => g.Bounds.Bottom));
+            var right = textLines.Max(l => l.PathGeometryList.Max(g => g.Bounds.Right));
 
-            double retWidth = right - top;
-            double retTop = bottom - left;
+            double height = bottom - top;
+            double width = right - left;
 
-            return new Rect(left /* x */, top /* y */, retTop, retWidth);
+            return new Rect(left /* x */, top /* y */, width, height);
         }
 
         /// <summary>
