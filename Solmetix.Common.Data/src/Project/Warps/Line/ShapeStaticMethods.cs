@@ -289,21 +289,21 @@ namespace Solmetix.Common.Data.Project.Warps.Line
             while (potentialReferencePoints.Count < 2 && decimalPlaces >= 0)
             {
                 var prevPoint = shapePoints[0];
-                var roundedY = Math.Round(point.X, decimalPlaces);
-                var roundedPrevY = Math.Round(prevPoint.X, decimalPlaces);
+                var roundedX = Math.Round(point.X, decimalPlaces);
+                var roundedPrevX = Math.Round(prevPoint.X, decimalPlaces);
                 for (var i = 1; i < shapePoints.Count; i++)
                 {
                     var curPoint = shapePoints[i];
-                    var roundedCurY = Math.Round(curPoint.X, decimalPlaces);
+                    var roundedCurX = Math.Round(curPoint.X, decimalPlaces);
 
-                    CheckPointsAndAddReferencePoints(roundedPrevY, roundedY, roundedCurY, prevPoint, curPoint, potentialReferencePoints);
+                    CheckPointsAndAddReferencePoints(roundedPrevX, roundedX, roundedCurX, prevPoint, curPoint, potentialReferencePoints);
                     prevPoint = curPoint;
-                    roundedPrevY = roundedCurY;
+                    roundedPrevX = roundedCurX;
                 }
 
                 var lastPoint = shapePoints[0];
-                var roundedLastY = Math.Round(lastPoint.X, decimalPlaces);
-                CheckPointsAndAddReferencePoints(roundedPrevY, roundedY, roundedLastY, prevPoint, lastPoint, potentialReferencePoints);
+                var roundedLastX = Math.Round(lastPoint.X, decimalPlaces);
+                CheckPointsAndAddReferencePoints(roundedPrevX, roundedX, roundedLastX, prevPoint, lastPoint, potentialReferencePoints);
 
                 decimalPlaces--;
             }
