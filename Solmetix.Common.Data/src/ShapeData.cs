@@ -142,12 +142,12 @@ namespace Solmetix.Common.Data
             shapeData.Page = ReadPageFromXml(path);
             shapeData.ZOrder = ReadZOrderFromXml(path);
 
-            double left, bottom, right, top;
+            double left, top, width, height;
             bool flipX, flipY;
-            ReadPositionAndSizeFromXml(path, pageSize, out left, out bottom, out right, out top, out flipX, out flipY);
+            ReadPositionAndSizeFromXml(path, pageSize, out left, out top, out width, out height, out flipX, out flipY);
             shapeData.X = left;
-            shapeData.Y = bottom;
-            shapeData.Size = new Size(right, top);
+            shapeData.Y = top;
+            shapeData.Size = new Size(width, height);
 
             if (flipX || flipY)
             {
@@ -173,15 +173,15 @@ namespace Solmetix.Common.Data
                 // Adjust size and position as needed
                 shapeData.X += (shapeData.ElementFrameData.Thickness / 2.0);
                 shapeData.Y += (shapeData.ElementFrameData.Thickness / 2.0);
-                right -= shapeData.ElementFrameData.Thickness;
-                top -= shapeData.ElementFrameData.Thickness;
-                shapeData.Size = new Size(right, top);
+                width -= shapeData.ElementFrameData.Thickness;
+                height -= shapeData.ElementFrameData.Thickness;
+                shapeData.Size = new Size(width, height);
             }
 
             shapeData.Rotation = ReadRotationFromXml(path);
             // The fill is read with the size already reduced by the frame, so a gradient is laid
             // out over the inner area.
-            shapeData.Fill = ReadFillFromXml(path, right, top);
+            shapeData.Fill = ReadFillFromXml(path, width, height);
 
             shapeData.EffectData = ReadEffectDataFromXml(path);
 
@@ -214,13 +214,13 @@ namespace Solmetix.Common.Data
             shapeData.Page = ReadPageFromXml(path);
             shapeData.ZOrder = ReadZOrderFromXml(path);
 
-            double right, top;
+            double width, height;
             bool flipX, flipY;
-            ReadPositionAndSizeFromXml(path, pageSize, out double left, out double bottom, out right, out top, out flipX, out flipY);
+            ReadPositionAndSizeFromXml(path, pageSize, out double left, out double top, out width, out height, out flipX, out flipY);
 
             shapeData.X = left;
-            shapeData.Y = bottom;
-            shapeData.Size = new Size(right, top);
+            shapeData.Y = top;
+            shapeData.Size = new Size(width, height);
 
             if (flipX || flipY)
             {
@@ -284,14 +284,14 @@ namespace Solmetix.Common.Data
             // Placed one below the text box z-order so the outline is drawn beneath the text.
             shapeData.ZOrder = shapeData.ZOrder - 1;
 
-            double left, bottom, right, top;
+            double left, top, width, height;
             bool flipX, flipY;
-            ReadPositionAndSizeFromXml(path, pageSize, out left, out bottom, out right, out top, out flipX, out flipY);
+            ReadPositionAndSizeFromXml(path, pageSize, out left, out top, out width, out height, out flipX, out flipY);
             // Half the outline width inset on each side keeps the outer edge of the centred stroke
             // at the text box bounds.
             shapeData.X = left + (outlineWidth.Value / 2.0);
-            shapeData.Y = bottom + (outlineWidth.Value / 2.0);
-            shapeData.Size = new Size(right - outlineWidth.Value, top - outlineWidth.Value);
+            shapeData.Y = top + (outlineWidth.Value / 2.0);
+            shapeData.Size = new Size(width - outlineWidth.Value, height - outlineWidth.Value);
 
             if (flipX || flipY)
             {
@@ -364,12 +364,12 @@ namespace Solmetix.Common.Data
             // One below the headline z-order so the background sits behind the text.
             shapeData.ZOrder = shapeData.ZOrder - 1;
 
-            double left, bottom, right, top;
+            double left, top, width, height;
             bool flipX, flipY;
-            ReadPositionAndSizeFromXml(path, pageSize, out left, out bottom, out right, out top, out flipX, out flipY);
+            ReadPositionAndSizeFromXml(path, pageSize, out left, out top, out width, out height, out flipX, out flipY);
             shapeData.X = left;
-            shapeData.Y = bottom;
-            shapeData.Size = new Size(right, top);
+            shapeData.Y = top;
+            shapeData.Size = new Size(width, height);
 
             if (flipX || flipY)
             {
