@@ -63,7 +63,7 @@ namespace Solmetix.Common.Data
             lineArrowData.Stroke = new SolidColorBrushData(borderColor.Value);
             #endregion Line color
 
-            double left, bottom, right, top;
+            double left, top, run, rise;
             bool flipX, flipY;
 
             #region Line thickness
@@ -92,19 +92,19 @@ namespace Solmetix.Common.Data
             lineArrowData.StrokeThickness = width;
             #endregion Line thickness
 
-            ReadPositionAndSizeFromXml(lineRecord, pageSize, out left, out bottom, out right, out top, out flipX, out flipY);
+            ReadPositionAndSizeFromXml(lineRecord, pageSize, out left, out top, out run, out rise, out flipX, out flipY);
             // The recorded bounds are the line's run and rise, so the length is their hypotenuse;
             // e.g. 3 by 4 gives 5.
-            double length = Math.Sqrt(top * top + right * right);
+            double length = Math.Sqrt(rise * rise + run * run);
 
             lineArrowData.Size = new Size(width, length);
             // The angle from the vertical in degrees, negated for the rotation direction; a zero
             // length would divide by zero here.
-            double angle = -(180.0 * Math.Acos(top / length)) / Math.PI;
+            double angle = -(180.0 * Math.Acos(rise / length)) / Math.PI;
             double widthOver2 = width / 2.0;
             // Offsets the origin by half the stroke width across the line so the stroke is centred
             // on it.
-            lineArrowData.Y = bottom - widthOver2 * Math.Sin(-angle * Math.PI / 180.0);
+            lineArrowData.Y = top - widthOver2 * Math.Sin(-angle * Math.PI / 180.0);
             lineArrowData.X = left - widthOver2 * Math.Cos(-angle * Math.PI / 180.0);
             // Horizontal flip mirrors the angle; vertical flip then reflects it about 90 degrees,
             // and both flips apply in this order.
