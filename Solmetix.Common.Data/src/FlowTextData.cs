@@ -137,13 +137,13 @@ namespace Solmetix.Common.Data
             data.ZOrder = ReadZOrderFromXml(textRecord);
 
             bool flipHorizontal, flipVertical;
-            double xMm, yMm, radiusMm, heightMm;
-            ReadPositionAndSizeFromXml(textRecord, pageSize, out xMm, out yMm,
-                out radiusMm, out heightMm, out flipHorizontal, out flipVertical);
+            double x, y, width, height;
+            ReadPositionAndSizeFromXml(textRecord, pageSize, out x, out y,
+                out width, out height, out flipHorizontal, out flipVertical);
 
-            data.X = xMm;
-            data.Y = yMm;
-            data.Size = new Size(radiusMm, heightMm);
+            data.X = x;
+            data.Y = y;
+            data.Size = new Size(width, height);
 
             data.EffectData = ReadEffectDataFromXml(textRecord);
             data.Rotation = ReadRotationFromXml(textRecord);
