@@ -17,7 +17,7 @@ namespace Solmetix.Common.Data
         #region "Public Methods"
 
         public abstract Brush CreateBrush(bool iFreeze);
-        public abstract bool IsEqual(BrushData iEffectData);
+        public abstract bool IsEqual(BrushData iBrushData);
 
         /// <summary>
         /// Matches the exact runtime type, so any subclass of these brushes, or any other brush
