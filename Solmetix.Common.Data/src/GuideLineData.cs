@@ -42,13 +42,11 @@ namespace Solmetix.Common.Data
             _verticalGuides = new List<double>(  );
             foreach ( double horizontalGuide in source  ._horizontalGuides)
             {
-                double newHorizontalGuide = horizontalGuide;
-                _horizontalGuides.Add(newHorizontalGuide);
+                _horizontalGuides.Add(horizontalGuide);
             }
             foreach (double verticalGuide in source._verticalGuides)
             {
-                double newVerticalGuide = verticalGuide;
-                _verticalGuides.Add(newVerticalGuide);
+                _verticalGuides.Add(verticalGuide);
             }
             _page = source._page;
         }

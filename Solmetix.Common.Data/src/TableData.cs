@@ -99,8 +99,7 @@ namespace Solmetix.Common.Data
             {
                 for (int c = 0; c < columns; c++)
                 {
-                    CellData cell = new CellData(r, c);
-                    Cells.Add(cell);
+                    Cells.Add(new CellData(r, c));
                 }
             }
         }
@@ -136,20 +135,16 @@ namespace Solmetix.Common.Data
             // The border brush is assigned by reference, not duplicated.
             BorderBrush = data.BorderBrush;
 
-            double rowHeight;
             foreach(double item in data.RowColumnCollection.RowHeights)
             {
                 // Heights keep their fraction, so a default height of 28.8 stays 28.8
                 // in the copy.
-                rowHeight = item;
-                RowColumnCollection.RowHeights.Add(rowHeight);
+                RowColumnCollection.RowHeights.Add(item);
             }
 
-            double columnWidth;
             foreach (double item in data.RowColumnCollection.ColumnWidths)
             {
-                columnWidth = item;
-                RowColumnCollection.ColumnWidths.Add(columnWidth);
+                RowColumnCollection.ColumnWidths.Add(item);
             }
 
             foreach (CellData cell in data.Cells)
