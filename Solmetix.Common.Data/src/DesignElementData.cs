@@ -191,8 +191,7 @@ namespace Solmetix.Common.Data
         protected static int ReadPageFromXml(XElement element)
         {
             // A missing or unreadable Page attribute puts the element on page 0.
-            int page = element.Attribute(PAGE_ATTRIBUTE).ToInt32OrDefault(0).Value;
-            return page;
+            return element.Attribute(PAGE_ATTRIBUTE).ToInt32OrDefault(0).Value;
         }
 
         /// <summary>
@@ -343,8 +342,7 @@ namespace Solmetix.Common.Data
         protected static int ReadZOrderFromXml(XElement element)
         {
             // A missing ZLayer attribute gives a z-order of 0.
-            int zOrder = element.Attribute(Z_ORDER_ATTRIBUTE).ToInt32OrDefault(0).Value;
-            return zOrder;
+            return element.Attribute(Z_ORDER_ATTRIBUTE).ToInt32OrDefault(0).Value;
         }
         #endregion
       

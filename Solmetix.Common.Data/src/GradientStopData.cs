@@ -44,9 +44,7 @@ namespace Solmetix.Common.Data
         {
             if (iGradientStop != null) 
             {
-                var retVal = new GradientStopData(iGradientStop.Color, iGradientStop.Offset); 
-
-                return retVal;
+                return new GradientStopData(iGradientStop.Color, iGradientStop.Offset);
             }
 
             return null;

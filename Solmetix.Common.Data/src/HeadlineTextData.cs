@@ -538,9 +538,7 @@ namespace Solmetix.Common.Data
             if (!color.HasValue)
                 return null;
 
-            BrushData data = new SolidColorBrushData(color.Value);
-
-            return data;
+            return new SolidColorBrushData(color.Value);
         }
 
         private static Outline ReadInnerOutlineFromXml(XElement headline)
