@@ -151,11 +151,9 @@ namespace Solmetix.Common.Data
 
             // ToColorOrDefault returns a nullable; with a non-null default supplied, Value is read
             // directly here.
-            Color? background = textRecord.Attribute(BACKGROUND_ATTRIBUTE).ToColorOrDefault(Colors.Transparent);
-            data.Background = background.Value;
+            data.Background = textRecord.Attribute(BACKGROUND_ATTRIBUTE).ToColorOrDefault(Colors.Transparent).Value;
 
-            bool? wrapText = textRecord.Attribute(WRAP_TEXT_ATTRIBUTE).ToBoolOrDefault(false);
-            bool boolWrapText = wrapText.Value;
+            bool boolWrapText = textRecord.Attribute(WRAP_TEXT_ATTRIBUTE).ToBoolOrDefault(false).Value;
 
             // The caller's list collects boxes whose text wraps, so it must not be null even when
             // wrapping is off.
@@ -164,8 +162,7 @@ namespace Solmetix.Common.Data
                 wrappedTextBoxes.Add(data);
             }
 
-            int? link_index = textRecord.Attribute(LINK_INDEX_ATTRIBUTE).ToInt32OrDefault(0);
-            int intLinkIndex = link_index.Value;
+            int intLinkIndex = textRecord.Attribute(LINK_INDEX_ATTRIBUTE).ToInt32OrDefault(0).Value;
 
             // Zero means the box is not part of a linked chain.
             int firstLinkedRecordId = textRecord.Attribute(FIRST_LINKED_RECORD_ID_ATTRIBUTE).ToInt32OrDefault(0).Value;
@@ -264,8 +261,7 @@ namespace Solmetix.Common.Data
             doc.PagePadding = ReadPagePaddingFromXml(textRecord);
 
             // -1 marks an absent line height, leaving each block's LineHeight untouched.
-            double? lineHeightAndCapsRaw = textRecord.Attribute(LINE_HEIGHT_ATTRIBUTE).ToDoubleOrDefault(-1.0);
-            double lineHeight = lineHeightAndCapsRaw.Value;
+            double lineHeight = textRecord.Attribute(LINE_HEIGHT_ATTRIBUTE).ToDoubleOrDefault(-1.0).Value;
             // CAPS 1 and 3 both upper-case the text and 2 lower-cases it; any other value leaves
             // case as loaded.
             double caps = textRecord.Attribute(CAPS_ATTRIBUTE).ToDoubleOrDefault(0.0).Value;
