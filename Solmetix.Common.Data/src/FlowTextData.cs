@@ -153,16 +153,16 @@ namespace Solmetix.Common.Data
             // directly here.
             data.Background = textRecord.Attribute(BACKGROUND_ATTRIBUTE).ToColorOrDefault(Colors.Transparent).Value;
 
-            bool boolWrapText = textRecord.Attribute(WRAP_TEXT_ATTRIBUTE).ToBoolOrDefault(false).Value;
+            bool wrapText = textRecord.Attribute(WRAP_TEXT_ATTRIBUTE).ToBoolOrDefault(false).Value;
 
             // The caller's list collects boxes whose text wraps, so it must not be null even when
             // wrapping is off.
-            if (boolWrapText)
+            if (wrapText)
             {
                 wrappedTextBoxes.Add(data);
             }
 
-            int intLinkIndex = textRecord.Attribute(LINK_INDEX_ATTRIBUTE).ToInt32OrDefault(0).Value;
+            int linkIndex = textRecord.Attribute(LINK_INDEX_ATTRIBUTE).ToInt32OrDefault(0).Value;
 
             // Zero means the box is not part of a linked chain.
             int firstLinkedRecordId = textRecord.Attribute(FIRST_LINKED_RECORD_ID_ATTRIBUTE).ToInt32OrDefault(0).Value;
@@ -172,7 +172,7 @@ namespace Solmetix.Common.Data
 
             if (firstLinkedRecordId != 0)
             {
-                if (intLinkIndex == 0)
+                if (linkIndex == 0)
                 {
                     // Records without a first_linked_record_id read as 0 and so never match a
                     // nonzero chain id.
@@ -229,7 +229,7 @@ namespace Solmetix.Common.Data
             }
 
             data.ControllerId = controllerId;
-            data.Index = intLinkIndex;
+            data.Index = linkIndex;
 
             data.Document = ReadDocumentFromXml(textRecord, ignoreText);
 
