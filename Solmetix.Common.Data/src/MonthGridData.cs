@@ -404,7 +404,7 @@ namespace Solmetix.Common.Data
                 ibd.stretch = Stretch.Uniform;
                 int height = 0;
                 int width = 0;
-                Solmetix.Controls.ImageHelpers.ValidateRasterImage((object)null, ibd.Bytes, ref width, ref height);
+                Solmetix.Controls.ImageHelpers.ValidateRasterImage(null, ibd.Bytes, ref width, ref height);
                 ibd.pixelWidth = width;
                 return ibd;
             }
