@@ -135,7 +135,7 @@ namespace Solmetix.PrintShop.Editors.ShapeEditor
                 for (int figIdx = 0; figIdx < mPathGeom.Figures.Count; figIdx++)
                 {
                     // clone the path figure and use it to hit test
-                    PathFigure fig = (PathFigure)mPathGeom.Figures[figIdx].Clone();
+                    PathFigure fig = mPathGeom.Figures[figIdx].Clone();
                     
                     // equivalent of boundary type path
                     PathGeometry geom = new PathGeometry();
