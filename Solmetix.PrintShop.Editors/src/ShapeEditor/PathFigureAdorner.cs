@@ -308,19 +308,19 @@ namespace Solmetix.PrintShop.Editors.ShapeEditor
         protected override void OnRender(DrawingContext drawingContext)
         {
             base.OnRender(drawingContext);
-            ThumbBezier _TBColapsing;
+            ThumbBezier _bezierThumb;
             for (int i = 0; i < mVisualChildren.Count; i++)
             {
-                _TBColapsing = mVisualChildren[i] as ThumbBezier;
-                if (_TBColapsing != null)
+                _bezierThumb = mVisualChildren[i] as ThumbBezier;
+                if (_bezierThumb != null)
                 {
-                    if (_TBColapsing.PointNumber == 1)
+                    if (_bezierThumb.PointNumber == 1)
                     {
-                        drawingContext.DrawLine(mRenderPen, _TBColapsing.GetThumbPoint(0), _TBColapsing.GetThumbPoint(1));
+                        drawingContext.DrawLine(mRenderPen, _bezierThumb.GetThumbPoint(0), _bezierThumb.GetThumbPoint(1));
                     }
-                    else if (_TBColapsing.PointNumber == 2)
+                    else if (_bezierThumb.PointNumber == 2)
                     {
-                        drawingContext.DrawLine(mRenderPen, _TBColapsing.GetThumbPoint(2), _TBColapsing.GetThumbPoint(3));
+                        drawingContext.DrawLine(mRenderPen, _bezierThumb.GetThumbPoint(2), _bezierThumb.GetThumbPoint(3));
                     }
                 }
             }
