@@ -65,9 +65,9 @@ namespace Solmetix.PrintShop.Editors.ShapeEditor
                         lineSegment.Point = value;
                     // A Bezier segment ends at Point3; other segment types keep their old end
                     // point.
-                    BezierSegment beizerSegment = _lastSegment as BezierSegment;
-                    if (beizerSegment != null)
-                        beizerSegment.Point3 = value;
+                    BezierSegment bezierSegment = _lastSegment as BezierSegment;
+                    if (bezierSegment != null)
+                        bezierSegment.Point3 = value;
                 }
             }
         }

@@ -73,13 +73,13 @@ namespace Solmetix.PrintShop.Editors.ShapeEditor
 
         protected void SetupVisualChildren()
         {
-            System.Windows.Shapes.Path _TartgetShape = this.AdornedElement as System.Windows.Shapes.Path;
-            if (_TartgetShape == null)
+            System.Windows.Shapes.Path _targetShape = this.AdornedElement as System.Windows.Shapes.Path;
+            if (_targetShape == null)
             {
                 return;
             }
 
-            System.Windows.Media.Geometry _currentGeometry = _TartgetShape.Data;
+            System.Windows.Media.Geometry _currentGeometry = _targetShape.Data;
 
             if (mVisualChildren == null)
             {
