@@ -659,7 +659,7 @@ namespace Solmetix.Controls
                     // are flattened first by the recursive call.
                     while (listItem != null)
                     {
-                        var lastListItem = listItem.PreviousListItem;
+                        var previousListItem = listItem.PreviousListItem;
                         RemoveUnsupportedBlocks(listItem.Blocks, ref charCount);
 
                         while (listItem.Blocks.Count > 0)
@@ -668,7 +668,7 @@ namespace Solmetix.Controls
                             listItem.Blocks.Remove(liBlock);
                             blocks.InsertAfter(block, liBlock);
                         }
-                        listItem = lastListItem;
+                        listItem = previousListItem;
                     }
                     blocks.Remove(block);
                     continue;
@@ -716,9 +716,9 @@ namespace Solmetix.Controls
                     // InsertAfter always inserts right after the Span, so inserting the last run
                     // first leaves the copies in their original order. For runs A, B, C the
                     // inserts go C, then B, then A, giving Span A B C before the Span is removed.
-                    for (int count = runs.Count - 1; count >= 0; count--)  //we do this in a certain order because of how the InsertAfter works
+                    for (int runIndex = runs.Count - 1; runIndex >= 0; runIndex--)  //we do this in a certain order because of how the InsertAfter works
                     {
-                        Run run = runs[count];
+                        Run run = runs[runIndex];
                         paragraph.Inlines.InsertAfter(inline, run);
                         if (!string.IsNullOrEmpty(run.Text))
                         {
@@ -840,16 +840,16 @@ namespace Solmetix.Controls
         /// <returns></returns>
         public static List<Double> GetLineHeights(List<Block> blocks)
         {
-            var ys = new List<Double>();
+            var lineHeightRatios = new List<Double>();
             foreach(Block block in blocks)
             {
                 Double fontSize = GetLargestFontSize(block);
                 Double lineHeight = block.LineHeight;
                 Double ratio = lineHeight / fontSize;
 
-                ys.Add(ratio);
+                lineHeightRatios.Add(ratio);
             }
-            return ys;
+            return lineHeightRatios;
         }
 
         /// <summary>
@@ -1273,11 +1273,11 @@ namespace Solmetix.Controls
         {
             var blocks = GetBlocks(range);
 
-            var ys = GetLineHeights(blocks);
+            var lineHeightRatios = GetLineHeights(blocks);
             range.ApplyPropertyValue(TextBlock.FontSizeProperty, fontSize);
             for(int i = 0; i < blocks.Count; i++)
             {
-                ApplySpacing(blocks[i], ys[i]);
+                ApplySpacing(blocks[i], lineHeightRatios[i]);
             }
         }
 
@@ -1302,8 +1302,8 @@ namespace Solmetix.Controls
                 var inline = pointer.Parent as Inline;
                 if (inline != null)
                 {
-                    var temp = new TextRange(inline.ContentStart, inline.ContentEnd);
-                    if (temp.Text != string.Empty)
+                    var inlineRange = new TextRange(inline.ContentStart, inline.ContentEnd);
+                    if (inlineRange.Text != string.Empty)
                     {
                         bool hasUnderline = false;
                         foreach (var decoration in inline.TextDecorations)
@@ -1361,8 +1361,8 @@ namespace Solmetix.Controls
                 var inline = pointer.Parent as Inline;
                 if (inline != null)
                 {
-                    var temp = new TextRange(inline.ContentStart, inline.ContentEnd);
-                    if (temp.Text != string.Empty)
+                    var inlineRange = new TextRange(inline.ContentStart, inline.ContentEnd);
+                    if (inlineRange.Text != string.Empty)
                     {
                         bool hasStrikethrough = false;
                         foreach (var decoration in inline.TextDecorations)
