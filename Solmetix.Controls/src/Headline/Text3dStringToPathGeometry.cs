@@ -212,7 +212,7 @@ namespace Solmetix.Controls.Headline {
         /// </summary>
         private void AlignVerticalHeadlineTextLine(HorizontalAlignment alignment, IList<PathGeometry> pathGeometryList) {
             double maxWidth = pathGeometryList.Max(g => g.Bounds.Width);
-            double leftWidth = pathGeometryList.Min(g => g.Bounds.Left);
+            double leftmostEdge = pathGeometryList.Min(g => g.Bounds.Left);
             for (int i = 0; i < pathGeometryList.Count; i++) {
                 var currentGeo = pathGeometryList[i];
                 double x = 0;
@@ -224,7 +224,7 @@ namespace Solmetix.Controls.Headline {
                     x = x / 2;
                 }
 
-                x += (leftWidth - currentGeo.Bounds.Left);
+                x += (leftmostEdge - currentGeo.Bounds.Left);
                 pathGeometryList[i] = GeometryHelpers.Transform(currentGeo, new TranslateTransform(x, 0));
             }
         }
@@ -275,13 +275,13 @@ namespace Solmetix.Controls.Headline {
                 }
 
                 // create our event transforming group
-                var transformGroup2 = new TransformGroup();
+                var transformGroup = new TransformGroup();
 
                 // offset the characters by the random amount
-                transformGroup2.Children.Add(new TranslateTransform(offsetX, offsetY));
+                transformGroup.Children.Add(new TranslateTransform(offsetX, offsetY));
 
                 //transform the character based on the transforms we have creted in our transform group
-                pathGeometryList[i] = GeometryHelpers.Transform(pathGeometryList[i], transformGroup2);
+                pathGeometryList[i] = GeometryHelpers.Transform(pathGeometryList[i], transformGroup);
             }
         }
 
@@ -300,8 +300,8 @@ namespace Solmetix.Controls.Headline {
         /// The prefix is laid out left to right ahead of chars[i] at the given origin. The brush
         /// colour has no effect on the built geometry.
         /// </summary>
-        private Geometry ConvertCharacterToGeometry(string unused, List<string> chars, int i, Typeface tf, double em_size,Point origin) {
-                var formattedText = new FormattedText(unused + chars[i], 
+        private Geometry ConvertCharacterToGeometry(string prefix, List<string> chars, int i, Typeface tf, double em_size,Point origin) {
+                var formattedText = new FormattedText(prefix + chars[i], 
                     System.Globalization.CultureInfo.CurrentCulture, 
                     FlowDirection.LeftToRight, 
                     tf, 
@@ -387,17 +387,17 @@ namespace Solmetix.Controls.Headline {
 
             for (var i = 0; i < pathGeometryList.Count; i++) {
                 var boundsRect = pathGeometryList[i].Bounds;
-                var left = boundsRect.Left + (pathGeometryList[i].Bounds.Width / 2);
-                var pathLen = (minGlyphWidth + left) / (minGlyphWidth * 2);
+                var centre = boundsRect.Left + (pathGeometryList[i].Bounds.Width / 2);
+                var fraction = (minGlyphWidth + centre) / (minGlyphWidth * 2);
 
                 Point pt1, pt2;
                 // pt2 is the tangent at that point, and its angle rotates the glyph about (centre,
                 // 0).
-                pg.GetPointAtFractionLength(pathLen, out pt1, out pt2);
+                pg.GetPointAtFractionLength(fraction, out pt1, out pt2);
 
                 var angle = Math.Atan2(pt2.Y, pt2.X) * 180 / Math.PI;
 
-                var rotT = new RotateTransform(angle, left, 0);
+                var rotT = new RotateTransform(angle, centre, 0);
                 pathGeometryList[i] = GeometryHelpers.Transform(pathGeometryList[i], rotT);
 
                 double x, y;
@@ -410,7 +410,7 @@ namespace Solmetix.Controls.Headline {
                 x = a1 - minGlyphWidth;
                 y = a2;
 
-                var finalX = x - left;
+                var finalX = x - centre;
                 var finalY = y;
                 var tt = new TranslateTransform(finalX, finalY);
                 pathGeometryList[i] = GeometryHelpers.Transform(pathGeometryList[i], tt);
