@@ -27,13 +27,13 @@ namespace Solmetix.Controls
             Loaded += LoggerWindow_Loaded;
             Closed += LoggerWindow_Closed;
             ContextMenu contextMenu = new System.Windows.Controls.ContextMenu();
-            MenuItem copy = new MenuItem { Header = "Select All"};
-            copy.Click += SelectAll_Click;
+            MenuItem selectAll = new MenuItem { Header = "Select All"};
+            selectAll.Click += SelectAll_Click;
             MenuItem clear = new MenuItem();
             clear.Header = "Clear";
             clear.Click += Clear_Click;
 
-            contextMenu.Items.Add(copy);
+            contextMenu.Items.Add(selectAll);
             contextMenu.Items.Add(clear);
             this.ContextMenu = contextMenu;
 

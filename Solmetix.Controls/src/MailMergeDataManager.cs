@@ -236,21 +236,21 @@ namespace Solmetix.Controls {
             // included.
             if (ext.Length == 0) { ext = ".xps"; }
 
-            string secondFile = Contact.Name_FirstLast;
+            string contactName = Contact.Name_FirstLast;
             char[] invalidFileNameChars = Path.GetInvalidFileNameChars();            
             // Characters that are not allowed in a file name become '_', one for one, so the name
             // keeps its length and Path.Combine and the file system accept the result. The path
             // part is not cleaned, only the contact's name.
             foreach (char badChar in invalidFileNameChars)
             {
-                if (secondFile.Contains(badChar))
+                if (contactName.Contains(badChar))
 			    {
-			    	secondFile = secondFile.Replace(badChar, '_');
+			    	contactName = contactName.Replace(badChar, '_');
 			   	}
             }
             // The name part goes after Path.Combine, so it is added to the file name and not
             // treated as another folder.
-            string newFullFileName = String.Format(@"{0}_{1}{2}", Path.Combine(path, file), secondFile, ext);
+            string newFullFileName = String.Format(@"{0}_{1}{2}", Path.Combine(path, file), contactName, ext);
 
             return newFullFileName;
         }
