@@ -43,7 +43,7 @@ namespace Solmetix.Controls
                 // every change.
                 RotateTransform transform = new RotateTransform(Value - 180, 2, 0);
                 transform.Freeze();
-                this.AngleIndicator.RenderTransform = (Transform)transform;
+                this.AngleIndicator.RenderTransform = transform;
             }
         }
 

@@ -92,7 +92,7 @@ namespace Solmetix.Controls
                 double zoom;
                 foreach (double zoomValue in ZoomValues)
                 {
-                    zoom = (double)zoomValue;
+                    zoom = zoomValue;
                     zoomItem = new ComboBoxItem();
                     zoomItem.Content = string.Format("{0}%", (zoom * 100.0));
                     zoomItem.Tag = zoom;
