@@ -165,9 +165,8 @@ namespace Solmetix.Controls
             // Width comes from PrepareRender, height from the TextBlock's LineHeight (or the
             // measured height when LineHeight is unset), and the baseline is 0.
             double height = double.IsNaN(mTextBlock.LineHeight) ? mSize.Height : mTextBlock.LineHeight;
-            TextEmbeddedObjectMetrics metrics = new TextEmbeddedObjectMetrics(
+            return new TextEmbeddedObjectMetrics(
                 mSize.Width, height, 0);
-            return metrics;
         }
 
         public override bool HasFixedSize

@@ -250,9 +250,7 @@ namespace Solmetix.Controls {
             }
             // The name part goes after Path.Combine, so it is added to the file name and not
             // treated as another folder.
-            string newFullFileName = String.Format(@"{0}_{1}{2}", Path.Combine(path, file), contactName, ext);
-
-            return newFullFileName;
+            return String.Format(@"{0}_{1}{2}", Path.Combine(path, file), contactName, ext);
         }
 
         /// <summary>

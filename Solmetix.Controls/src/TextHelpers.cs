@@ -175,8 +175,7 @@ namespace Solmetix.Controls
             }
 
             var startOfText = document.ContentStart;
-            var result = GetPositionAtCharacterIndex(startOfText, index);
-            return result;
+            return GetPositionAtCharacterIndex(startOfText, index);
         }
 
         public static string PlainTextFromFlowDocument(FlowDocument document)
@@ -1644,9 +1643,7 @@ namespace Solmetix.Controls
                 var fw = bold ? FontWeights.Bold : FontWeights.Normal;
                 var fs = italic ? FontStyles.Italic : FontStyles.Normal;
 
-                FlowDocument fd = TextHelpers.CreateFlowDocument(string.Empty, fnt, fontSize, fw, fs, foreground, horizontalAlignment, verticalAlignment, pageWidth, columnWidth, pagePadding ?? new Thickness(0));
-
-                return fd;
+                return TextHelpers.CreateFlowDocument(string.Empty, fnt, fontSize, fw, fs, foreground, horizontalAlignment, verticalAlignment, pageWidth, columnWidth, pagePadding ?? new Thickness(0));
             }
 
             return null;

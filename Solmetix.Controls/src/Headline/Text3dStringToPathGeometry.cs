@@ -25,8 +25,7 @@ namespace Solmetix.Controls.Headline {
             if (string.IsNullOrEmpty(text3dParameters.Text)) {
                 throw new ArgumentException("String cannot be empty!");
             }
-            var x = Parse(text3dParameters);
-            return x;
+            return Parse(text3dParameters);
         }
 
         protected List<PathGeometry> Parse(Text3dParameters text3dParameters) {
