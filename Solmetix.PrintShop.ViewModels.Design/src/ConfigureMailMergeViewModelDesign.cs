@@ -18,66 +18,66 @@ namespace Solmetix.PrintShop.ViewModels.Design
                 // after the first Add change the objects already in Bluefield, and the three blank
                 // entries also go into Bluefield.
                 var contactGroups = new ObservableCollection<ContactGroup>();
-                var anc = new ContactGroup { Description = "Bluefield" };
-                var rmc = new ContactEntry { FirstName = "Alex", LastName = "Morgan" };
-                var mmc = new ContactEntry { FirstName = "Jamie", LastName = "Parker" };
-                var emc = new ContactEntry { FirstName = "Sam", LastName = "Taylor" };
-                anc.AddContactToGroup(rmc);
-                anc.AddContactToGroup(mmc);
-                anc.AddContactToGroup(emc);
-                contactGroups.Add(anc);
+                var bluefield = new ContactGroup { Description = "Bluefield" };
+                var firstContact = new ContactEntry { FirstName = "Alex", LastName = "Morgan" };
+                var secondContact = new ContactEntry { FirstName = "Jamie", LastName = "Parker" };
+                var thirdContact = new ContactEntry { FirstName = "Sam", LastName = "Taylor" };
+                bluefield.AddContactToGroup(firstContact);
+                bluefield.AddContactToGroup(secondContact);
+                bluefield.AddContactToGroup(thirdContact);
+                contactGroups.Add(bluefield);
 
-                var qmc = new ContactGroup { Description = "Crew" };
-                var mw = new ContactEntry();
-                rmc.FirstName = "Robin";
-                rmc.LastName = "Hale";
-                var anp = new ContactEntry();
-                mmc.FirstName = "Chris";
-                mmc.LastName = "Brooks";
-                var vmp = new ContactEntry();
-                emc.FirstName = "Pat";
-                emc.LastName = "Quinn";
-                anc.AddContactToGroup(mw);
-                anc.AddContactToGroup(anp);
-                anc.AddContactToGroup(vmp);
+                var crew = new ContactGroup { Description = "Crew" };
+                var blankContact1 = new ContactEntry();
+                firstContact.FirstName = "Robin";
+                firstContact.LastName = "Hale";
+                var blankContact2 = new ContactEntry();
+                secondContact.FirstName = "Chris";
+                secondContact.LastName = "Brooks";
+                var blankContact3 = new ContactEntry();
+                thirdContact.FirstName = "Pat";
+                thirdContact.LastName = "Quinn";
+                bluefield.AddContactToGroup(blankContact1);
+                bluefield.AddContactToGroup(blankContact2);
+                bluefield.AddContactToGroup(blankContact3);
 
                 // The two shared instances alternate, 35 adds in all (18 Crew, 17 Bluefield), so
                 // the list is long enough to scroll.
-                contactGroups.Add(qmc);
-                contactGroups.Add(anc);
-                contactGroups.Add(qmc);
-                contactGroups.Add(anc);
-                contactGroups.Add(qmc);
-                contactGroups.Add(anc);
-                contactGroups.Add(qmc);
-                contactGroups.Add(anc);
-                contactGroups.Add(qmc);
-                contactGroups.Add(anc);
-                contactGroups.Add(qmc);
-                contactGroups.Add(anc);
-                contactGroups.Add(qmc);
-                contactGroups.Add(anc);
-                contactGroups.Add(qmc);
-                contactGroups.Add(anc);
-                contactGroups.Add(qmc);
-                contactGroups.Add(anc);
-                contactGroups.Add(qmc);
-                contactGroups.Add(anc);
-                contactGroups.Add(qmc);
-                contactGroups.Add(anc);
-                contactGroups.Add(qmc);
-                contactGroups.Add(anc);
-                contactGroups.Add(qmc);
-                contactGroups.Add(anc);
-                contactGroups.Add(qmc);
-                contactGroups.Add(anc);
-                contactGroups.Add(qmc);
-                contactGroups.Add(anc);
-                contactGroups.Add(qmc);
-                contactGroups.Add(anc);
-                contactGroups.Add(qmc);
-                contactGroups.Add(anc);
-                contactGroups.Add(qmc);
+                contactGroups.Add(crew);
+                contactGroups.Add(bluefield);
+                contactGroups.Add(crew);
+                contactGroups.Add(bluefield);
+                contactGroups.Add(crew);
+                contactGroups.Add(bluefield);
+                contactGroups.Add(crew);
+                contactGroups.Add(bluefield);
+                contactGroups.Add(crew);
+                contactGroups.Add(bluefield);
+                contactGroups.Add(crew);
+                contactGroups.Add(bluefield);
+                contactGroups.Add(crew);
+                contactGroups.Add(bluefield);
+                contactGroups.Add(crew);
+                contactGroups.Add(bluefield);
+                contactGroups.Add(crew);
+                contactGroups.Add(bluefield);
+                contactGroups.Add(crew);
+                contactGroups.Add(bluefield);
+                contactGroups.Add(crew);
+                contactGroups.Add(bluefield);
+                contactGroups.Add(crew);
+                contactGroups.Add(bluefield);
+                contactGroups.Add(crew);
+                contactGroups.Add(bluefield);
+                contactGroups.Add(crew);
+                contactGroups.Add(bluefield);
+                contactGroups.Add(crew);
+                contactGroups.Add(bluefield);
+                contactGroups.Add(crew);
+                contactGroups.Add(bluefield);
+                contactGroups.Add(crew);
+                contactGroups.Add(bluefield);
+                contactGroups.Add(crew);
 
                 return contactGroups;
             }
@@ -90,7 +90,7 @@ namespace Solmetix.PrintShop.ViewModels.Design
                 var contactList = new ObservableCollection<ContactEntry>();
                 // Only Alex has an address, so the merge preview can show one filled address
                 // beside contacts that have none.
-                var anc = new ContactEntry
+                var alex = new ContactEntry
                 {
                     FirstName = "Alex",
                     LastName = "Morgan",
@@ -100,45 +100,45 @@ namespace Solmetix.PrintShop.ViewModels.Design
                     PrimaryZip = "43215"
                 };
                 // Jamie and Sam have names only, giving rows with empty address fields.
-                var rmc = new ContactEntry { FirstName = "Jamie", LastName = "Parker" };
-                var mmc = new ContactEntry { FirstName = "Sam", LastName = "Taylor" };
+                var jamie = new ContactEntry { FirstName = "Jamie", LastName = "Parker" };
+                var sam = new ContactEntry { FirstName = "Sam", LastName = "Taylor" };
 
 
-                contactList.Add(anc);
-                contactList.Add(rmc);
-                contactList.Add(mmc);
-                contactList.Add(anc);
-                contactList.Add(rmc);
-                contactList.Add(anc);
-                contactList.Add(rmc);
-                contactList.Add(anc);
-                contactList.Add(rmc);
-                contactList.Add(anc);
-                contactList.Add(rmc);
-                contactList.Add(anc);
-                contactList.Add(rmc);
-                contactList.Add(anc);
-                contactList.Add(rmc);
-                contactList.Add(anc);
-                contactList.Add(rmc);
-                contactList.Add(anc);
-                contactList.Add(rmc);
-                contactList.Add(anc);
-                contactList.Add(rmc);
-                contactList.Add(anc);
-                contactList.Add(rmc);
+                contactList.Add(alex);
+                contactList.Add(jamie);
+                contactList.Add(sam);
+                contactList.Add(alex);
+                contactList.Add(jamie);
+                contactList.Add(alex);
+                contactList.Add(jamie);
+                contactList.Add(alex);
+                contactList.Add(jamie);
+                contactList.Add(alex);
+                contactList.Add(jamie);
+                contactList.Add(alex);
+                contactList.Add(jamie);
+                contactList.Add(alex);
+                contactList.Add(jamie);
+                contactList.Add(alex);
+                contactList.Add(jamie);
+                contactList.Add(alex);
+                contactList.Add(jamie);
+                contactList.Add(alex);
+                contactList.Add(jamie);
+                contactList.Add(alex);
+                contactList.Add(jamie);
                 //missing data
-                contactList.Add(mmc);
+                contactList.Add(sam);
                 // Sam is added ten times at the end, so the last rows all lack address data.
-                contactList.Add(mmc);
-                contactList.Add(mmc);
-                contactList.Add(mmc);
-                contactList.Add(mmc);
-                contactList.Add(mmc);
-                contactList.Add(mmc);
-                contactList.Add(mmc);
-                contactList.Add(mmc);
-                contactList.Add(mmc);
+                contactList.Add(sam);
+                contactList.Add(sam);
+                contactList.Add(sam);
+                contactList.Add(sam);
+                contactList.Add(sam);
+                contactList.Add(sam);
+                contactList.Add(sam);
+                contactList.Add(sam);
+                contactList.Add(sam);
                 return contactList;
             }
         }

@@ -29,14 +29,14 @@ namespace Solmetix.PrintShop.ViewModels.Design
                 // The group is rebuilt on each read; Sam Taylor is added three times, so the group
                 // list shows duplicates unless AddContactToGroup rejects repeats.
                 var g = new ContactGroup { Description = "Bluefield" };
-                var anc = new ContactEntry { FirstName = "Alex", LastName = "Morgan" };
-                var rmc = new ContactEntry { FirstName = "Jamie", LastName = "Parker" };
-                var mmc = new ContactEntry { FirstName = "Sam", LastName = "Taylor" };
-                g.AddContactToGroup(anc);
-                g.AddContactToGroup(rmc);
-                g.AddContactToGroup(mmc);
-                g.AddContactToGroup(mmc);
-                g.AddContactToGroup(mmc);
+                var alex = new ContactEntry { FirstName = "Alex", LastName = "Morgan" };
+                var jamie = new ContactEntry { FirstName = "Jamie", LastName = "Parker" };
+                var sam = new ContactEntry { FirstName = "Sam", LastName = "Taylor" };
+                g.AddContactToGroup(alex);
+                g.AddContactToGroup(jamie);
+                g.AddContactToGroup(sam);
+                g.AddContactToGroup(sam);
+                g.AddContactToGroup(sam);
                 return g;
             }
 
@@ -75,20 +75,20 @@ namespace Solmetix.PrintShop.ViewModels.Design
                 // Nine entries that reuse three instances, enough rows to fill the grid whose
                 // height GroupContactsGridHeight fixes at 155.
                 var contactList = new ObservableCollection<ContactEntry>();
-                var anc = new ContactEntry { FirstName = "Alex", LastName = "Morgan" };
-                var rmc = new ContactEntry { FirstName = "Jamie", LastName = "Parker" };
-                var mmc = new ContactEntry { FirstName = "Sam", LastName = "Taylor" };
+                var alex = new ContactEntry { FirstName = "Alex", LastName = "Morgan" };
+                var jamie = new ContactEntry { FirstName = "Jamie", LastName = "Parker" };
+                var sam = new ContactEntry { FirstName = "Sam", LastName = "Taylor" };
 
 
-                contactList.Add(anc);
-                contactList.Add(rmc);
-                contactList.Add(mmc);
-                contactList.Add(anc);
-                contactList.Add(rmc);
-                contactList.Add(anc);
-                contactList.Add(rmc);
-                contactList.Add(anc);
-                contactList.Add(rmc);
+                contactList.Add(alex);
+                contactList.Add(jamie);
+                contactList.Add(sam);
+                contactList.Add(alex);
+                contactList.Add(jamie);
+                contactList.Add(alex);
+                contactList.Add(jamie);
+                contactList.Add(alex);
+                contactList.Add(jamie);
                 return contactList;
             }
         }
@@ -99,16 +99,16 @@ namespace Solmetix.PrintShop.ViewModels.Design
             {
                 // Five rows drawn from three instances; Alex and Jamie each appear twice.
                 var contactList = new ObservableCollection<ContactEntry>();
-                var anc = new ContactEntry { FirstName = "Alex", LastName = "Morgan" };
-                var rmc = new ContactEntry { FirstName = "Jamie", LastName = "Parker" };
-                var mmc = new ContactEntry { FirstName = "Sam", LastName = "Taylor" };
+                var alex = new ContactEntry { FirstName = "Alex", LastName = "Morgan" };
+                var jamie = new ContactEntry { FirstName = "Jamie", LastName = "Parker" };
+                var sam = new ContactEntry { FirstName = "Sam", LastName = "Taylor" };
 
 
-                contactList.Add(anc);
-                contactList.Add(rmc);
-                contactList.Add(mmc);
-                contactList.Add(anc);
-                contactList.Add(rmc);
+                contactList.Add(alex);
+                contactList.Add(jamie);
+                contactList.Add(sam);
+                contactList.Add(alex);
+                contactList.Add(jamie);
                 return contactList;
             }
         }
@@ -121,40 +121,40 @@ namespace Solmetix.PrintShop.ViewModels.Design
                 // same objects, so the group ends up showing Robin Hale, Chris Brooks and Pat
                 // Quinn.
                 var contactGroups = new ObservableCollection<ContactGroup>();
-                var anc = new ContactGroup { Description = "Bluefield" };
-                var rmc = new ContactEntry { FirstName = "Alex", LastName = "Morgan" };
-                var mmc = new ContactEntry { FirstName = "Jamie", LastName = "Parker" };
-                var emc = new ContactEntry { FirstName = "Sam", LastName = "Taylor" };
-                anc.AddContactToGroup(rmc);
-                anc.AddContactToGroup(mmc);
-                anc.AddContactToGroup(emc);
-                contactGroups.Add(anc);
+                var bluefield = new ContactGroup { Description = "Bluefield" };
+                var firstContact = new ContactEntry { FirstName = "Alex", LastName = "Morgan" };
+                var secondContact = new ContactEntry { FirstName = "Jamie", LastName = "Parker" };
+                var thirdContact = new ContactEntry { FirstName = "Sam", LastName = "Taylor" };
+                bluefield.AddContactToGroup(firstContact);
+                bluefield.AddContactToGroup(secondContact);
+                bluefield.AddContactToGroup(thirdContact);
+                contactGroups.Add(bluefield);
 
                 // Crew never receives any contacts, so it always shows as an empty group.
-                var qmc = new ContactGroup { Description = "Crew" };
-                var mw = new ContactEntry();
-                rmc.FirstName = "Robin";
-                rmc.LastName = "Hale";
-                var anp = new ContactEntry();
-                mmc.FirstName = "Chris";
-                mmc.LastName = "Brooks";
-                var vmp = new ContactEntry();
-                emc.FirstName = "Pat";
-                emc.LastName = "Quinn";
+                var crew = new ContactGroup { Description = "Crew" };
+                var blankContact1 = new ContactEntry();
+                firstContact.FirstName = "Robin";
+                firstContact.LastName = "Hale";
+                var blankContact2 = new ContactEntry();
+                secondContact.FirstName = "Chris";
+                secondContact.LastName = "Brooks";
+                var blankContact3 = new ContactEntry();
+                thirdContact.FirstName = "Pat";
+                thirdContact.LastName = "Quinn";
                 // These three blank entries go into Bluefield, not Crew, so Bluefield holds six
                 // members and three of them have no names.
-                anc.AddContactToGroup(mw);
-                anc.AddContactToGroup(anp);
-                anc.AddContactToGroup(vmp);
+                bluefield.AddContactToGroup(blankContact1);
+                bluefield.AddContactToGroup(blankContact2);
+                bluefield.AddContactToGroup(blankContact3);
 
                 // The same two group instances are added three times each, giving six rows that
                 // share two objects.
-                contactGroups.Add(qmc);
-                contactGroups.Add(anc);
-                contactGroups.Add(qmc);
-                contactGroups.Add(anc);
-                contactGroups.Add(qmc);
-                contactGroups.Add(anc);
+                contactGroups.Add(crew);
+                contactGroups.Add(bluefield);
+                contactGroups.Add(crew);
+                contactGroups.Add(bluefield);
+                contactGroups.Add(crew);
+                contactGroups.Add(bluefield);
                 return contactGroups;
             }
         }
