@@ -16,7 +16,7 @@ namespace Solmetix.PrintShop.ViewModels.Design
             {
                 // Built anew on each read and there is no setter, so edits in the designer never
                 // persist.
-                var mainContactCollection = new ContactEntry
+                return new ContactEntry
                 {
                     FirstName = "Robin",
                     MiddleInitial = "L",
@@ -37,7 +37,6 @@ namespace Solmetix.PrintShop.ViewModels.Design
                     Email2 = "robin.hale@bluefield.example",
                     MobilePhone = "555-555-0100"
                 };
-                return mainContactCollection;
             }           
         }
 

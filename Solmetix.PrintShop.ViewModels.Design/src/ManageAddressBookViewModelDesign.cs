@@ -49,8 +49,7 @@ namespace Solmetix.PrintShop.ViewModels.Design
             {
                 // Deliberately left with no contacts, giving the designer an empty group alongside
                 // the filled SelectedContactGroup.
-                var g = new ContactGroup { Description = "Bluefield" };
-                return g;
+                return new ContactGroup { Description = "Bluefield" };
             }
 
             set { }
