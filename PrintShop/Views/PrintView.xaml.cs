@@ -45,8 +45,8 @@ namespace PrintShop.Views
         private void OpenOutputSize(object sender, RoutedEventArgs e)
         {
             PrintOutputSizeViewModel outputSize = null;
-            double width = Convert.ToDouble(OpenProject.Data.PaperStock.Width) / 96;
-            double height = Convert.ToDouble(OpenProject.Data.PaperStock.Height) / 96;
+            double width = OpenProject.Data.PaperStock.Width / 96;
+            double height = OpenProject.Data.PaperStock.Height / 96;
             if (WindowService.ShowDialog(target => outputSize = new PrintOutputSizeViewModel(width, height, ViewModel.PercentageScaleWidth, ViewModel.PercentageScaleHeight)) == true)
             {
                 ViewModel.AbsolutePrintWidth = outputSize.AbsoluteWidth;
