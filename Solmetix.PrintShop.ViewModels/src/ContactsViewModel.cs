@@ -953,16 +953,16 @@ namespace Solmetix.PrintShop.ViewModels
 
             if (copyOfPreviousDrawLines.Length == DrawLines.Count)
             {
-                bool hasChanged = true;
+                bool unchanged = true;
                 for (int i = 0; i < copyOfPreviousDrawLines.Length; i++)
                 {
                     if (copyOfPreviousDrawLines[i] != DrawLines[i])
                     {
-                        hasChanged = false;
+                        unchanged = false;
                         break;
                     }
                 }
-                if (hasChanged)
+                if (unchanged)
                 {
                     return columnDefinitions;
                 }
