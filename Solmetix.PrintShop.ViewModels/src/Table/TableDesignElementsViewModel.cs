@@ -82,8 +82,8 @@ namespace Solmetix.PrintShop.ViewModels.Table
             AddColumnBeforeCommand = new RelayCommand(()=>AddColumn(TableInsertLocation.Before), CanExecuteAddColumnBeforeCommand);
             AddColumnAfterCommand = new RelayCommand(()=>AddColumn(TableInsertLocation.After), CanExecuteAddColumnAfterCommand);
             DeleteColumnCommand = new RelayCommand(()=>DeleteColumn(), CanExecuteDeleteColumnCommand);
-            BeginColumnWidthChangingCommand = new RelayCommand(()=>BeginColumnHeightChanging(),CanExecuteBeginColumnWidthChangingCommand);
-            EndColumnWidthChangingCommand = new RelayCommand(()=>EndColumnHeightChanging(),CanExecuteEndColumnWidthChangingCommand);
+            BeginColumnWidthChangingCommand = new RelayCommand(()=>BeginColumnWidthChanging(),CanExecuteBeginColumnWidthChangingCommand);
+            EndColumnWidthChangingCommand = new RelayCommand(()=>EndColumnWidthChanging(),CanExecuteEndColumnWidthChangingCommand);
         }
 
         #region Command Handlers
@@ -139,12 +139,12 @@ namespace Solmetix.PrintShop.ViewModels.Table
             UpdateColumnWidthToReflectCurrentItemsList();
         }
 
-        private void EndColumnHeightChanging()
+        private void EndColumnWidthChanging()
         {
             _saveColumnWidthUndo = false;
         }
 
-        private void BeginColumnHeightChanging()
+        private void BeginColumnWidthChanging()
         {
             _saveColumnWidthUndo = true;
         }
