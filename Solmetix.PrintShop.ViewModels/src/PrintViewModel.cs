@@ -84,14 +84,14 @@ namespace Solmetix.PrintShop.ViewModels {
 				// Both local queues and network connections are listed; queues whose name contains
 				// either PDF printer name are dropped, and the rest are ordered by full name.
 				PrintQueueCollection printQueues = localPrintServer.GetPrintQueues(new[] { EnumeratedPrintQueueTypes.Local, EnumeratedPrintQueueTypes.Connections });
-			    IEnumerable<PrintQueue> printQueue =
+			    IEnumerable<PrintQueue> filteredPrintQueues =
 			        from p in printQueues
 			        where (!p.Name.Contains(ZENVAZO_PDF_PRINTER)) &&
 			              (!p.Name.Contains(AMYUNI_PDF_PRINTER))
 			        orderby p.FullName
 			        select p;
 
-			    LoadPrintQueues(localPrintServer, printQueue);
+			    LoadPrintQueues(localPrintServer, filteredPrintQueues);
 
                 // With no printer left after filtering, the callback runs and construction stops
                 // here, so every later field stays at its default and any member that reads
@@ -569,17 +569,17 @@ namespace Solmetix.PrintShop.ViewModels {
 					else
 					    PrintQueue.UserPrintTicket.PageOrientation = System.Printing.PageOrientation.Landscape;
 					PrintQueue.UserPrintTicket.CopyCount = _numberOfCopies;
-					PageSizeList temp = new PageSizeList();
-					List<PageResolution> tempQuan = new List<PageResolution>();
+					PageSizeList pageSizes = new PageSizeList();
+					List<PageResolution> quantitativeResolutions = new List<PageResolution>();
 					using (MemoryStream stream = PrintQueue.GetPrintCapabilitiesAsXml()) {
-						temp.Load(stream);
-						tempQuan.LoadWithPageResolutions(stream);
+						pageSizes.Load(stream);
+						quantitativeResolutions.LoadWithPageResolutions(stream);
 					}
-					QuantitativeResolutions = tempQuan;
+					QuantitativeResolutions = quantitativeResolutions;
 					// The page size is chosen before AvailablePageSizes is replaced, so listeners
 					// see the new choice before the new list.
-					SelectedPageSize = temp.Where(p => p.PageMediaSizeName == PrintQueue.DefaultPrintTicket.PageMediaSize.PageMediaSizeName).FirstOrDefault();
-					AvailablePageSizes = temp;
+					SelectedPageSize = pageSizes.Where(p => p.PageMediaSizeName == PrintQueue.DefaultPrintTicket.PageMediaSize.PageMediaSizeName).FirstOrDefault();
+					AvailablePageSizes = pageSizes;
 					PrintQueue.UserPrintTicket.PageResolution = _normalPageResolution;
 					SelectedPageResolution = PrintQueue.UserPrintTicket.PageResolution;
 					RaisePropertyChanged("SelectedPrintQueueName", oldValue, value, true);
