@@ -251,8 +251,8 @@ namespace Solmetix.PrintShop.ViewModels
                     _productStoreFilePath = Path.Combine( localFilesFolder, LOCAL_PRODUCT_STORE_FILE );
 
                     // Create the directory if needed
-                    var directory = new FileInfo( _productStoreFilePath );
-                    directory.Directory.Create();
+                    var file = new FileInfo( _productStoreFilePath );
+                    file.Directory.Create();
                 }
                 return _productStoreFilePath;
             }
