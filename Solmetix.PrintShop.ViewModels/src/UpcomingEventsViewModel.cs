@@ -146,23 +146,23 @@ namespace Solmetix.PrintShop.ViewModels
                 // Unfiltered still excludes past events and caps at ten years ahead.
                 if (FilterEvents == false)
                 {
-                    var _upcomingEvents = (from e in AddressBook.Events
+                    var upcomingEvents = (from e in AddressBook.Events
                                           where e.NextOccurrence >= DateTime.Today &&
                                                 e.NextOccurrence <= DateTime.Today.AddYears(10)
                                           orderby e.NextOccurrence
                                           select e);
-                    return new ObservableCollection<IEvent>(_upcomingEvents);
+                    return new ObservableCollection<IEvent>(upcomingEvents);
                 }
                 else 
                 {
                     // Inclusive at both ends: with NotificationDays 7 on a Monday, events through
                     // the next Monday are shown. A negative value yields an empty list.
-                    var _upcomingEvents = (from e in AddressBook.Events
+                    var upcomingEvents = (from e in AddressBook.Events
                                             where e.NextOccurrence >= DateTime.Today &&
                                                   e.NextOccurrence <= DateTime.Today.AddDays(NotificationDays)
                                             orderby e.NextOccurrence
                                             select e);
-                    return new ObservableCollection<IEvent>(_upcomingEvents);
+                    return new ObservableCollection<IEvent>(upcomingEvents);
                 }
             }
         }
