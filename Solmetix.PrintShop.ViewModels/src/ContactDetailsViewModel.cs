@@ -233,7 +233,7 @@ namespace Solmetix.PrintShop.ViewModels
             {
                 // Forwards to the entity's own validation, so this view model and the entity
                 // report the same error state.
-                return ((IDataErrorInfo)_contact).Error;
+                return _contact.Error;
             }
         }
 
@@ -243,7 +243,7 @@ namespace Solmetix.PrintShop.ViewModels
             {
                 // WPF calls this per bound column while validating, which is when the contact's
                 // validity can change.
-                string result = ((IDataErrorInfo)_contact)[columnName];
+                string result = _contact[columnName];
 
                 // need to keep the SaveContactCommand updated when the error state changes
                 CommandManager.InvalidateRequerySuggested();

@@ -162,7 +162,7 @@ namespace Solmetix.PrintShop.ViewModels
                     return string.Empty;
                 }
 
-                return ( (IDataErrorInfo)_event ).Error;
+                return _event.Error;
             }
         }
 
@@ -179,7 +179,7 @@ namespace Solmetix.PrintShop.ViewModels
                     return string.Empty;
                 }
 
-                string error = ( (IDataErrorInfo)_event )[ columnName ];
+                string error = _event[ columnName ];
                 CommandManager.InvalidateRequerySuggested();
                 return error;
             }
