@@ -352,32 +352,32 @@ namespace Solmetix.PrintShop.ViewModels
                     {
                         case ContactImportMethod.Google:
                             _addressBook = PersistContactsInTPSAddressBook 
-                                ? (AddressBook)Solmetix.Common.ContactManagement.AddressBook.Instance
+                                ? Solmetix.Common.ContactManagement.AddressBook.Instance
                                 : GoogleAddressBook.Instance;
                             break;
                         case ContactImportMethod.Yahoo:
                             _addressBook = PersistContactsInTPSAddressBook
-                                ? (AddressBook)Solmetix.Common.ContactManagement.AddressBook.Instance
+                                ? Solmetix.Common.ContactManagement.AddressBook.Instance
                                 : YahooAddressBook.Instance;
                             break;
                         case ContactImportMethod.Outlook:
                             _addressBook = PersistContactsInTPSAddressBook
-                                ? (AddressBook)Solmetix.Common.ContactManagement.AddressBook.Instance
+                                ? Solmetix.Common.ContactManagement.AddressBook.Instance
                                 : OutlookAddressBook.Instance;
                             break; 
                         case ContactImportMethod.FlatFile:
                             _addressBook = PersistContactsInTPSAddressBook
-                                ? (AddressBook)Solmetix.Common.ContactManagement.AddressBook.Instance
+                                ? Solmetix.Common.ContactManagement.AddressBook.Instance
                                 : FlatFileAddressBook.Instance;
                             break;
                         case ContactImportMethod.TPS23:
                             _addressBook = PersistContactsInTPSAddressBook
-                                ? (AddressBook)Solmetix.Common.ContactManagement.AddressBook.Instance
+                                ? Solmetix.Common.ContactManagement.AddressBook.Instance
                                 : TPS23AddressBook.Instance;
                             break;
                         case ContactImportMethod.TPS21:
                             _addressBook = PersistContactsInTPSAddressBook
-                                ? (AddressBook)Solmetix.Common.ContactManagement.AddressBook.Instance
+                                ? Solmetix.Common.ContactManagement.AddressBook.Instance
                                 : Solmetix.Common.ContactManagement.TPS2Dot1AddressBook.Instance;
                             break;
                         default:
