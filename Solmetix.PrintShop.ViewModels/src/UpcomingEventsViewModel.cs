@@ -54,11 +54,10 @@ namespace Solmetix.PrintShop.ViewModels
         {
             get 
             { 
-                // Falls back to the shared AddressBook.Instance on first read; the "as" cast
-                // leaves this null if the instance is another type.
+                // Falls back to the shared AddressBook.Instance on first read.
                 if (_addressBook == null)
                 {
-                    _addressBook = AddressBook.Instance as AddressBook;
+                    _addressBook = AddressBook.Instance;
                 }
 
                 return _addressBook; 
