@@ -139,8 +139,8 @@ namespace Solmetix.PrintShop.ViewModels {
 			CanChangeOutputSize = projectData.ProjectType.FriendlyName.ToLower() != PROJECT_TYPE_LABEL_SHEET;
 			
 			// Paper stock size is divided by 96 units per inch, e.g. 816 by 1056 gives 8.5 by 11.
-			_absolutePrintWidth = Convert.ToDouble(_projectData.PaperStock.Width) / 96;
-			_absolutePrintHeight = Convert.ToDouble(_projectData.PaperStock.Height) / 96;
+			_absolutePrintWidth = _projectData.PaperStock.Width / 96;
+			_absolutePrintHeight = _projectData.PaperStock.Height / 96;
 			_percentageScaleWidth = 100;
 			_percentageScaleHeight = 100;
 
