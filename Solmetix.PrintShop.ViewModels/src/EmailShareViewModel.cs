@@ -340,10 +340,7 @@ namespace Solmetix.PrintShop.ViewModels
         public void Share()
         {
             // Default SmtpClient Wrapper
-            SmtpClient smtpClient;
-            IMAPIWrapper mapiWrapper = new MAPIWrapper();
-            smtpClient = new SmtpClient();
-            Share(smtpClient, mapiWrapper);
+            Share(new SmtpClient(), new MAPIWrapper());
         }
 
         /// <summary>

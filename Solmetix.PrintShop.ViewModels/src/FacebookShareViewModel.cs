@@ -543,11 +543,10 @@ namespace Solmetix.PrintShop.ViewModels
                 _projectView.SaveProjectCompleted += _saveProjectCompletedEventHandler;
 
                 DefaultMessenger.Send(new LongProcessBeginningMessage(MessageTarget, SAVING_PICTURE_MESSAGE));
-                string fileName = _projectImagePath;
 
                 // ProjectSaved is treated as the path that ends without sharing, so the window
                 // closes here.
-                if (AppErrors.ProjectSaved == _projectView.SaveToJpg(fileName, false, true))
+                if (AppErrors.ProjectSaved == _projectView.SaveToJpg(_projectImagePath, false, true))
                 {
                     DefaultMessenger.Send(new LongProcessEndedMessage(MessageTarget));
 

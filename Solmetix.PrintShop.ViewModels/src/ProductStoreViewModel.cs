@@ -470,8 +470,7 @@ namespace Solmetix.PrintShop.ViewModels
                 return null;
             }
 
-            string error = null;
-            return error;
+            return null;
         }
 
         #endregion

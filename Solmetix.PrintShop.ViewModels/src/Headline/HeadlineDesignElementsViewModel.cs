@@ -751,9 +751,7 @@ namespace Solmetix.PrintShop.ViewModels.Headline
         {
             // One locked element disables every edit. With no elements, All returns true, so the
             // commands stay enabled.
-            var result = DesignElements.All(e => !(e.Locked));
-
-            return result;
+            return DesignElements.All(e => !(e.Locked));
         }
         #endregion
 
