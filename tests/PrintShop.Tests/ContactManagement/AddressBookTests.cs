@@ -93,6 +93,11 @@ namespace PrintShop.Tests.ContactManagement
             book.EditContact(contact.Id, new ContactEntry { FirstName = "Chris", LastName = "Lee", Email1 = "c.lee@mail.example", Birthday = contact.Birthday });
             Assert.DoesNotContain(book.Events, e => e.EventTitle == "Chris Lee's Anniversary");
 
+            // A date first set by an edit gets its event, and a date set before keeps its one event.
+            book.EditContact(contact.Id, new ContactEntry { FirstName = "Chris", LastName = "Lee", Email1 = "c.lee@mail.example", Birthday = contact.Birthday, SpouseFirstName = "Sam", SpouseLastName = "Lee", SpouseBirthday = new DateTime(1981, 1, 2) });
+            Assert.Single(book.Events, e => e.EventTitle == "Sam Lee's Birthday");
+            Assert.Single(book.Events, e => e.EventTitle == "Chris Lee's Birthday");
+
             var group = book.AddGroup("Family");
             book.AddContactToGroup(contact.Id, group.ID);
             book.EditGroup(group.ID, "Relatives");
