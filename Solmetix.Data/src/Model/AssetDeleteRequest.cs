@@ -63,11 +63,16 @@ namespace Solmetix.Data.Model
             }
             var assetId = manager.getAssetId(session, Id);
             // Links and metadata are keyed by the numeric asset id, so they are removed before the
-            // asset row. Each step overwrites res.Result, so the caller sees only the code of the
-            // final step.
+            // asset row. A failed step stops the delete, and its code is returned.
             res.Result = manager.RemoveAllLinksForAsset(session, (int)assetId, assetType);
+            if (ErrorCode.Success != res.Result)
+                return res;
             res.Result = manager.DeleteMetadata(session, (int)assetId, assetType);
+            if (ErrorCode.Success != res.Result)
+                return res;
             res.Result = manager.DeleteAsset(session, Id, assetType);
+            if (ErrorCode.Success != res.Result)
+                return res;
             res.Result = manager.DeleteExtendedAttributes(Id);
             return res;
         }

@@ -262,6 +262,10 @@ namespace PrintShop.Tests.SolmetixData
             DataProvider.SynchronousLinkAsset(artSubcategory, sea, EnumAssetType.RasterImage);
             WritingService.Writer.WriteMetadata(user, sun, new Metadata { Tags = new List<string> { "beach" }, Favorite = true }, true);
 
+            // A subcategory still holding art is refused, and kept.
+            Assert.Equal(ErrorCode.DescendantsExist, new AssetDeleteRequest { Id = artSubcategory }.Write(null, null).Result);
+            Assert.Equal(EnumAssetType.ArtSubCategory, SearchService.getAssetType(user, artSubcategory));
+
             Assert.Equal(ErrorCode.Success, DataProvider.SynchronousDeleteAsset(sun));
 
             Assert.Equal(new[] { "Sea" }, user.getStringValues("SELECT aFriendly FROM Assets WHERE aId >= 100;"));
