@@ -130,9 +130,18 @@ namespace Solmetix.Data.Online
                             break;
                         }
 
-                        // Once a name is pending, every line is taken as data before any prefix
-                        // test, so a line starting with "._" or ".+" cannot start a new parameter.
-                        // Only a bare ".." line closes it.
+                        // A list or dictionary also ends at the next "dot name", as the format
+                        // above allows; the prefix tests below then read that name.
+                        if ((currentList != null || currentDictValuePairs != null) &&
+                            serverResponseLine.Length > this.fieldPrefixLength &&
+                            (serverResponseLine.StartsWith(@"..") || serverResponseLine.StartsWith(@"._") || serverResponseLine.StartsWith(@".+")))
+                        {
+                            nextParam = string.Empty;
+                        }
+
+                        // Once a single value's name is pending, every line is taken as data before
+                        // any prefix test, so a line starting with "._" or ".+" cannot start a new
+                        // parameter. Only a bare ".." line closes it.
                         if (nextParam != string.Empty)
                         {
                             // if in the middle of parsing a param, this should be the value of that parameter
@@ -144,8 +153,8 @@ namespace Solmetix.Data.Online
                             else if (currentList != null)
                             {
                                 // List and dictionary names stay pending after their first item,
-                                // so later lines keep adding items until a bare ".." line. After
-                                // that line the next name can be read.
+                                // so later lines keep adding items until a bare ".." line or the
+                                // next name.
                                 currentList.Add(serverResponseLine);
                             }
                             else if (currentDictValuePairs != null)

@@ -212,6 +212,13 @@ namespace PrintShop.Tests.SolmetixData
             Assert.Null(art.SubcategoryNameIdMapping);
             Assert.Equal(new[] { "Flowers", "Sky" }, art.CategorySubcategoryNameMapping["Nature"]);
             Assert.Empty(art.CategorySubcategoryNameMapping["Party"]);
+
+            // A list or dictionary also ends at the next name.
+            art = new SearchForArtServerResponseDecoder(Framed("..stat", "Succeeded", "..", "._as", id.ToString(), ".+nm", "Nature|Sky", "..rs", "3", ".."));
+            Assert.Equal(ServerResponseStatus.Succeeded, art.Status);
+            Assert.Equal(new[] { id }, art.AssetId);
+            Assert.Equal(new[] { "Sky" }, art.CategorySubcategoryNameMapping["Nature"]);
+            Assert.Equal(3u, art.ResultSetSize);
         }
 
         [Theory]
