@@ -89,7 +89,10 @@ namespace Solmetix.Data.Model
         {
             if ((Guid)args.UserState == AsyncRequestId)
             {
-                AssetListRequestCompletedEventArgs e = new AssetListRequestCompletedEventArgs(args.Output);
+                // Output throws after a failed or cancelled request, so that completes with a
+                // response holding the failure and no assets.
+                AssetListRequestCompletedEventArgs e = new AssetListRequestCompletedEventArgs((null == args.Error && !args.Cancelled) ? args.Output
+                    : new AssetRequestResponse { Result = args.Cancelled ? ErrorCode.Cancel : ErrorCode.Internal_UnexpectedException });
                 OnAssetRequestCompleted(e);
             }
         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using AsyncGen;
+using Solmetix.PrintShop.Resources;
 using Solmetix.Data.Model.EventArguments;
 
 namespace Solmetix.Data.Model
@@ -160,7 +161,10 @@ namespace Solmetix.Data.Model
             // replaces AsyncRequestId.
             if (taskId == this.AsyncRequestId)
             {
-                AssetListRequestCompletedEventArgs e = new AssetListRequestCompletedEventArgs(args.Output);
+                // Output throws after a failed or cancelled lookup, so that completes with a
+                // response holding the failure and no assets.
+                AssetListRequestCompletedEventArgs e = new AssetListRequestCompletedEventArgs((null == args.Error && !args.Cancelled) ? args.Output
+                    : new AssetRequestResponse { Result = args.Cancelled ? ErrorCode.Cancel : ErrorCode.Internal_UnexpectedException });
 
                 OnAssetRequestCompleted(e);
             }

@@ -304,6 +304,22 @@ namespace PrintShop.Tests.SolmetixData
         }
 
         [Fact]
+        public void ASingleAssetLookupThatFailsCompletesWithAFailure()
+        {
+            // An image request needs an image search item; this one fails on the worker thread.
+            var request = new SingleAssetResponseHandler(new SearchResponseItem { Id = Guid.NewGuid(), SourceRepository = SearchResponseItem.EnumSourceRepository.PrintShop_Local }, EnumAssetType.RasterImage);
+            AssetRequestResponse response = null;
+            using (ManualResetEvent done = new ManualResetEvent(false))
+            {
+                request.AssetRequestCompleted += (s, e) => { response = e.response; done.Set(); };
+                Assert.Equal(ErrorCode.Success, DataProvider.GetSingleAsset(request));
+                Assert.True(done.WaitOne(10000));
+            }
+            Assert.NotEqual(ErrorCode.Success, response.Result);
+            Assert.Null(response.Assets);
+        }
+
+        [Fact]
         public void CategoryTreeShapesAndDefaultBrushComeFromTheAssembly()
         {
             // Master has neither, so the cache falls back to NewCatNewSubcat.txt and shapes.txt.
