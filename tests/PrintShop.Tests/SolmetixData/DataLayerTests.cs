@@ -262,6 +262,10 @@ namespace PrintShop.Tests.SolmetixData
             DataProvider.SynchronousLinkAsset(artSubcategory, sea, EnumAssetType.RasterImage);
             WritingService.Writer.WriteMetadata(user, sun, new Metadata { Tags = new List<string> { "beach" }, Favorite = true }, true);
 
+            // A subcategory still holding art is refused, and kept.
+            Assert.Equal(ErrorCode.DescendantsExist, new AssetDeleteRequest { Id = artSubcategory }.Write(null, null).Result);
+            Assert.Equal(EnumAssetType.ArtSubCategory, SearchService.getAssetType(user, artSubcategory));
+
             Assert.Equal(ErrorCode.Success, DataProvider.SynchronousDeleteAsset(sun));
 
             Assert.Equal(new[] { "Sea" }, user.getStringValues("SELECT aFriendly FROM Assets WHERE aId >= 100;"));
@@ -297,6 +301,22 @@ namespace PrintShop.Tests.SolmetixData
             writer.addItemToThumbCache(new RasterImageAsset(online) { RenderBlob = new byte[] { 6 } });
             Assert.Equal(ErrorCode.Success, writer.WriteThumbnails(cache));
             Assert.Equal(2, cache.getIntValue("SELECT COUNT(*) FROM RenderedBlobs;"));
+        }
+
+        [Fact]
+        public void ASingleAssetLookupThatFailsCompletesWithAFailure()
+        {
+            // An image request needs an image search item; this one fails on the worker thread.
+            var request = new SingleAssetResponseHandler(new SearchResponseItem { Id = Guid.NewGuid(), SourceRepository = SearchResponseItem.EnumSourceRepository.PrintShop_Local }, EnumAssetType.RasterImage);
+            AssetRequestResponse response = null;
+            using (ManualResetEvent done = new ManualResetEvent(false))
+            {
+                request.AssetRequestCompleted += (s, e) => { response = e.response; done.Set(); };
+                Assert.Equal(ErrorCode.Success, DataProvider.GetSingleAsset(request));
+                Assert.True(done.WaitOne(10000));
+            }
+            Assert.NotEqual(ErrorCode.Success, response.Result);
+            Assert.Null(response.Assets);
         }
 
         [Fact]
