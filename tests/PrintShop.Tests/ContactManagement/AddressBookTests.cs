@@ -88,6 +88,9 @@ namespace PrintShop.Tests.ContactManagement
             IEvent birthday = book.Events.Single(e => e.EventTitle == "Chris Lee's Birthday");
             Assert.InRange(birthday.NextOccurrence.Value, DateTime.Today, DateTime.Today.AddYears(1));
             Assert.Equal(new[] { 3, 4 }, new[] { birthday.NextOccurrence.Value.Month, birthday.NextOccurrence.Value.Day });
+            IEvent copy = birthday.Clone();
+            Assert.Equal(birthday, copy);
+            Assert.Equal("Chris Lee's Birthday", copy.EventTitle);
 
             // The anniversary is cleared, so its event goes.
             book.EditContact(contact.Id, new ContactEntry { FirstName = "Chris", LastName = "Lee", Email1 = "c.lee@mail.example", Birthday = contact.Birthday });

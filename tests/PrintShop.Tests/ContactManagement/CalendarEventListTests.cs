@@ -27,6 +27,9 @@ namespace PrintShop.Tests.ContactManagement
             Assert.Equal(christmas.EventDate, copy.EventDate);
             Assert.Equal(CalendarEventGroup.ChristianHolidays, copy.EventGroup);
 
+            var party = new CalendarEvent { ID = Guid.NewGuid(), EventTitle = "Party", EventDate = new DateTime(2024, 5, 6) };
+            Assert.Equal(EventType.CalendarEvent, party.Clone().TypeOfEvent);
+
             Assert.Equal(CalendarEventGroup.ChristianHolidays, CalendarEvent.ReadFromXml(christmas.ToXElement()).EventGroup);
         }
     }
