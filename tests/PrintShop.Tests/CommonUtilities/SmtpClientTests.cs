@@ -65,9 +65,10 @@ namespace PrintShop.Tests.CommonUtilities
             var image = WriteFile("photo.png", "image bytes");
             var background = WriteFile("paper.png", "background bytes");
             var document = WriteFile("card.txt", "attached text");
-            var html = string.Format("<html><body background=\"{0}\"><img src=\"{1}\"><img src=\"http://example.com/a.png\"></body></html>", background, image);
+            var logo = WriteFile("logo.png", "logo bytes");
+            var html = string.Format("<html><body background=\"{0}\"><img src=\"{1}\"><img src=\"http://example.com/a.png\"><img alt=\"logo\" src=\"{2}\"></body></html>", background, image, logo);
 
-            new SmtpClient().SendMessage("sender@example.com", "one@example.com; two@example.com", "A card", "plain text", html,
+            new SmtpClient().SendMessage("sender@example.com", "one@example.com; two@example.com;", "A card", "plain text", html,
                 "user", "secret", "127.0.0.1", _smtpServer.Port.ToString(), false, new List<string> { document });
 
             var mail = Assert.Single(_smtpServer.Messages);
@@ -82,8 +83,9 @@ namespace PrintShop.Tests.CommonUtilities
             Assert.Contains("background=\"cid:", data);
             Assert.Contains("<img src=\"cid:", data);
             Assert.DoesNotContain("src=\"" + image, data);
-            // The three local files travel as attachments.
-            foreach (var content in new[] { "image bytes", "background bytes", "attached text" })
+            Assert.Contains("<img alt=\"logo\" src=\"cid:", data);
+            // The four local files travel as attachments.
+            foreach (var content in new[] { "image bytes", "background bytes", "attached text", "logo bytes" })
             {
                 Assert.Contains(Convert.ToBase64String(Encoding.UTF8.GetBytes(content)), mail.Data);
             }
