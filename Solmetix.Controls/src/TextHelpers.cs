@@ -76,6 +76,7 @@ namespace Solmetix.Controls
             using (var stream = new MemoryStream())
             {
                 srcRange.Save(stream, DataFormats.Xaml);
+                stream.Position = 0;
                 docRange.Load(stream, DataFormats.Xaml);
             }
 
