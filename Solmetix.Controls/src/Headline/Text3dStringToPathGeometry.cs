@@ -210,6 +210,9 @@ namespace Solmetix.Controls.Headline {
         /// wide, Right moves it 0.4 and Center 0.2 past the common left edge.
         /// </summary>
         private void AlignVerticalHeadlineTextLine(HorizontalAlignment alignment, IList<PathGeometry> pathGeometryList) {
+            // A line of blanks only has no glyphs to line up.
+            if (pathGeometryList.Count == 0)
+                return;
             double maxWidth = pathGeometryList.Max(g => g.Bounds.Width);
             double leftmostEdge = pathGeometryList.Min(g => g.Bounds.Left);
             for (int i = 0; i < pathGeometryList.Count; i++) {
