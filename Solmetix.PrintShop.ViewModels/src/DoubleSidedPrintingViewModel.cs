@@ -400,11 +400,11 @@ namespace Solmetix.PrintShop.ViewModels
 
             var uri = new Uri(path);
 
-            // Get the default print queue, so we can see if printing is
-            // available.
-            using (var queue = LocalPrintServer.GetDefaultPrintQueue())
+            try
             {
-                try
+                // Get the default print queue, so we can see if printing is
+                // available.
+                using (var queue = LocalPrintServer.GetDefaultPrintQueue())
                 {
                     // Check specifically for Zenvazo redirecting print queue because it opens
                     // a dialog from the new job submission.  This dialog interrupts our work
@@ -460,12 +460,12 @@ namespace Solmetix.PrintShop.ViewModels
                         queue.AddJob(uri.LocalPath, uri.LocalPath, false);
                     }
                 }
-                catch (PrintSystemException ex)
-                {
-                    // Print failures are logged and swallowed, so the wizard stays open and the
-                    // user can try again.
-                    Logger.SLogException(this, Logger.Level.Error, "PrintAsync failed", ex);
-                }
+            }
+            catch (PrintSystemException ex)
+            {
+                // Print failures, including no default printer or no print spooler, are logged
+                // and swallowed, so the wizard stays open and the user can try again.
+                Logger.SLogException(this, Logger.Level.Error, "PrintAsync failed", ex);
             }
         }
 
