@@ -309,8 +309,10 @@ namespace Solmetix.PrintShop.ViewModels.Headline
                                 if (!string.IsNullOrEmpty(h.Text) && h.Text.Contains(System.Environment.NewLine))
                                 {
                                     // Only the text before the first NewLine is kept. For example,
-                                    // "SALE\r\nTODAY" becomes "SALE".
-                                    _headlineChangeManager.ChangeHeadlineText(h.Text.Substring(0, h.Text.IndexOf(Environment.NewLine, 0)));
+                                    // "SALE\r\nTODAY" becomes "SALE". It is set on this headline
+                                    // alone, since the change manager's text change applies to the
+                                    // whole selection.
+                                    h.Text = h.Text.Substring(0, h.Text.IndexOf(Environment.NewLine, 0));
                                 }
                             }
                             // Re-reads Text from the elements so the edit box shows the truncated
