@@ -605,7 +605,7 @@ internal partial class Module1 {
     /// </summary>
     internal static unsafe void MemoryDataTransferSetExistingDataHandle(RMemoryDataTransfer* a, uint dataFormat, void* handle) {
         *(int*)((nint)a + 8) = (int)handle;
-        *(int*)((nint)a + 20) = (int)dataFormat;
+        *(int*)((nint)a + 16) = (int)dataFormat;
     }
 
     internal static unsafe void MemoryDataTransferSetExistingDataFormat(RMemoryDataTransfer* a, uint dataFormat) {
