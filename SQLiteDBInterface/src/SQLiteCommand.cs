@@ -178,9 +178,9 @@ namespace SQLiteDBInterface
 
         virtual public IDataReader ExecuteReader()
         {
-            // Only the connection and command text reach the reader, so parameters are not applied
-            // here. The reader is kept in m_reader, which ExecuteReader(behavior) returns.
-            SQLiteDataReader reader = new SQLiteDataReader(m_connection, m_cmdText);
+            // The parameters are bound as for ExecuteScalar. The reader is kept in m_reader, which
+            // ExecuteReader(behavior) returns.
+            SQLiteDataReader reader = _PreparedReader();
             m_reader = reader;
             return reader;
         }

@@ -545,8 +545,9 @@ namespace Solmetix.PrintShop.ViewModels {
 				if (_selectedPageSize != value) {
 					PageSize oldValue = _selectedPageSize;
 					_selectedPageSize = value;
-					// A null value throws here, since the media size is built from its fields.
-					PrintQueue.UserPrintTicket.PageMediaSize = new PageMediaSize(value.PageMediaSizeName, value.Width, value.Height);
+					// A null value, when the printer's default size is not listed, leaves the ticket's size as it is.
+					if (value != null)
+						PrintQueue.UserPrintTicket.PageMediaSize = new PageMediaSize(value.PageMediaSizeName, value.Width, value.Height);
 					RaisePropertyChanged("SelectedPageSize", oldValue, value, true);
 				}
 			}

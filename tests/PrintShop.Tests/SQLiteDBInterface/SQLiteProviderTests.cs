@@ -83,6 +83,11 @@ namespace PrintShop.Tests.SQLiteDBInterface
             Assert.True(reader.IsDBNull(1));
             Assert.False(reader.Read());
             reader.Close();
+
+            reader = Command("SELECT aFriendly FROM Assets WHERE aId = ?;", 2).ExecuteReader();
+            Assert.True(reader.Read());
+            Assert.Equal("zweite \u00e9", reader.GetValue(0));
+            reader.Close();
         }
 
         private static object[] Row(IDataReader reader)
