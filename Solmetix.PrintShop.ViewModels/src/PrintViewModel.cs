@@ -545,7 +545,8 @@ namespace Solmetix.PrintShop.ViewModels {
 				if (_selectedPageSize != value) {
 					PageSize oldValue = _selectedPageSize;
 					_selectedPageSize = value;
-					// A null value, when the printer's default size is not listed, leaves the ticket's size as it is.
+					// A null value, when the printer's default size is not listed, leaves the ticket's
+					// size as it is.
 					if (value != null)
 						PrintQueue.UserPrintTicket.PageMediaSize = new PageMediaSize(value.PageMediaSizeName, value.Width, value.Height);
 					RaisePropertyChanged("SelectedPageSize", oldValue, value, true);
